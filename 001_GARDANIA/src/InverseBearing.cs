@@ -1,0 +1,12 @@
+namespace GARDANIA
+{
+    /// <summary>
+    /// Has no members and is internal to the assembly.
+    /// </summary>
+    class InverseBearing
+    {
+
+        
+        
+    }
+}
