@@ -15,12 +15,12 @@ namespace GARDANIA
         }
         public enum PickSolution
         {
-            closest = 1, furthest = 2
+            closest = 1, furthest = 2, PS_CLOSEST = 1, PS_FURTHEST = 2
         }
 
         public enum AngularUnits
         {
-            DecimalDegrees = 1, Radians = 2
+            DecimalDegrees = 1, Radians = 2, AU_DEGREES = 1, AU_RADIANS = 2
         }
 
         public enum PolygonOffsetJoinType

@@ -1,8 +1,8 @@
 namespace GARDANIA.VPathCore
 {
     /// <summary>
-    /// One movement step; SteerAngle is radians when loaded from file but degrees when built from
-    /// previous positions.
+    /// One movement step; SteerAngle is in degrees, whether loaded from file or built from previous
+    /// positions.
     /// </summary>
     public class SteeringInput
     {

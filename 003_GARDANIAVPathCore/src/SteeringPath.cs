@@ -52,9 +52,8 @@ namespace GARDANIA.VPathCore
                     // The distance comes from the previous position's p1 to p2 segment, so the
                     // input at index i-1 describes the move that ended at position i.
                     newSteeringInput.Distance = Utility.Calc_Distance(vehPos[i - 1].p1, vehPos[i - 1].p2);
-                    // The stored steering angle is converted to degrees here, while
-                    // Load_SteeringInputs stores radians, so the two sources give SteerAngle in
-                    // different units.
+                    // The stored steering angle is converted to degrees here, the unit
+                    // Load_SteeringInputs also stores.
                     newSteeringInput.SteerAngle = Utility.Radians2Degrees(vehPos[i].SteeringAngle);
                     this.SteeringInputs.Add(newSteeringInput);
                 }
@@ -108,7 +107,7 @@ namespace GARDANIA.VPathCore
                     // Distance is the product of the first two fields, for example 5 steps of 2.0
                     // give 10.0.
                     newSteeringInput.Distance = (double.Parse(inBits[0]) * double.Parse(inBits[1]));
-                    newSteeringInput.SteerAngle = Utility.Degrees2Radians(double.Parse(inBits[2]));
+                    newSteeringInput.SteerAngle = double.Parse(inBits[2]);
                     this.SteeringInputs.Add(newSteeringInput);
                 }
             }

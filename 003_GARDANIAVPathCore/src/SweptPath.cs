@@ -491,13 +491,13 @@ namespace GARDANIA.VPathCore
                 cr[i] = new XMLData_12d_SuperString();
             }
 
-            // Start from the first point so the first vertex of the tp string is the start
-            // position; this requires VehPos to be non-empty, or First() throws.
+            // Each position adds its own point, from the start position to the last; this
+            // requires VehPos to be non-empty, or First() throws.
             p1 = VehPos.First().P;
             foreach (VehiclePosition v in VehPos)
             {
                 p2 = v.P;
-                tp.Add(p1, "", "red", true, verProp, symProp);
+                tp.Add(p2, "", "red", true, verProp, symProp);
                 p1 = p2;
             }
             ele.Add(tp.ToXML());

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
-using GARDANIA.General;
-using GARDANIA_Geometry.Geometry;
+using GARDANIA.Geometry;
 
 namespace GARDANIA.VPathCore
 {
@@ -42,7 +41,7 @@ namespace GARDANIA.VPathCore
 
         /// <summary>
         /// Reads space separated fields; field 0 is skipped and fields 1 to 3 give DKP, DT and MSA
-        /// in degrees, stored in radians. Fewer than four fields throws. SMALL_ResidualMoment stays
+        /// in degrees, stored in degrees. Fewer than four fields throws. SMALL_ResidualMoment stays
         /// 0 here.
         /// </summary>
         public Vehicle(string str)
@@ -50,7 +49,7 @@ namespace GARDANIA.VPathCore
             string[] strArray = str.Trim().Split(new char[] { ' ' });
             DKP = double.Parse(strArray[1]);
             DT = double.Parse(strArray[2]);
-            MSA = Utility.Degrees2Radians(double.Parse(strArray[3]));
+            MSA = double.Parse(strArray[3]);
             Units = new System.Collections.ObjectModel.Collection<VehicleUnit>();
         }
         #endregion
@@ -66,7 +65,7 @@ namespace GARDANIA.VPathCore
             string[] strArray = str.Trim().Split(new char[] { ' ' });
             DKP = double.Parse(strArray[1]);
             DT = double.Parse(strArray[2]);
-            MSA = Utility.Degrees2Radians(double.Parse(strArray[3]));
+            MSA = double.Parse(strArray[3]);
             Units = new System.Collections.ObjectModel.Collection<VehicleUnit>();
         }
 
