@@ -13,9 +13,8 @@ using GARDANIA.DrawingExtensions;
 using GARDANIA.Win.Drawing;
 using GARDANIA.GenioIO;
 using GARDANIA.VPathCore;
-using GARDANIA.ProgressReporter;
 using GARDANIA.Monitors;
-using _12d;
+using GARDANIA.Interop12D;
 
 #endregion
 
@@ -654,7 +653,7 @@ namespace GARDANIA.VPath
 
         void customTreeview1_MouseUp(object sender, MouseEventArgs e)
         {
-            Point loc = new Point(e.X, e.Y);
+            System.Drawing.Point loc = new System.Drawing.Point(e.X, e.Y);
             TreeNode node = customTreeview1.GetNodeAt(loc);
             if (node != null && e.Button == MouseButtons.Right)   //right click
             {

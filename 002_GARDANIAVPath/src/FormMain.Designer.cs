@@ -1,13 +1,11 @@
 using System;
 using System.IO;
-using GARDANIAGeneral;
 using System.Windows.Forms;
 using System.Drawing.Printing;
 using GARDANIA.Win.Drawing;
-using GARDANIAAutoCAD;
-using GARDANIAGeometry;
-using GARDANIAProgressReporter;
-using _12dView;
+using GARDANIA.AutoCAD;
+using GARDANIA.Geometry;
+using GARDANIA.Interop12D;
 
 namespace GARDANIA.VPath
 {

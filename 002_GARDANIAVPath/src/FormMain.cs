@@ -8,15 +8,13 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Timers;                   
 using GARDANIA.Win.Drawing; 
-using Util2d;
 using GARDANIA.Geometry;
 using GARDANIA.Interop12D;
-using VPathCore;
+using GARDANIA.VPathCore;
 using GARDANIA.AutoCAD;
 using GARDANIA.Monitors;
 using System.Xml.Linq;
 
-using VPCore12d;               
 
 
 namespace GARDANIA.VPath
@@ -265,7 +263,7 @@ namespace GARDANIA.VPath
             if (vpSession.IsIn12d)
             {
                 WindowPlacement.SetPlacement(this.Handle, GARDANIA.VPath.Properties.Settings.Default.WindowPlacement12D);
-                Cursor.Position = new Point(this.Left + 20, this.Top + 20);
+                Cursor.Position = new System.Drawing.Point(this.Left + 20, this.Top + 20);
                 // Without the preview the form shrinks to the narrow size, drops tree checkboxes
                 // and adds the 12d project name to the title. The project name is added only on
                 // this path.
@@ -436,6 +434,13 @@ namespace GARDANIA.VPath
                         IPcurvesExShape.ipRadii.Add(savedipRadii[i]);
 
                     savedipRadii.Clear();
+                    drawBox1.SelectionPoints.Clear();
+                }
+                else if (SplineIsSelected)
+                {
+                    SPsplineShape.Grips.Clear();
+                    for (int i = 0; i < savedGrips.Count; i++)
+                        SPsplineShape.Grips.Add(savedGrips[i]);
                     drawBox1.SelectionPoints.Clear();
                 }
 

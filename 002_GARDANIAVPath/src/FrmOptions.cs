@@ -1223,7 +1223,7 @@ namespace GARDANIA.VPath
                 return;
 
             // Ends with a backslash; include file names and node file names are combined with it.
-            UserMenuFolder = Path.GetDirectoryName(fileSpec) + @"\";
+            UserMenuFolder = Path.Combine(Path.GetDirectoryName(fileSpec), string.Empty);
             var fileName = Path.GetFileName(fileSpec);
             // Must be built before BuildBranch, which consumes it.
             FormattedText = GetFormattedText(fileName);
@@ -1278,10 +1278,10 @@ namespace GARDANIA.VPath
             // Braces go here, so nesting is no longer in the text. BuildBranch rebuilds the tree
             // from the Walk_Right references alone.
             text = Regex.Replace(text, @"{|}", string.Empty);
-            text = Regex.Replace(text, @"[ ]+\r\n", Environment.NewLine);
-            text = Regex.Replace(text, @"\r\n[ ]+", Environment.NewLine);
+            text = Regex.Replace(text, @"[ ]+\r\n", "\r\n");
+            text = Regex.Replace(text, @"\r\n[ ]+", "\r\n");
             // Collapses the runs of line breaks left by comment and brace removal.
-            text = Regex.Replace(text, @"(\r\n)+", Environment.NewLine);
+            text = Regex.Replace(text, @"(\r\n)+", "\r\n");
             // A position tag left at the start of a line, as happens after a Button's closing
             // brace, is pulled back onto the end of the preceding line.
             text = Regex.Replace(text, @"\r\n\t", "\t");
@@ -1320,7 +1320,7 @@ namespace GARDANIA.VPath
                     // Menu"User"\t13File"usermenu.4d"Button"A"Command"a"\t51. That is the owning
                     // menu with its position, the file the entry lives in, then the entry with its
                     // own position. AppendLine ends it with CRLF, which BuildBranch relies on.
-                    sb.AppendLine(string.Format("{0}File\"{1}\"{2}", mnuLine, fileName, line));
+                    sb.Append(string.Format("{0}File\"{1}\"{2}", mnuLine, fileName, line)).Append("\r\n");
                 }
             }
 
@@ -1370,7 +1370,7 @@ namespace GARDANIA.VPath
                      // newline to keep the next line separate. A block comment is removed
                      // outright.
                      if (me.Value.StartsWith("/*") || me.Value.StartsWith("//"))
-                         return me.Value.StartsWith("//") ? Environment.NewLine : "";
+                         return me.Value.StartsWith("//") ? "\r\n" : "";
                      // Keep the literal strings
                      return me.Value;
                  },

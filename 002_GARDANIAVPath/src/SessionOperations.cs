@@ -86,9 +86,9 @@ namespace GARDANIA.VPath
             // points.
             if (EvenIntervalDistance == 999999)
             {
-                foreach (GARDANIA.COGO.CGpoint2D P in PolyLineToCondition)
+                foreach (CGpoint2D P in PolyLineToCondition)
                 {
-                    NewConditionedPolyLine.Add(new GARDANIA.COGO.CGpoint2D((double)Convert.ToDouble(P.X), (double)Convert.ToDouble(P.Y)));
+                    NewConditionedPolyLine.Add(new CGpoint2D((double)Convert.ToDouble(P.X), (double)Convert.ToDouble(P.Y)));
                 }
                 return NewConditionedPolyLine;
             }
@@ -100,7 +100,7 @@ namespace GARDANIA.VPath
             double currentDistApx;
             double currentDistApy;
             bool bwhileActive = true;
-            NewConditionedPolyLine.Add(new GARDANIA.COGO.CGpoint2D((double)Convert.ToDouble(PolyLineToCondition[0].X), (double)Convert.ToDouble(PolyLineToCondition[0].Y)));
+            NewConditionedPolyLine.Add(new CGpoint2D((double)Convert.ToDouble(PolyLineToCondition[0].X), (double)Convert.ToDouble(PolyLineToCondition[0].Y)));
             for (int i = 1; i < PolyLineToCondition.Count; i++)
             {
                 cc2x = PolyLineToCondition[i].X;
@@ -173,7 +173,7 @@ namespace GARDANIA.VPath
             // from the last output point. With an interval of 5 and 3.2 left over it is added, so
             // the output ends where the input ends.
             Distance = Cmds.PointsDistance(NewConditionedPolyLine.Last().X, NewConditionedPolyLine.Last().Y, PolyLineToCondition.Last().X, PolyLineToCondition.Last().Y);
-            if(EvenIntervalDistance-Distance>0.001)
+            if(EvenIntervalDistance-Distance>0.001 && Distance>0.001)
             {
                 NewConditionedPolyLine.Add(new CGpoint2D(PolyLineToCondition.Last().X, PolyLineToCondition.Last().Y));
             }

@@ -656,7 +656,7 @@ namespace GARDANIA.VPath
                 // BrowsableAttribute exposes no setter, so its non-public field is written through
                 // reflection. IgnoreCase lets the lookup match the field whatever its case. If no
                 // field is found, SetValue is called on null and throws.
-                attribute.GetType().GetField("Browsable", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase).SetValue(attribute, IsBrowsable);
+                (attribute.GetType().GetField("Browsable", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase) ?? attribute.GetType().GetField("<Browsable>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)).SetValue(attribute, IsBrowsable);
             }
 
         }

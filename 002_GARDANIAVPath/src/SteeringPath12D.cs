@@ -7,9 +7,7 @@ using System.Xml.Linq;
 using System.Drawing.Design;
 
 using GARDANIA.Interop12D;
-using _12dMapInfo;
-using _12dMapFunctions;
-using GARDANIA_COGO;
+using GARDANIA.COGO;
 
 using GARDANIA.Win.Drawing;
 
@@ -208,7 +206,7 @@ namespace GARDANIA.VPath
             // suffix is added.
             string modelelSide = "";
             if (SideOfPath == EnumVehLocationOnSteeringPath.Left) modelelSide = " L";
-            if (SideOfPath == EnumVehLocationOnSteeringPath.Center) modelelSide = " C";
+            if (SideOfPath == EnumVehLocationOnSteeringPath.Centre) modelelSide = " C";
             if (SideOfPath == EnumVehLocationOnSteeringPath.Right) modelelSide = " R";
             // sp name
             ExportModelnameHints.Add(Clean12dName(SteeringPathName));
@@ -243,7 +241,7 @@ namespace GARDANIA.VPath
             string errors = "";
             if (this.VehicleName.Length == 0) errors = "Vehicle Name required.";
             else if (this.CoeffFriction <= 0.0 || this.CoeffFriction > 1.0) errors = "Coefficient of friction required > 0.0 & < 1.0";
-            else if (this.SideOfPath != EnumVehLocationOnSteeringPath.Left && this.SideOfPath != EnumVehLocationOnSteeringPath.Center && this.SideOfPath != EnumVehLocationOnSteeringPath.Right) errors = "Side of path required -1 || 0 || 1";
+            else if (this.SideOfPath != EnumVehLocationOnSteeringPath.Left && this.SideOfPath != EnumVehLocationOnSteeringPath.Centre && this.SideOfPath != EnumVehLocationOnSteeringPath.Right) errors = "Side of path required -1 || 0 || 1";
             else if (this.SteeringPathPoints.Count < 1) errors = "No steering path points, pick a 12d string.";
 
             // This lookup runs even when an earlier check failed, and on success it refreshes the
@@ -296,6 +294,41 @@ namespace GARDANIA.VPath
                 spPointsXML12d.Add(new XElement("Point", string.Format("{0},{1}", pt.X, pt.Y)));
             vpXML.Add(spPointsXML12d);
             return vpXML;
+        }
+
+        /// <summary>
+        /// Reads back what PropertiesToXML writes; the picked points then rebuild the evenly
+        /// spaced steering path at the stored interval.
+        /// </summary>
+        internal override void PropertiesFromXML(XElement el)
+        {
+            base.PropertiesFromXML(el);
+            create12dFunction = Session.ReadBool(el, "Create12dFunction", create12dFunction);
+            functionName12D = (string)el.Element("FunctionName12D") ?? functionName12D;
+            selectedName12d = (string)el.Element("SelectedName12d") ?? selectedName12d;
+            lastSelectedName12d = selectedName12d;
+            selectedStringModel12d = (string)el.Element("SelectedStringModel12d") ?? selectedStringModel12d;
+            selectedModelUID12d = (string)el.Element("SelectedModelUID12d") ?? selectedModelUID12d;
+            selectedStringUID12d = (string)el.Element("SelectedStringUID12d") ?? selectedStringUID12d;
+            selectedStringType12d = (string)el.Element("SelectedStringType12d") ?? selectedStringType12d;
+            selectedStringPickDir12d = Session.ReadInt(el, "SelectedStringPickDir12d", selectedStringPickDir12d);
+            selectedViewName = (string)el.Element("SelectedViewName") ?? selectedViewName;
+
+            List<CGpoint2D> points = new List<CGpoint2D>();
+            XElement spPointsXML12d = el.Element("SteeringPathPoints12D");
+            if (spPointsXML12d != null)
+            {
+                foreach (XElement pt in spPointsXML12d.Elements("Point"))
+                {
+                    // Written as "X,Y" in the current culture.
+                    string[] xy = ((string)pt).Split(',');
+                    points.Add(new CGpoint2D(double.Parse(xy[0]), double.Parse(xy[1])));
+                }
+            }
+            // Assigning the list processes the geometry; an empty path stays empty.
+            if (points.Count > 0) SteeringPathPoints12D = points;
+            BuildExportModelNameHintList();
+            BuildFunctionNameHintList();
         }
 
         public override void DrawDetails(DrawBox DrawBox)

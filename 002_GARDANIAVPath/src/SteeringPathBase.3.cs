@@ -712,7 +712,7 @@ namespace GARDANIA.VPath
             if (descriptor != null)
             {
                 BrowsableAttribute attribute = (BrowsableAttribute)descriptor.Attributes[typeof(BrowsableAttribute)];
-                FieldInfo fieldToChange = attribute.GetType().GetField("Browsable", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                FieldInfo fieldToChange = attribute.GetType().GetField("Browsable", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase) ?? attribute.GetType().GetField("<Browsable>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 fieldToChange.SetValue(attribute, IsBrowsable);
             }
         }
@@ -725,7 +725,7 @@ namespace GARDANIA.VPath
                 DescriptionAttribute attribute = descriptor.Attributes[typeof(DescriptionAttribute)] as DescriptionAttribute;
                 // Relies on the private "description" field of DescriptionAttribute. As with
                 // Browsable, the change applies to every instance of the type.
-                FieldInfo fieldToChange = attribute.GetType().GetField("description", BindingFlags.NonPublic | BindingFlags.Instance);
+                FieldInfo fieldToChange = attribute.GetType().GetField("description", BindingFlags.NonPublic | BindingFlags.Instance) ?? attribute.GetType().GetField("<DescriptionValue>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance);
                 fieldToChange.SetValue(attribute, PropertyDescription);
             }
         }
@@ -733,9 +733,9 @@ namespace GARDANIA.VPath
         /// <summary>
         /// Same search order as VehicleToText. Returns null when neither list has the name.
         /// </summary>
-        private Vehicle GetVehicle()
+        private Vehicles.Vehicle GetVehicle()
         {
-            Vehicle vehicle = session.StandardVehicles.Find(this.VehicleName);
+            Vehicles.Vehicle vehicle = session.StandardVehicles.Find(this.VehicleName);
             if (vehicle == null)
                 vehicle = session.CustomVehicles.Find(this.VehicleName);
             return vehicle;

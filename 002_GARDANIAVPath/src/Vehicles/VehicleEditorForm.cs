@@ -192,10 +192,9 @@ namespace GARDANIA.VPath.Vehicles
                         // for the type's Name property, so it applies to every object of that type
                         // shown in the grid. It is reset each time a custom vehicle is selected in
                         // Vehicle mode. The flag is true exactly when the vehicle's name is in
-                        // CustomVehilcesInUse. This relies on the non-public field name
-                        // "isReadOnly"; if GetField finds no such field, SetValue is called on
-                        // null and throws.
-                        attr.GetType().GetField( "isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).SetValue( attr, CustomVehilcesInUse.Contains( customVehicleName ) );
+                        // CustomVehilcesInUse. This relies on the non-public field, named
+                        // "isReadOnly" on .NET and "<IsReadOnly>k__BackingField" on Mono.
+                        ( attr.GetType().GetField( "isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ) ?? attr.GetType().GetField( "<IsReadOnly>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ) ).SetValue( attr, CustomVehilcesInUse.Contains( customVehicleName ) );
                         rPropertyGrid1.SelectedObject = value;
                         rPropertyGrid1.ReadOnly = false;
                         rPropertyGrid1.Refresh();
@@ -517,13 +516,21 @@ namespace GARDANIA.VPath.Vehicles
         /// <param name="x"></param>
         private void MoveSplitter( PropertyGrid propertyGrid, int x )
         {
-            // Reaches the grid's non-public "gridView" field and its "MoveSplitterTo" method. If
-            // either name is absent, InvokeMember throws MissingFieldException or
-            // MissingMethodException.
-            object _PropertyGridView = typeof( PropertyGrid ).InvokeMember( "gridView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.GetField, null, propertyGrid, null );
+            // Reaches the grid's non-public view field: "gridView" on .NET, "property_grid_view" on
+            // Mono.
+            object _PropertyGridView = ( typeof( PropertyGrid ).GetField( "gridView", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ) ?? typeof( PropertyGrid ).GetField( "property_grid_view", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ) ).GetValue( propertyGrid );
             // x is the splitter position in pixels inside the grid. EditMode passes 40 for
             // vehicles and 100 for units.
-            _PropertyGridView.GetType().InvokeMember( "MoveSplitterTo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.InvokeMethod | System.Reflection.BindingFlags.Instance, null, _PropertyGridView, new object[] { x } );
+            System.Reflection.MethodInfo moveSplitterTo = _PropertyGridView.GetType().GetMethod( "MoveSplitterTo", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance );
+            if (moveSplitterTo != null)
+            {
+                moveSplitterTo.Invoke( _PropertyGridView, new object[] { x } );
+            }
+            else if (( _PropertyGridView as Control ).Width > 0)
+            {
+                // Mono's view has no MoveSplitterTo; it keeps the splitter as a fraction of its width.
+                _PropertyGridView.GetType().GetProperty( "SplitterPercent", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance ).SetValue( _PropertyGridView, (double)x / ( _PropertyGridView as Control ).Width, null );
+            }
         }
 
         #endregion

@@ -1,0 +1,239 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GARDANIA.Win.Drawing;
+using Xunit;
+
+namespace GARDANIA.VPath.Tests
+{
+    /// <summary>
+    /// The drawing board of FormMain: paths picked point by point, grip editing of spline and
+    /// IP-curves paths, measure and the background image.
+    /// </summary>
+    public class BoardTests
+    {
+        static Session NewSession()
+        {
+            return new Session(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vehicles_standard.xml"),
+                Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Vehicles_custom.xml"));
+        }
+
+        static object Call(object o, string name, params object[] args)
+        {
+            return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
+        }
+
+        static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+        }
+
+        static void SetField(object o, string name, object value)
+        {
+            o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+        }
+
+        /// <summary>A loaded (not shown) main form on a new session.</summary>
+        static FormMain NewForm(Session s)
+        {
+            var form = new FormMain { VPsession = s };
+            Call(form, "FormMain_Load", form, EventArgs.Empty);
+            return form;
+        }
+
+        /// <summary>New > IP Curves, a click per point, then Accept.</summary>
+        static SteeringPathIPcurves PickIPPath(FormMain form, params PointF[] points)
+        {
+            Call(form, "iPCurvesToolStripMenuItem1_Click", form, EventArgs.Empty);
+            var box = Field<DrawBox>(form, "drawBox1");
+            foreach (PointF p in points)
+                Call(form, "UserAddPolyShapeVertex", box, new PointEventArgs(p));
+            Call(form, "toolStripButtonAccept_Click", form, EventArgs.Empty);
+            return (SteeringPathIPcurves)form.VPsession.SessionSteeringPaths.Last();
+        }
+
+        static bool Passes(IEnumerable<PointF> points, float x, float y, double tol = 1e-3)
+        {
+            return points.Any(p => Math.Abs(p.X - x) < tol && Math.Abs(p.Y - y) < tol);
+        }
+
+        [Fact]
+        public void IPShapeGripInsertAndDeleteKeepTheRadiiInStep()
+        {
+            var shape = new IPAlignmentExShape("ip", Color.Red);
+            shape.InsertGrip(0, new PointF(0, 0));
+            shape.InsertGrip(1, new PointF(0, 50));
+            shape.InsertGrip(2, new PointF(50, 50));
+            shape.ipRadii[1] = 12;
+
+            shape.InsertGrip(1, new PointF(0, 25));
+            Assert.Equal(4, shape.ipRadii.Count);
+            Assert.Equal(IPAlignmentExShape.DefaultRadius, shape.ipRadii[1]);
+            Assert.Equal(12, shape.ipRadii[2]);
+
+            shape.RemoveGrip(1);
+            Assert.Equal(3, shape.Grips.Count);
+            Assert.Equal(new[] { 12.0 }, shape.ipRadii.Skip(1).Take(1));
+            // R 12 at (0,50) turning 90 degrees: tangent points 12 m either side of the IP.
+            Assert.True(Passes(shape.Points, 0, 38, 0.01));
+            Assert.True(Passes(shape.Points, 12, 50, 0.01));
+        }
+
+        [Fact]
+        public void SplineAndIPLinesFollowADraggedGrip()
+        {
+            var spline = new CubicSplineShape("s", Color.Red);
+            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 20), new PointF(10, 35), new PointF(30, 40) })
+                spline.InsertGrip(spline.Grips.Count, p);
+            Assert.True(Passes(spline.Points, 10, 35));
+            spline.Grips[2].Location = new PointF(15, 30);
+            Assert.True(Passes(spline.Points, 15, 30));
+            Assert.False(Passes(spline.Points, 10, 35));
+
+            // R 20 at (0,50) turning 90 degrees: tangent points 20 m either side; moving the end IP
+            // along the exit tangent keeps them.
+            var ip = new IPAlignmentExShape("ip", Color.Red);
+            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 50), new PointF(40, 50) })
+                ip.InsertGrip(ip.Grips.Count, p);
+            ip.ipRadii[1] = 20;
+            ip.Grips[2].Location = new PointF(80, 50);
+            Assert.True(Passes(ip.Points, 0, 30, 0.01));
+            Assert.True(Passes(ip.Points, 20, 50, 0.01));
+            Assert.Equal(new PointF(80, 50), ip.Points.Last());
+        }
+
+        [Fact]
+        public void UpdateSteeringPathIPcurvesAfterAGripMoveGivesANewRun()
+        {
+            Session s = NewSession();
+            var shape = new IPAlignmentExShape("ip", Color.Red);
+            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 50), new PointF(50, 50) })
+                shape.InsertGrip(shape.Grips.Count, p);
+            List<PointF> Grips() => shape.Grips.Select(g => g.Location).ToList();
+            Assert.Equal("IP", s.UpdateSteeringPathIPcurves("IP", Grips(), shape.ipRadii, shape.Points, 1.0));
+            var sp = (SteeringPathIPcurves)s.GetSteeringPathByName("IP");
+            Assert.Equal("", s.RunVPathCore(sp));
+            var firstEnd = sp.vpCoreSweptPath.VehPos.Last().p1;
+
+            shape.Grips[2].Location = new PointF(50, 80);   // the exit now runs north-east
+            Assert.Equal("IP", s.UpdateSteeringPathIPcurves("IP", Grips(), shape.ipRadii, shape.Points, 1.0));
+            Assert.Same(sp, s.GetSteeringPathByName("IP"));
+            Assert.Equal(new PointF(50, 80), sp.IPPoints[2]);
+            Assert.Equal("", s.RunVPathCore(sp));
+            var end = sp.PolyLinePoints.Last();
+            Assert.True(Math.Abs(end.X - 50) < 1e-3 && Math.Abs(end.Y - 80) < 1e-3);
+            Assert.NotEqual(firstEnd.Y, sp.vpCoreSweptPath.VehPos.Last().p1.Y);
+        }
+
+        [Fact]
+        public void PickedPointsBecomeARunningPathAndTooFewAreAbandoned()
+        {
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            var tree = Field<CustomTreeview>(form, "customTreeview1");
+
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            Assert.Equal("IP Curves", sp.SteeringPathName);
+            Assert.Equal(3, sp.IPPoints.Count);
+            Assert.Equal(IPAlignmentExShape.DefaultRadius, sp.IPRadii[1]);
+            Assert.True(sp.VPathHasBeenRun);
+            Assert.Same(sp, tree.Nodes[0].Nodes.Cast<TreeNode>().Single().Tag);
+            Assert.False(Field<bool>(form, "addingIPcurvesEx"));
+
+            // A spline with one point: nothing added, no temporary node left.
+            Call(form, "horizontalCubicSplineToolStripMenuItem1_Click", form, EventArgs.Empty);
+            Call(form, "UserAddPolyShapeVertex", Field<DrawBox>(form, "drawBox1"), new PointEventArgs(new PointF(5, 5)));
+            Call(form, "drawBox1_UserPointSelectCompleted", form, EventArgs.Empty);
+            Assert.Single(s.SessionSteeringPaths);
+            Assert.Single(tree.Nodes[0].Nodes);
+            form.Dispose();
+        }
+
+        [Fact]
+        public void GripEditEscRestoresAndInsertDeleteCommitReruns()
+        {
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            var box = Field<DrawBox>(form, "drawBox1");
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+
+            // Drag the middle IP, then Esc: grips and path as before.
+            Call(form, "drawBox1_ShapeSelect", box, new ShapeEventArgs(sp.Shape));
+            Assert.True(Field<bool>(form, "IPcurvesExIsSelected"));
+            List<PointF> before = sp.Shape.Points.ToList();
+            sp.Shape.Grips[1].Location = new PointF(10, 60);
+            Call(form, "drawBox1_SelectionPointUserMoving", box, new SelectionPointEventArgs(new SelectionPoint(10, 60, 10, Cursors.Hand, MovementConstraint.None, AnnotationMode.None, false)));
+            Assert.NotEqual(before, sp.Shape.Points);
+            Call(form, "ExitEditMode");
+            Assert.Equal(new PointF(0, 50), sp.Shape.Grips[1].Location);
+            Assert.Equal(new PointF(0, 50), sp.IPPoints[1]);
+            Assert.Null(s.GetSteeringPathByName("TempForEnvelope"));
+
+            // Insert after the middle IP (halfway to the end), delete the first, commit.
+            Call(form, "drawBox1_ShapeSelect", box, new ShapeEventArgs(sp.Shape));
+            SetField(form, "InsertAt_GripIndex", 1);
+            Call(form, "insertGrip_After_ToolStripMenuItem_Click", form, EventArgs.Empty);
+            Assert.Equal(new PointF(25, 50), sp.Shape.Grips[2].Location);
+            Assert.Equal(4, sp.Shape.ipRadii.Count);
+            SetField(form, "InsertAt_GripIndex", 0);
+            Call(form, "insertGrip_Before_ToolStripMenuItem_Click", form, EventArgs.Empty);
+            Assert.Equal(new PointF(0, -25), sp.Shape.Grips[0].Location);
+            SetField(form, "InsertAt_GripIndex", 0);
+            Call(form, "deleteGrip_ToolStripMenuItem2_Click", form, EventArgs.Empty);
+            Call(form, "toolStripButtonAccept_Click", form, EventArgs.Empty);
+
+            Assert.False(Field<bool>(form, "IPcurvesExIsSelected"));
+            Assert.Equal(new[] { new PointF(0, 0), new PointF(0, 50), new PointF(25, 50), new PointF(50, 50) }, sp.IPPoints);
+            Assert.Equal(4, sp.IPRadii.Count);
+            Assert.True(sp.VPathHasBeenRun);
+            Assert.Null(s.GetSteeringPathByName("TempForEnvelope"));
+            form.Dispose();
+        }
+
+        [Fact]
+        public void MeasureGivesDistanceAndBearingInDegreesMinutesSeconds()
+        {
+            string text = FormMain.MeasureText(new PointF(0, 0), new PointF(3, 4));
+            Assert.Contains("5.000 m", text);
+            // atan(3/4) = 36°52'11.6" clockwise from north.
+            Assert.Contains("36", text);
+            Assert.Contains("52", text);
+            Assert.Contains("12", text);
+            Assert.Contains("180", FormMain.MeasureText(new PointF(1, 1), new PointF(1, -9)));
+        }
+
+        [Fact]
+        public void BackgroundImageHideShowAndRemoveKeepSessionAndTreeInStep()
+        {
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            var box = Field<DrawBox>(form, "drawBox1");
+            var tree = Field<CustomTreeview>(form, "customTreeview1");
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (var bmp = new Bitmap(20, 10)) bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            box.BackgroundImage = new GARDANIA.Win.Drawing.BackgroundImage(file);
+            s.SessionBackgroundImage = new SessionBackgroundImage { ImageFileSpec = file };
+            TreeNode node = tree.Nodes.Add(CustomTreeview.BackgroundImageNodeText, CustomTreeview.BackgroundImageNodeText);
+            node.Checked = true;
+
+            Call(form, "contextMenuBackgroundVisibility_Click", form, EventArgs.Empty);
+            Assert.False(box.BackgroundImage.Visible);
+            Assert.False(s.SessionBackgroundImage.Visible);
+            Assert.False(node.Checked);
+            Call(form, "setPositionToolStripMenuItem_Click", form, EventArgs.Empty);
+            Assert.True(box.BackgroundImage.Visible);
+            Assert.Equal(MouseMode.DragBackgroundImage, box.MouseMode);
+
+            Call(form, "removeToolStripMenuItem1_Click", form, EventArgs.Empty);
+            Assert.Null(box.BackgroundImage);
+            Assert.Null(s.SessionBackgroundImage);
+            Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == CustomTreeview.BackgroundImageNodeText);
+            Assert.Equal(MouseMode.None, box.MouseMode);
+            form.Dispose();
+        }
+    }
+}

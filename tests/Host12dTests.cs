@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using GARDANIA.Interop12D;
+using Xunit;
+
+namespace GARDANIA.VPath.Tests
+{
+    /// <summary>
+    /// VPath started from 12d Model: picking a 12d string as a steering path, sending the swept path
+    /// model and function to 12d, the recalc of a function, the mapping file and the 12d start
+    /// arguments, all against the 12d stand-in (a project folder of .12da files). The tests share the
+    /// process-wide link and pick variable, so they run one after another in this class.
+    /// </summary>
+    public class Host12dTests
+    {
+        /// <summary>
+        /// A temp 12d project holding the model "Road" (file road.12da): "CL" runs 30 m east, turns
+        /// left on a 20 m radius and runs 30 m north; "Kerb" is a short line far to the east. A
+        /// session started in 12d mode is connected to it.
+        /// </summary>
+        sealed class Project12d : IDisposable
+        {
+            public readonly string Folder = Path.Combine(Path.GetTempPath(), "vp12d" + Guid.NewGuid().ToString("N"));
+            public readonly Session Session;
+
+            public Project12d(string pick = null, double shiftX = 0.0)
+            {
+                Directory.CreateDirectory(Folder);
+                WriteRoad(shiftX);
+                Environment.SetEnvironmentVariable(Socket12d.PickVariable, pick);
+                Session = NewSession(Folder);
+            }
+
+            public string RoadFile { get { return Path.Combine(Folder, "road.12da"); } }
+
+            public void WriteRoad(double shiftX)
+            {
+                List<string> cl = new List<string>();
+                for (int i = 0; i <= 30; i += 5) cl.Add(Xy(500000 + shiftX + i, 7000000));
+                for (int a = 5; a <= 90; a += 5)
+                {
+                    double t = a * Math.PI / 180.0;
+                    cl.Add(Xy(500030 + shiftX + 20 * Math.Sin(t), 7000020 - 20 * Math.Cos(t)));
+                }
+                for (int i = 5; i <= 30; i += 5) cl.Add(Xy(500050 + shiftX, 7000020 + i));
+                File.WriteAllText(RoadFile,
+                    "// road\nnull -999\nmodel {\n  name \"Road\"\n}\n" +
+                    Super("CL", cl) + Super("Kerb", new List<string> { Xy(600000, 7000000), Xy(600010, 7000000) }));
+            }
+
+            static string Xy(double x, double y)
+            {
+                return "    " + x.ToString("F3", CultureInfo.InvariantCulture) + " " + y.ToString("F3", CultureInfo.InvariantCulture);
+            }
+
+            static string Super(string name, List<string> lines)
+            {
+                return "string super {\n  name \"" + name + "\"\n  colour \"red\"\n  closed 0\n  data_2d {\n" + string.Join("\n", lines) + "\n  }\n}\n";
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable(Socket12d.PickVariable, null);
+                try { Directory.Delete(Folder, true); } catch (IOException) { }
+            }
+        }
+
+        static Session NewSession(string projectFolder, string functionName = "")
+        {
+            Session session = new Session(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vehicles_standard.xml"),
+                Path.Combine(projectFolder, "custom", "Vehicles_custom.xml"));
+            Program.ParseArguments(new[] { "-12d", functionName.Length > 0 ? "recalc" : "new", projectFolder, functionName }, session);
+            return session;
+        }
+
+        static async Task<SteeringPath12D> PickAndRun(Session session)
+        {
+            String12d picked = await SocketHolder.Socket.PickStringAsync();
+            SteeringPath12D sp = new SteeringPath12D(session.GetSteeringPathName(picked.Name), session);
+            session.Apply12dString(sp, picked);
+            session.SessionSteeringPaths.Add(sp);
+            Assert.Equal("", session.RunVPathCore(sp));
+            return sp;
+        }
+
+        [Fact]
+        public void Start12dArgumentsSetModeFoldersAndFunction()
+        {
+            using (Project12d p = new Project12d())
+            {
+                Session s = NewSession(p.Folder, "Bend");
+                Assert.True(s.IsIn12d);
+                Assert.Equal(EnumApplicationMode.interop12dRECALC, s.SessionSettings.ApplicationMode);
+                Assert.Equal("Bend", s.FunctionNameToLoadOnStart);
+                Assert.Equal(Path.GetFileName(p.Folder), s.SessionSettings.ProjectName12d);
+                Assert.True(Directory.Exists(s.SessionSettings.VpathFolder12d));
+                Assert.Equal(p.Folder, SocketHolder.Socket.ProjectFolder);
+            }
+        }
+
+        [Fact]
+        public async Task PickedStringIsTheSteeringPathInPickDirectionAndRuns()
+        {
+            using (Project12d p = new Project12d("-Road->CL"))
+            {
+                SteeringPath12D sp = await PickAndRun(p.Session);
+
+                Assert.Equal("Road", sp.SelectedStringModel12d);
+                Assert.Equal("CL", sp.SelectedName12d);
+                Assert.Equal(-1, sp.SelectedStringPickDir12d);
+                // Picked against its direction: the path starts at the string's last vertex.
+                Assert.Equal(500050, sp.SteeringPathPoints12D[0].X, 3);
+                Assert.Equal(7000050, sp.SteeringPathPoints12D[0].Y, 3);
+                Assert.Equal(500050, p.Session.SessionSettings.TranslateDistanceX);
+                Assert.True(sp.VPathHasBeenRun);
+                Assert.True(sp.vpCoreSweptPath.VehPos.Count > 50);
+            }
+        }
+
+        [Fact]
+        public async Task SentModelReadsBackFromTheProjectAndAddAppends()
+        {
+            using (Project12d p = new Project12d("Road->CL"))
+            {
+                SteeringPath12D sp = await PickAndRun(p.Session);
+                sp.ExportModelName = "VP Test";
+
+                Assert.Equal("", await p.Session.Send12dSteeringPath(sp));
+
+                Model12d model = Model12d.Read(Path.Combine(p.Folder, "VP Test.12da")).Single();
+                Assert.Equal("VP Test", model.Name);
+                String12d steering = model.Strings.Single(s => s.Name == "VPT Steering Path");
+                Assert.Equal(sp.SteeringPathPoints.Count, steering.Points.Count);
+                Assert.Equal(sp.SteeringPathPoints[0].Pnt.X, steering.Points[0].X, 6);
+                Assert.Contains(model.Strings, s => s.Name == "VPT Envelope" && s.Closed);
+                Assert.Contains("<SelectedName12d>CL</SelectedName12d>", File.ReadAllText(Path.Combine(p.Folder, sp.FunctionName12D + ".12dfunction")));
+
+                sp.OverwriteOrAdd = Enum12dImportOption.Add;
+                Assert.Equal("", await p.Session.Send12dSteeringPath(sp));
+                Assert.Equal(2 * model.Strings.Count, Model12d.Read(Path.Combine(p.Folder, "VP Test.12da")).Single().Strings.Count);
+            }
+        }
+
+        [Fact]
+        public async Task RefetchReadsTheChangedStringAndReportsAGoneOne()
+        {
+            using (Project12d p = new Project12d("Road->CL"))
+            {
+                SteeringPath12D sp = await PickAndRun(p.Session);
+                p.WriteRoad(100.0);
+                Assert.Equal("", await p.Session.Fetch12dString(sp));
+                Assert.Equal(500100, sp.SteeringPathPoints12D[0].X, 3);
+
+                sp.SelectedName12d = "Gone";
+                Assert.Contains("not found", await p.Session.Fetch12dString(sp));
+            }
+        }
+
+        [Fact]
+        public async Task Recalc12dRerunsTheFunctionOnTheChangedStringAndWritesTheModel()
+        {
+            using (Project12d p = new Project12d("Road->CL"))
+            {
+                SteeringPath12D sp = await PickAndRun(p.Session);
+                sp.ExportModelName = "VP Recalc";
+                Assert.Equal("", await p.Session.Send12dSteeringPath(sp));
+                p.WriteRoad(100.0);
+
+                Session recalc = NewSession(p.Folder, sp.FunctionName12D);
+                await recalc.Recalc12d();
+
+                String12d steering = Model12d.Read(Path.Combine(p.Folder, "VP Recalc.12da")).Single().Strings.Single(s => s.Name == "VPT Steering Path");
+                Assert.Equal(500100, steering.Points[0].X, 3);
+                Assert.True(recalc.SessionSteeringPaths.Single().VPathHasBeenRun);
+            }
+        }
+
+        [Fact]
+        public void MappingFileIsTheUsersWhenItExistsElseADefaultInTheWorkFolder()
+        {
+            using (Project12d p = new Project12d())
+            {
+                SessionSettings settings = p.Session.SessionSettings;
+                settings.UserVPathMappingFileSpec = Path.Combine(p.Folder, "missing.map");
+                p.Session.Set12dMappingFileSpec();
+                Assert.Equal(Path.Combine(settings.VpathFolder12d, Session.DefaultMappingFileName12d), settings.MappingFileSpec);
+                Assert.Contains("VPT Steering Path", File.ReadAllText(settings.MappingFileSpec));
+
+                string user = Path.Combine(p.Folder, "user.map");
+                File.WriteAllText(user, "mine");
+                settings.UserVPathMappingFileSpec = user;
+                SteeringPath12D sp = new SteeringPath12D("Path", p.Session);
+                p.Session.SessionSteeringPaths.Add(sp);
+                p.Session.Set12dMappingFileSpec();
+                Assert.Equal(user, settings.MappingFileSpec);
+                Assert.Equal(user, sp.MappingFileSpec);
+            }
+        }
+    }
+}
