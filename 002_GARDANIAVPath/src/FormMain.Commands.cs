@@ -33,9 +33,10 @@ namespace GARDANIA.VPath
         /// <summary>
         /// Loads a session file through Session.LoadSessionFile and rebuilds the tree, the
         /// background image and the drawing from the loaded session. The file read becomes the
-        /// session's file and joins the recent files. A file that cannot be read is reported and
-        /// leaves an "Untitled" session. isModified is true when the load reported changes (for
-        /// example a path that no longer runs as it was saved).
+        /// session's file and joins the recent files. A file that cannot be read is reported; the
+        /// session, left as it was, becomes "Untitled" so that a save does not write over that
+        /// file. isModified is true when the load reported changes (for example a path that no
+        /// longer runs as it was saved).
         /// </summary>
         private void LoadSessionFile(string fileSpec, out bool isModified)
         {

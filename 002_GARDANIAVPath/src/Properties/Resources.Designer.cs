@@ -29,17 +29,7 @@ namespace GARDANIA.VPath.Properties
             {
                 if (ReferenceEquals(resourceMan, null))
                 {
-                    // The build names the embedded file after its folder below the project
-                    // (GARDANIA.VPath.src.Properties.Resources), so the name is looked up.
-                    string baseName = "GARDANIA.VPath.Properties.Resources";
-                    foreach (string name in typeof(Resources).Assembly.GetManifestResourceNames())
-                    {
-                        if (name.EndsWith(".Properties.Resources.resources", StringComparison.Ordinal))
-                        {
-                            baseName = name.Substring(0, name.Length - ".resources".Length);
-                        }
-                    }
-                    ResourceManager temp = new ResourceManager(baseName, typeof(Resources).Assembly);
+                    ResourceManager temp = new ResourceManager("GARDANIA.VPath.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
