@@ -174,12 +174,7 @@ namespace GARDANIA.VPath
                 return;
             }
 
-            string errorText = RunSteeringPath(sp);
-            SkipTreeviewSelectedEvents = true;
-            customTreeview1.AddSteeringPathToTree(sp);
-            customTreeview1.SetSelectedNode(sp.SteeringPathName);
-            SkipTreeviewSelectedEvents = false;
-            ShowSteeringPathRun(sp, errorText);
+            RunAndShowNewSteeringPath(sp);
             SetModifiedState(true);
         }
 

@@ -261,30 +261,6 @@ namespace GARDANIA.VPath
             userSettings.ShowPreviewIn12d = settings.ShowPreviewWindow;
         }
 
-        /// <summary>
-        /// Only files directly in the folder are removed, and subfolders are left. A file that
-        /// fails to delete is skipped and the rest are still tried. Returns false if any failed.
-        /// </summary>
-        private bool DeleteWorkFiles(DirectoryInfo dir)
-        {
-            bool AllFilesDeleted = true;
-
-            foreach (FileInfo file in dir.GetFiles())
-            {
-                try
-                {
-                    file.Delete();
-                }
-                catch (Exception)
-                {
-                    AllFilesDeleted = false;
-                    continue;
-                }
-            }
-
-            return AllFilesDeleted;
-        }
-
         #endregion
 
         #region Edit state and selection
@@ -486,6 +462,17 @@ namespace GARDANIA.VPath
             }
 
             vpSession.SessionSteeringPaths.Add(sp);
+            RunAndShowNewSteeringPath(sp);
+            drawBox1.ZoomExtents();
+            SetModifiedState(true);
+        }
+
+        /// <summary>
+        /// Runs a path just added to the session, adds its tree node, selects it (without the
+        /// tree's selection events) and shows the run.
+        /// </summary>
+        private void RunAndShowNewSteeringPath(SteeringPathBase sp)
+        {
             string errorText = RunSteeringPath(sp);
 
             SkipTreeviewSelectedEvents = true;
@@ -494,8 +481,6 @@ namespace GARDANIA.VPath
             SkipTreeviewSelectedEvents = false;
 
             ShowSteeringPathRun(sp, errorText);
-            drawBox1.ZoomExtents();
-            SetModifiedState(true);
         }
 
         /// <summary>

@@ -670,7 +670,7 @@ namespace GARDANIA.VPath
                             // The folder is removed only when DeleteWorkFiles reports success.
                             // Directory.Delete without the recursive flag throws if anything is
                             // left inside.
-                            if (DeleteWorkFiles(dirInfo))
+                            if (FormRecalc.DeleteWorkFiles(dirInfo))
                             {
                                 System.IO.Directory.Delete(dirInfo.FullName);
                             }

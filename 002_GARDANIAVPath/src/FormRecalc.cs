@@ -93,7 +93,7 @@ namespace GARDANIA.VPath
         /// Only files directly in the folder are removed, and subfolders are left. A file that
         /// fails to delete is skipped and the rest are still tried. Returns false if any failed.
         /// </summary>
-        private bool DeleteWorkFiles(DirectoryInfo dir)
+        internal static bool DeleteWorkFiles(DirectoryInfo dir)
         {
             bool AllFilesDeleted = true;
 

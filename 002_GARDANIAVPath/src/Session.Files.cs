@@ -36,15 +36,9 @@ namespace GARDANIA.VPath
         {
             if (string.IsNullOrEmpty(name) || grips == null || grips.Count < 2 || ipPoints == null || ipPoints.Count < 2 || interval <= 0.0)
                 return "";
-            SteeringPathBase existing = GetSteeringPathByName(name);
-            if (existing != null && !(existing is SteeringPathIPcurves))
-                return "";
-            SteeringPathIPcurves sp = existing as SteeringPathIPcurves;
+            SteeringPathIPcurves sp = FindOrAddSteeringPath(name, () => new SteeringPathIPcurves(name, interval, this));
             if (sp == null)
-            {
-                sp = new SteeringPathIPcurves(name, interval, this);
-                SessionSteeringPaths.Add(sp);
-            }
+                return "";
             sp.IPPoints = new List<PointF>(grips);
             sp.IPRadii = new DoubleCollection();
             if (ipRadii != null)
@@ -72,21 +66,30 @@ namespace GARDANIA.VPath
         {
             if (string.IsNullOrEmpty(name) || grips == null || grips.Count < 2 || splinePts == null || splinePts.Count < 2 || interval <= 0.0)
                 return "";
-            SteeringPathBase existing = GetSteeringPathByName(name);
-            if (existing != null && !(existing is SteeringPathHCUSP))
-                return "";
-            SteeringPathHCUSP sp = existing as SteeringPathHCUSP;
+            SteeringPathHCUSP sp = FindOrAddSteeringPath(name, () => new SteeringPathHCUSP(name, this));
             if (sp == null)
-            {
-                sp = new SteeringPathHCUSP(name, this);
-                SessionSteeringPaths.Add(sp);
-            }
+                return "";
             sp.Grips = new List<PointF>(grips);
             if (ipInterval > 0.0) sp.SplineInterval = ipInterval;
             sp.EvenIntervalDistance = interval;
             sp.UpdateShape();
             sp.PolyLinePoints = SessionOperations.CalculateEvenIntervalsOnPolyLine(splinePts, interval);
             return name;
+        }
+
+        /// <summary>
+        /// The session's path of this name when it is a T; when the session has none of this
+        /// name, the one create makes, added to the session. Null when the name belongs to a path
+        /// of another type.
+        /// </summary>
+        private T FindOrAddSteeringPath<T>(string name, Func<T> create) where T : SteeringPathBase
+        {
+            SteeringPathBase existing = GetSteeringPathByName(name);
+            if (existing != null)
+                return existing as T;
+            T sp = create();
+            SessionSteeringPaths.Add(sp);
+            return sp;
         }
 
         #endregion

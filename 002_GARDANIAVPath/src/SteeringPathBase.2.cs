@@ -283,7 +283,7 @@ namespace GARDANIA.VPath
             var FTC = vehEdStd != null ? vehEdStd.Units[0].FTC : vehEdCus.Units[0].FTC;
             double FTD = vehEdStd != null ? vehEdStd.Units[0].FTD : vehEdCus.Units[0].FTD;
             var FTW = vehEdStd != null ? vehEdStd.Units[0].FTW : vehEdCus.Units[0].FTW;
-            var FTS = vehEdStd != null ? vehEdStd.Units[0].FTW : vehEdCus.Units[0].FTW;
+            var FTS = vehEdStd != null ? vehEdStd.Units[0].FTS : vehEdCus.Units[0].FTS;
             // A zero value means the field is unset. The defaults are 1 tyre, 0.5 diameter, 0.3
             // width and 0.1 spacing.
             FTC = FTC == 0 ? 1 : FTC;

@@ -47,15 +47,27 @@ namespace GARDANIA.VPath
 
         /// <summary>
         /// Adds this path's shapes (steering path, envelope, swept path strings, vehicle outline)
-        /// to the drawing board.
+        /// to the drawing board. By default the path is in world coordinates, drawn less the
+        /// session translation.
         /// </summary>
-        public abstract void DrawDetails(DrawBox DrawBox);
+        public virtual void DrawDetails(DrawBox DrawBox)
+        {
+            DrawPathShapes(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
+        }
 
         /// <summary>
-        /// The steering path points as text for the output window: "Type: …" first, and point i
-        /// on line 12 + i.
+        /// The steering path points as text for the output window: "Type: " and the class name
+        /// first, then the session translation, and point i on line 12 + i. The points are
+        /// listed untranslated.
         /// </summary>
-        public abstract StringBuilder GetSteeringPathPointsText();
+        public virtual StringBuilder GetSteeringPathPointsText()
+        {
+            StringBuilder textBuilder = new StringBuilder("Type: " + GetType().Name);
+            textBuilder.AppendLine();
+            textBuilder.AppendLine(String.Format("TranslateX: {0} - TranslateY: {1}", this.session.SessionSettings.TranslateDistanceX, this.session.SessionSettings.TranslateDistanceY));
+            textBuilder.AppendLine(GetspPointsText(0.0, 0.0).ToString());
+            return textBuilder;
+        }
 
         /// <summary>
         /// A one-line description of where the path came from.
@@ -284,6 +296,21 @@ namespace GARDANIA.VPath
         #endregion
 
         #region drawing board
+
+        /// <summary>
+        /// Every shape of the path at (X − tx, Y − ty): the core's calculated path, the envelope,
+        /// the steering path points, the swept path strings, the vehicle and the steering path
+        /// line, in that order.
+        /// </summary>
+        protected void DrawPathShapes(DrawBox DrawBox, double tx, double ty)
+        {
+            DrawCoreCalculatedSteeringPath(DrawBox, tx, ty);
+            DrawEnvelopePolygons(DrawBox, tx, ty);
+            DrawSteeringPathPoints(DrawBox, tx, ty);
+            DrawSweptPathStrings(DrawBox, tx, ty);
+            DrawVehicleOutlineDrawBox(DrawBox, tx, ty);
+            DrawSteeringPathPolyLine(DrawBox, tx, ty);
+        }
 
         /// <summary>
         /// The core's calculated reference path (the CSP point of each vehicle position), dashed.

@@ -131,12 +131,7 @@ namespace GARDANIA.VPath
         public override void DrawDetails(DrawBox DrawBox)
         {
             // Board coordinates: nothing is translated.
-            base.DrawCoreCalculatedSteeringPath(DrawBox, 0.0, 0.0);
-            base.DrawEnvelopePolygons(DrawBox, 0.0, 0.0);
-            base.DrawSteeringPathPoints(DrawBox, 0.0, 0.0);
-            base.DrawSweptPathStrings(DrawBox, 0.0, 0.0);
-            base.DrawVehicleOutlineDrawBox(DrawBox, 0.0, 0.0);
-            base.DrawSteeringPathPolyLine(DrawBox, 0.0, 0.0);
+            base.DrawPathShapes(DrawBox, 0.0, 0.0);
             // The spline itself, on top, so it can be selected and its grips edited.
             if (this.Shape == null && grips.Count > 1) UpdateShape();
             if (this.Shape != null)
@@ -144,15 +139,6 @@ namespace GARDANIA.VPath
                 this.Shape.Name = this.SteeringPathName;
                 DrawBox.Shapes.Add(this.Shape);
             }
-        }
-
-        public override StringBuilder GetSteeringPathPointsText()
-        {
-            StringBuilder textBuilder = new StringBuilder("Type: SteeringPathHCUSP");
-            textBuilder.AppendLine();
-            textBuilder.AppendLine(String.Format("TranslateX: {0} - TranslateY: {1}", this.session.SessionSettings.TranslateDistanceX, this.session.SessionSettings.TranslateDistanceY));
-            textBuilder.AppendLine(GetspPointsText(0.0, 0.0).ToString());
-            return textBuilder;
         }
 
         public override void Export12d(string ExportFileSpec)

@@ -403,12 +403,7 @@ namespace GARDANIA.VPath
         public override void DrawDetails(DrawBox DrawBox)
         {
             // Board coordinates: nothing is translated.
-            base.DrawCoreCalculatedSteeringPath(DrawBox, 0.0, 0.0);
-            base.DrawEnvelopePolygons(DrawBox, 0.0, 0.0);
-            base.DrawSteeringPathPoints(DrawBox, 0.0, 0.0);
-            base.DrawSweptPathStrings(DrawBox, 0.0, 0.0);
-            base.DrawVehicleOutlineDrawBox(DrawBox, 0.0, 0.0);
-            base.DrawSteeringPathPolyLine(DrawBox, 0.0, 0.0);
+            base.DrawPathShapes(DrawBox, 0.0, 0.0);
             // The IP alignment itself, on top, so it can be selected and its grips edited.
             if (this.Shape == null && ipPoints.Count > 1) UpdateShape();
             if (this.Shape != null)
@@ -416,15 +411,6 @@ namespace GARDANIA.VPath
                 this.Shape.Name = this.SteeringPathName;
                 DrawBox.Shapes.Add(this.Shape);
             }
-        }
-
-        public override StringBuilder GetSteeringPathPointsText()
-        {
-            StringBuilder textBuilder = new StringBuilder("Type: SteeringPathIPcurves");
-            textBuilder.AppendLine();
-            textBuilder.AppendLine(String.Format("TranslateX: {0} - TranslateY: {1}", this.session.SessionSettings.TranslateDistanceX, this.session.SessionSettings.TranslateDistanceY));
-            textBuilder.AppendLine(GetspPointsText(0.0, 0.0).ToString());
-            return textBuilder;
         }
 
         public override void Export12d(string ExportFileSpec)
@@ -438,7 +424,7 @@ namespace GARDANIA.VPath
     /// Shows the IP radii as one line ("Radii:") that expands to an "IP Radius n" item for each
     /// interior IP, so a single radius edit reports a label starting "IP Radius".
     /// </summary>
-    public class TypeConverterIPRadii : TypeConverter
+    public class TypeConverterIPRadii : TypeConverterText
     {
         public override bool GetPropertiesSupported(ITypeDescriptorContext context)
         {
@@ -455,16 +441,6 @@ namespace GARDANIA.VPath
                     items.Add(new IPRadiusPropertyDescriptor(i));
             }
             return new PropertyDescriptorCollection(items.ToArray());
-        }
-
-        public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
-        {
-            return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-        }
-
-        public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
-        {
-            return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
         }
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)

@@ -152,26 +152,6 @@ namespace GARDANIA.VPath
             ProcessAlignmentGeometry();
         }
 
-        public override void DrawDetails(DrawBox DrawBox)
-        {
-            // World coordinates are drawn less the session translation.
-            base.DrawCoreCalculatedSteeringPath(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-            base.DrawEnvelopePolygons(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-            base.DrawSteeringPathPoints(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-            base.DrawSweptPathStrings(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-            base.DrawVehicleOutlineDrawBox(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-            base.DrawSteeringPathPolyLine(DrawBox, this.Session.SessionSettings.TranslateDistanceX, this.Session.SessionSettings.TranslateDistanceY);
-        }
-
-        public override StringBuilder GetSteeringPathPointsText()
-        {
-            StringBuilder textBuilder = new StringBuilder("Type: SteeringPathTurnAngle");
-            textBuilder.AppendLine();
-            textBuilder.AppendLine(String.Format("TranslateX: {0} - TranslateY: {1}", this.session.SessionSettings.TranslateDistanceX, this.session.SessionSettings.TranslateDistanceY));
-            textBuilder.AppendLine(GetspPointsText(0.0, 0.0).ToString());
-            return textBuilder;
-        }
-
         public override void Export12d(string ExportFileSpec)
         {
             // World coordinates are written as they are.

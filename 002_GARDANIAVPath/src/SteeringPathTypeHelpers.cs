@@ -126,10 +126,10 @@ namespace GARDANIA.VPath
     }
 
     /// <summary>
-    /// Shows an origin point as the text "x, y" in the property grid and reads it back, so an
-    /// edit reports the point's own label (e.g. "Origin point:") to PropertyValueChanged.
+    /// A converter between a property's value and the text the property grid shows and reads
+    /// back.
     /// </summary>
-    public class TypeConverterOriginPoint : TypeConverter
+    public abstract class TypeConverterText : TypeConverter
     {
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
@@ -140,7 +140,14 @@ namespace GARDANIA.VPath
         {
             return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
         }
+    }
 
+    /// <summary>
+    /// Shows an origin point as the text "x, y" in the property grid and reads it back, so an
+    /// edit reports the point's own label (e.g. "Origin point:") to PropertyValueChanged.
+    /// </summary>
+    public class TypeConverterOriginPoint : TypeConverterText
+    {
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
             string text = value as string;

@@ -106,31 +106,37 @@ namespace GARDANIA.VPath
     }
 
     /// <summary>
-    /// Export model name hints of the steering path; any other name may be typed.
+    /// Name hints of the steering path being edited (none without one); any other name may be
+    /// typed.
     /// </summary>
-    public class TypeConverterExportModelNames : StringConverter
+    public abstract class TypeConverterNameHints : StringConverter
     {
+        /// <summary>The path's hints, or null for none.</summary>
+        protected abstract List<string> Hints(SteeringPathBase sp);
+
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context) { return true; }
         public override bool GetStandardValuesExclusive(ITypeDescriptorContext context) { return false; }
         public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
         {
             SteeringPathBase sp = context == null ? null : context.Instance as SteeringPathBase;
-            return new StandardValuesCollection(sp == null || sp.ExportModelnameHints == null ? new List<string>() : sp.ExportModelnameHints.ToList());
+            return new StandardValuesCollection(sp == null || Hints(sp) == null ? new List<string>() : Hints(sp).ToList());
         }
+    }
+
+    /// <summary>
+    /// Export model name hints of the steering path; any other name may be typed.
+    /// </summary>
+    public class TypeConverterExportModelNames : TypeConverterNameHints
+    {
+        protected override List<string> Hints(SteeringPathBase sp) { return sp.ExportModelnameHints; }
     }
 
     /// <summary>
     /// 12d function name hints of the steering path; any other name may be typed.
     /// </summary>
-    public class TypeConverterFunctionName : StringConverter
+    public class TypeConverterFunctionName : TypeConverterNameHints
     {
-        public override bool GetStandardValuesSupported(ITypeDescriptorContext context) { return true; }
-        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context) { return false; }
-        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
-        {
-            SteeringPathBase sp = context == null ? null : context.Instance as SteeringPathBase;
-            return new StandardValuesCollection(sp == null || sp.FunctionNameHints == null ? new List<string>() : sp.FunctionNameHints.ToList());
-        }
+        protected override List<string> Hints(SteeringPathBase sp) { return sp.FunctionNameHints; }
     }
 
     /// <summary>
