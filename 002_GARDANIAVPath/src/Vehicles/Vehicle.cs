@@ -68,7 +68,7 @@ namespace GARDANIA.VPath.Vehicles
                 {
                     name = value;
                     isModified = true;
-                    if (value != null) usedNames.Add(value);
+                    if (value != null) lock (usedNames) usedNames.Add(value);
                 }
             }
         }
@@ -294,9 +294,12 @@ namespace GARDANIA.VPath.Vehicles
         private static string GetUniqueCopyName(string name)
         {
             string copyName = name + "-COPY";
-            for (int n = 2; usedNames.Contains(copyName); n++)
+            lock (usedNames)
             {
-                copyName = name + "-COPY" + n.ToString();
+                for (int n = 2; usedNames.Contains(copyName); n++)
+                {
+                    copyName = name + "-COPY" + n.ToString();
+                }
             }
             return copyName;
         }
