@@ -307,6 +307,8 @@ namespace GARDANIA.VPath
             if (sp != null)
             {
                 sp.Set12dPropertiesVisible(vpSession.IsIn12d);
+                // The drape tin and vehicle height show only with a 3D envelope.
+                if (vpSession.IsIn12d) sp.Set3DenvelopePropertiesVisible(sp.Create3Denvelope);
                 customPropertyGridSteeringPath.SelectedObject = sp;
                 textBoxOutput.Text = sp.VPathHasBeenRun ? sp.GetSteeringPathPointsText().ToString() : "";
                 toolStripButton12d.Enabled = sp.VPathHasBeenRun;

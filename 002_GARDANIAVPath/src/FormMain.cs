@@ -406,7 +406,7 @@ namespace GARDANIA.VPath
         /// <summary>
         /// Abandons the current edit. It removes any temporary envelope, stops point picking for a
         /// path being added and restores a selected IP-curves shape to the grips and radii saved
-        /// when its selection began.
+        /// when its selection began, or a selected spline shape to its saved grips.
         /// </summary>
         private void ExitEditMode()
         {
