@@ -195,6 +195,25 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
+        public void InsertAfterTheLastIPMakesItTheEndAndThePathRuns()
+        {
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            sp.Shape.ipRadii[2] = 0;
+
+            Call(form, "drawBox1_ShapeSelect", Field<DrawBox>(form, "drawBox1"), new ShapeEventArgs(sp.Shape));
+            SetField(form, "InsertAt_GripIndex", 2);
+            Call(form, "insertGrip_After_ToolStripMenuItem_Click", form, EventArgs.Empty);
+            Call(form, "toolStripButtonAccept_Click", form, EventArgs.Empty);
+
+            Assert.Equal(new[] { IPAlignmentExShape.DefaultRadius, IPAlignmentExShape.DefaultRadius, 0.0 }, sp.IPRadii.Skip(1));
+            Assert.Equal("", sp.CanRunVPathCore());
+            Assert.True(sp.VPathHasBeenRun);
+            form.Dispose();
+        }
+
+        [Fact]
         public void MeasureGivesDistanceAndBearingInDegreesMinutesSeconds()
         {
             string text = FormMain.MeasureText(new PointF(0, 0), new PointF(3, 4));

@@ -181,6 +181,28 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
+        public async Task RegionStringsBecomeBackgroundStringsAndAClosedOneStaysClosed()
+        {
+            using (Project12d p = new Project12d())
+            {
+                File.WriteAllText(Path.Combine(p.Folder, "lots.12da"), "model {\n  name \"Lots\"\n}\nstring super {\n  name \"Lot\"\n  closed 1\n" +
+                    "  data_2d {\n    0 0\n    10 0\n    10 5\n    0 5\n  }\n}\n");
+                // As Background > Elements from 12d (Region) does. The form comes after the await:
+                // its synchronization context has no message loop here.
+                List<String12d> region = await SocketHolder.Socket.GetRegionStringsAsync();
+                FormMain form = new FormMain { VPsession = p.Session };
+                typeof(FormMain).GetMethod("AddBackgroundStrings12d", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, new object[] { region });
+
+                Assert.Equal(new[] { "Lots->Lot", "Road->CL", "Road->Kerb" }, p.Session.BackGroundStrings.Select(b => b.Name));
+                InputString lot = p.Session.BackGroundStrings[0];
+                Assert.Equal(5, lot.Points.Count);
+                Assert.Equal(lot.Points[0].X, lot.Points[4].X);
+                Assert.Equal(lot.Points[0].Y, lot.Points[4].Y);
+                form.Dispose();
+            }
+        }
+
+        [Fact]
         public void MappingFileIsTheUsersWhenItExistsElseADefaultInTheWorkFolder()
         {
             using (Project12d p = new Project12d())

@@ -328,6 +328,22 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
+        public void OriginEditedInTheGridReadsBackAsTheValueSet()
+        {
+            Session s = NewSession();
+            foreach (SteeringPathBase sp in new SteeringPathBase[] { Turn(s), Segments(s), Inputs(s) })
+            {
+                // Mono's PropertyGrid raises PropertyValueChanged only when the value read back
+                // equals the one it set.
+                PropertyDescriptor origin = TypeDescriptor.GetProperties(sp)["Origin"];
+                object value = origin.Converter.ConvertFrom(null, System.Globalization.CultureInfo.InvariantCulture, "40, 10");
+                origin.SetValue(sp, value);
+                Assert.Equal(value, origin.GetValue(sp));
+                Assert.Equal(40.0, sp.StartX);
+            }
+        }
+
+        [Fact]
         public void GenioFileFillsTheBackgroundStrings()
         {
             Session s = NewSession();

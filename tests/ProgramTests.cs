@@ -142,6 +142,35 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
+        public void CustomVehicleFile_StaysPutWhenASessionElsewhereMovesTheUserDataFolder()
+        {
+            var settings = GARDANIA.VPath.Properties.Settings.Default;
+            string userDataFolder = settings.UserDataFolder;
+            Session first = new Session();
+            using (FormMain form = new FormMain { VPsession = first })
+            {
+                // As opening a session in another folder, then File > Exit, do.
+                first.SessionSettings.UserDataFolderSpec = Path.GetTempPath();
+                typeof(FormMain).GetMethod("SaveUserSettings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, null);
+            }
+            Assert.Equal(first.CustVehicleFileSpec, new Session().CustVehicleFileSpec);
+            settings.UserDataFolder = userDataFolder;
+        }
+
+        [Fact]
+        public void SessionWithAnEmptyInputsPath_OpensQuietly()
+        {
+            Session s = NewSession();
+            s.SessionSteeringPaths.Add(new SteeringPathInputs("Inputs", s));
+            string file = Temp(".vpsession");
+            s.SaveSessionFile(file);
+
+            string message;
+            Assert.True(NewSession().LoadSessionFile(file, out message));
+            Assert.Equal("", message);
+        }
+
+        [Fact]
         public void Tree_DrawsTheCheckedItemsAndKeepsThemWhenCheckBoxesToggle()
         {
             Session s = ExampleSession();

@@ -101,6 +101,23 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
+        public void Convert_DatFileGivesTheXmlFileAndAnXmlFileGivesNoVehicles()
+        {
+            // As Tools > Convert Vehicles File does: LoadFromFile, then ExportToXML.
+            var dat = new VehicleCollection();
+            dat.LoadFromFile(TempCopy(CustomDat, ".dat"));
+            string xml = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+            dat.ExportToXML(xml);
+            var converted = new VehicleCollection();
+            converted.LoadFromFileXML(xml);
+            Assert.Equal(Fingerprint(dat), Fingerprint(converted));
+
+            var fromXml = new VehicleCollection();
+            fromXml.LoadFromFile(StandardFile);
+            Assert.Empty(fromXml);
+        }
+
+        [Fact]
         public void CompressedStandardFile_IsGzipReversedAndAppends()
         {
             byte[] xml = File.ReadAllBytes(StandardFile);
@@ -167,7 +184,8 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(6.4f, v.Units[0].LA);
             Assert.Equal(1, v.Units[0].FTC);
             Assert.Null(Vehicle.Parse(""));
-            Assert.Equal("Custom", CustomVehicle.Parse("X\nVEHICLE/TYPE 0 1 1 1\n").Category);
+            Assert.Null(Vehicle.Parse("X\nVEHICLE/TYPE 0 1 1 1\n"));
+            Assert.Equal("Custom", CustomVehicle.Parse("X\nVEHICLE/TYPE 1 1 1 1\nVEHICLE/UNIT 1.5 1.25 1.25 9.7 0 6.4 1.3 0 0 4000 4000 0 0 8500 8500 0 0 0\n").Category);
         }
 
         [Fact]

@@ -306,6 +306,8 @@ namespace GARDANIA.VPath
             {
                 InputString background = new InputString(s.Model + "->" + s.Name);
                 background.Points.AddRange(s.Points.Select(p => new CGpoint2D(p.X, p.Y)));
+                if (s.Closed && background.Points.Count > 0)
+                    background.Points.Add(background.Points[0]);
                 background.Colour = vpSession.SessionSettings.BackgroundStringColor;
                 vpSession.BackGroundStrings.RemoveAll(b => b.Name == background.Name);
                 vpSession.BackGroundStrings.Add(background);

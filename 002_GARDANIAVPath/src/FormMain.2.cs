@@ -412,6 +412,7 @@ namespace GARDANIA.VPath
                                     // Update the node name and text
                                     e.Node.Name = nodeText;
                                     e.Node.Text = nodeText;
+                                    e.CancelEdit = true;
                                     vpSession.DrawDetails(drawBox1, customTreeview1.SelectItemsToDraw());
                                     toolStripStatusLabel1.Text = "";
                                     customPropertyGridSteeringPath.Refresh();

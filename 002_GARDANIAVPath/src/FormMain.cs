@@ -233,6 +233,8 @@ namespace GARDANIA.VPath
             testToolStripMenuItem.Visible = false;
             devToolStripMenuItem.Visible = false;
             this.customTreeview1.InitialiseTreeview();
+            // Mono's TextBox shows its own Undo/Cut/Copy menu ahead of the ContextMenuStrip.
+            textBoxOutput.ContextMenu = null;
 
             // The narrow size is used when the preview pane is hidden. A first load always starts
             // at the wider size.

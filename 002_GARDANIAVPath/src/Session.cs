@@ -31,7 +31,7 @@ namespace GARDANIA.VPath
         public const string StandardVehicleFileName = "Vehicles_standard.xml";
 
         /// <summary>
-        /// File name of the custom vehicle file, in the user data folder.
+        /// File name of the custom vehicle file, in the folder "GARDANIA VPath" in My Documents.
         /// </summary>
         public const string CustomVehicleFileName = "Vehicles_custom.xml";
 
@@ -46,8 +46,8 @@ namespace GARDANIA.VPath
         #region ctor
 
         /// <summary>
-        /// Loads the standard vehicles from beside the exe and the custom vehicles from the user
-        /// data folder (Settings.UserDataFolder, else "GARDANIA VPath" in My Documents), then
+        /// Loads the standard vehicles from beside the exe and the custom vehicles from the folder
+        /// "GARDANIA VPath" in My Documents, which does not follow the user data folder, then
         /// creates the session settings.
         /// </summary>
         public Session()
@@ -82,12 +82,7 @@ namespace GARDANIA.VPath
 
         private static string DefaultCustomVehicleFileSpec()
         {
-            string folder = Properties.Settings.Default.UserDataFolder;
-            if (String.IsNullOrEmpty(folder))
-            {
-                folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "GARDANIA VPath");
-            }
-            return Path.Combine(folder, CustomVehicleFileName);
+            return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "GARDANIA VPath", CustomVehicleFileName);
         }
 
         private void LoadVehicles(StringBuilder messages)

@@ -41,6 +41,38 @@ namespace GARDANIA.VPath
         /// </summary>
         private const double EnvelopeMergeGrowth = 0.001;
 
+        /// <summary>
+        /// The origin point last set or read, see OriginPoint.
+        /// </summary>
+        private CGpoint2D originPoint;
+
+        #endregion
+
+        #region properties
+
+        /// <summary>
+        /// StartX and StartY as one point for the path types' Origin. While they keep its values
+        /// the same object is returned, since Mono's PropertyGrid raises PropertyValueChanged only
+        /// when the value it reads back equals the one it set.
+        /// </summary>
+        protected CGpoint2D OriginPoint
+        {
+            get
+            {
+                if (originPoint == null || originPoint.X != StartX || originPoint.Y != StartY)
+                {
+                    originPoint = new CGpoint2D(StartX, StartY);
+                }
+                return originPoint;
+            }
+            set
+            {
+                originPoint = value;
+                StartX = value.X;
+                StartY = value.Y;
+            }
+        }
+
         #endregion
 
         #region abstract and virtual members

@@ -28,12 +28,8 @@ namespace GARDANIA.VPath
         [TypeConverter(typeof(TypeConverterOriginPoint))]
         public CGpoint2D Origin
         {
-            get { return new CGpoint2D(this.StartX, this.StartY); }
-            set
-            {
-                this.StartX = value.X;
-                this.StartY = value.Y;
-            }
+            get { return OriginPoint; }
+            set { OriginPoint = value; }
         }
 
         [Description("(decimal degrees) The bearing of the vehicle at the origin point, clockwise from north.")]
@@ -96,7 +92,7 @@ namespace GARDANIA.VPath
         /// Steps the vehicle from the origin through every steering input again, then builds the
         /// swept path strings and the envelope.
         /// </summary>
-        /// <returns>"" when the strings were built, else the reason.</returns>
+        /// <returns>"" when the strings were built or there are no inputs, else the reason.</returns>
         public string GenerateVPStringsFromSteeringInputs()
         {
             SetSartPoint();
@@ -111,7 +107,8 @@ namespace GARDANIA.VPath
                 this.VPathHasBeenRun = true;
             }
             this.CurrentVehicleOutlineIndex = this.vpCoreSweptPath.VehPos.Count - 1;
-            return msg;
+            // With no inputs yet there are no strings to build, and nothing to report.
+            return this.vpCoreSteeringPath.SteeringInputs.Count == 0 ? "" : msg;
         }
 
         /// <summary>

@@ -30,12 +30,8 @@ namespace GARDANIA.VPath
         [TypeConverter(typeof(TypeConverterOriginPoint))]
         public CGpoint2D Origin
         {
-            get { return new CGpoint2D(this.StartX, this.StartY); }
-            set
-            {
-                this.StartX = value.X;
-                this.StartY = value.Y;
-            }
+            get { return OriginPoint; }
+            set { OriginPoint = value; }
         }
 
         [Description("(decimal degrees) The bearing at the origin point, clockwise from north.")]

@@ -778,7 +778,10 @@ namespace GARDANIA.Win.Drawing
         /// <inheritdoc/>
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            SetMouseLocation(e.Location);
+            // A click that did not move keeps the point where it was pressed: Mono raises Click
+            // before MouseUp, and a Click handler may resize the board under the pointer.
+            if (mouseMoved)
+                SetMouseLocation(e.Location);
             if (dragPoint != null)
             {
                 var point = dragPoint;

@@ -133,7 +133,7 @@ namespace GARDANIA.VPath.Vehicles
         /// <summary>
         /// Reads one vehicle block of the text (.dat) format: the name line, VEHICLE/IDENT,
         /// VEHICLE/TYPE and one VEHICLE/UNIT line per unit. Returns null for a block without a
-        /// name (e.g. the empty text before the first vehicle).
+        /// name or without units (e.g. the empty text before the first vehicle, or a line of XML).
         /// </summary>
         /// <param name="block">The lines of one vehicle.</param>
         public static Vehicle Parse(string block)
@@ -223,7 +223,7 @@ namespace GARDANIA.VPath.Vehicles
         /// carriage returns dropped first, since Unit.LoadParameters needs exactly 18 values split
         /// by single spaces. The first unit read is the prime mover.
         /// </summary>
-        /// <returns>False when the block holds no name.</returns>
+        /// <returns>False when the block holds no name or no unit.</returns>
         protected bool LoadText(string block)
         {
             if (String.IsNullOrEmpty(block)) return false;
@@ -260,7 +260,7 @@ namespace GARDANIA.VPath.Vehicles
             }
 
             isModified = false;
-            return Name != null;
+            return Name != null && Units.Count > 0;
         }
 
         /// <summary>
