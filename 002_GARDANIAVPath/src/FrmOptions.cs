@@ -1222,8 +1222,8 @@ namespace GARDANIA.VPath
             if (!File.Exists(fileSpec))
                 return;
 
-            // Ends with a backslash; include file names and node file names are combined with it.
-            UserMenuFolder = Path.Combine(Path.GetDirectoryName(fileSpec), string.Empty);
+            // Include file names and node file names are combined with it.
+            UserMenuFolder = Path.GetDirectoryName(fileSpec);
             var fileName = Path.GetFileName(fileSpec);
             // Must be built before BuildBranch, which consumes it.
             FormattedText = GetFormattedText(fileName);
@@ -1319,7 +1319,7 @@ namespace GARDANIA.VPath
                     // Each output line looks like
                     // Menu"User"\t13File"usermenu.4d"Button"A"Command"a"\t51. That is the owning
                     // menu with its position, the file the entry lives in, then the entry with its
-                    // own position. AppendLine ends it with CRLF, which BuildBranch relies on.
+                    // own position. It ends with CRLF on every platform, which BuildBranch relies on.
                     sb.Append(string.Format("{0}File\"{1}\"{2}", mnuLine, fileName, line)).Append("\r\n");
                 }
             }

@@ -43,7 +43,7 @@ namespace GARDANIA.VPath
 
             ParseArguments(args, session);
 
-            // A 12d recalc start runs FormRecalc instead of FormMain: that branch goes here.
+            // A 12d recalc start runs FormRecalc instead of FormMain.
             if (session.IsIn12d && session.SessionSettings.ApplicationMode == EnumApplicationMode.interop12dRECALC)
                 Application.Run(new FormRecalc { VPsession = session });
             else
@@ -57,7 +57,7 @@ namespace GARDANIA.VPath
         /// </summary>
         internal static void ParseArguments(string[] args, Session session)
         {
-            // The argument forms of a start from 12d go here, before the standalone form.
+            // A start from 12d is read first, then the standalone form.
             // 12d starts VPath as: GARDANIAVPath.exe -12d new|edit|recalc "<12d project folder>" ["<function name>"]
             // The project names the 12d project; VPath's work folder is its "VPath" subfolder, and
             // the macro folder is the project folder.

@@ -170,8 +170,8 @@ namespace GARDANIA.VPath
                 }
             }
             // Appends the last input point when it lies more than 0.001 short of a full interval
-            // from the last output point. With an interval of 5 and 3.2 left over it is added, so
-            // the output ends where the input ends.
+            // from the last output point, and is not that point already. With an interval of 5
+            // and 3.2 left over it is added, so the output ends where the input ends.
             Distance = Cmds.PointsDistance(NewConditionedPolyLine.Last().X, NewConditionedPolyLine.Last().Y, PolyLineToCondition.Last().X, PolyLineToCondition.Last().Y);
             if(EvenIntervalDistance-Distance>0.001 && Distance>0.001)
             {
