@@ -343,8 +343,10 @@ namespace GARDANIA.VPath
             {
                 return await request();
             }
-            catch (Exception x) when (x is InvalidOperationException || x is IOException || x is System.Xml.XmlException)
+            catch (Exception x)
             {
+                if (!(x is InvalidOperationException || x is IOException || x is System.Xml.XmlException))
+                    throw;
                 StatusStripSetError(requestName, x.Message);
                 return default(T);
             }

@@ -392,7 +392,10 @@ namespace GARDANIA.VPath
             suppressBoardMenu = true;
             if (IsHandleCreated)
             {
-                BeginInvoke((MethodInvoker)delegate { suppressBoardMenu = false; });
+                BeginInvoke((MethodInvoker)delegate
+                {
+                    suppressBoardMenu = false;
+                });
             }
             IPcurvesExIsSelected = false;
             SplineIsSelected = false;

@@ -160,19 +160,35 @@ namespace GARDANIA.VPath
 
         /// <summary>Stored form of <see cref="BackColor"/>.</summary>
         [Browsable(false), XmlElement("BackColor")]
-        public string BackColorText { get { return Options.ColorToString(BackColor); } set { BackColor = Options.ColorFromString(value); } }
+        public string BackColorText
+        {
+            get { return Options.ColorToString(BackColor); }
+            set { BackColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="SelectedItemColor"/>.</summary>
         [Browsable(false), XmlElement("SelectedItemColor")]
-        public string SelectedItemColorText { get { return Options.ColorToString(SelectedItemColor); } set { SelectedItemColor = Options.ColorFromString(value); } }
+        public string SelectedItemColorText
+        {
+            get { return Options.ColorToString(SelectedItemColor); }
+            set { SelectedItemColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="GraticuleLineColor"/>.</summary>
         [Browsable(false), XmlElement("GraticuleLineColor")]
-        public string GraticuleLineColorText { get { return Options.ColorToString(GraticuleLineColor); } set { GraticuleLineColor = Options.ColorFromString(value); } }
+        public string GraticuleLineColorText
+        {
+            get { return Options.ColorToString(GraticuleLineColor); }
+            set { GraticuleLineColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="GraticuleTextColor"/>.</summary>
         [Browsable(false), XmlElement("GraticuleTextColor")]
-        public string GraticuleTextColorText { get { return Options.ColorToString(GraticuleTextColor); } set { GraticuleTextColor = Options.ColorFromString(value); } }
+        public string GraticuleTextColorText
+        {
+            get { return Options.ColorToString(GraticuleTextColor); }
+            set { GraticuleTextColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>
         /// Sets the box's background, selection colour and graticule from these options.
@@ -259,27 +275,51 @@ namespace GARDANIA.VPath
 
         /// <summary>Stored form of <see cref="SteeringPathColor"/>.</summary>
         [Browsable(false), XmlElement("SteeringPathColor")]
-        public string SteeringPathColorText { get { return Options.ColorToString(SteeringPathColor); } set { SteeringPathColor = Options.ColorFromString(value); } }
+        public string SteeringPathColorText
+        {
+            get { return Options.ColorToString(SteeringPathColor); }
+            set { SteeringPathColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="SweptPathColor"/>.</summary>
         [Browsable(false), XmlElement("SweptPathColor")]
-        public string SweptPathColorText { get { return Options.ColorToString(SweptPathColor); } set { SweptPathColor = Options.ColorFromString(value); } }
+        public string SweptPathColorText
+        {
+            get { return Options.ColorToString(SweptPathColor); }
+            set { SweptPathColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="EnvelopeColor"/>.</summary>
         [Browsable(false), XmlElement("EnvelopeColor")]
-        public string EnvelopeColorText { get { return Options.ColorToString(EnvelopeColor); } set { EnvelopeColor = Options.ColorFromString(value); } }
+        public string EnvelopeColorText
+        {
+            get { return Options.ColorToString(EnvelopeColor); }
+            set { EnvelopeColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="EnvelopeOffsetColor"/>.</summary>
         [Browsable(false), XmlElement("EnvelopeOffsetColor")]
-        public string EnvelopeOffsetColorText { get { return Options.ColorToString(EnvelopeOffsetColor); } set { EnvelopeOffsetColor = Options.ColorFromString(value); } }
+        public string EnvelopeOffsetColorText
+        {
+            get { return Options.ColorToString(EnvelopeOffsetColor); }
+            set { EnvelopeOffsetColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="EnvelopeOffsetFillColor"/>.</summary>
         [Browsable(false), XmlElement("EnvelopeOffsetFillColor")]
-        public string EnvelopeOffsetFillColorText { get { return Options.ColorToString(EnvelopeOffsetFillColor); } set { EnvelopeOffsetFillColor = Options.ColorFromString(value); } }
+        public string EnvelopeOffsetFillColorText
+        {
+            get { return Options.ColorToString(EnvelopeOffsetFillColor); }
+            set { EnvelopeOffsetFillColor = Options.ColorFromString(value); }
+        }
 
         /// <summary>Stored form of <see cref="VehicleColor"/>.</summary>
         [Browsable(false), XmlElement("VehicleColor")]
-        public string VehicleColorText { get { return Options.ColorToString(VehicleColor); } set { VehicleColor = Options.ColorFromString(value); } }
+        public string VehicleColorText
+        {
+            get { return Options.ColorToString(VehicleColor); }
+            set { VehicleColor = Options.ColorFromString(value); }
+        }
     }
 
     /// <summary>

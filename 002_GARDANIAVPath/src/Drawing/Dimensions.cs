@@ -124,7 +124,8 @@ namespace GARDANIA.Win.Drawing
             float current = Measure();
             float delta = IsDirectional ? value : (current < 0 ? -1 : 1) * Math.Abs(value);
             MoveEnd(delta);
-            UserValueChanged?.Invoke(this, new UserValueChangedEventArgs());
+            if (UserValueChanged != null)
+                UserValueChanged(this, new UserValueChangedEventArgs());
         }
 
         /// <summary>
@@ -190,7 +191,8 @@ namespace GARDANIA.Win.Drawing
             double length = Math.Sqrt(dx * dx + dy * dy);
             if (length < 1)
                 return;
-            dx /= length; dy /= length;
+            dx /= length;
+            dy /= length;
             if (arrow)
             {
                 var p1 = new PointF((float)(tip.X + 8 * dx - 3 * dy), (float)(tip.Y + 8 * dy + 3 * dx));
@@ -217,13 +219,13 @@ namespace GARDANIA.Win.Drawing
         /// </summary>
         public DrawingHorizontalDimension(string name, PointF start, PointF end, float offset) : base(name, start, end, offset) { }
 
-        /// <inheritdoc/>
+        /// <summary>End.X minus Start.X.</summary>
         protected override float Measure() { return End.X - Start.X; }
 
-        /// <inheritdoc/>
+        /// <summary>Moves End along X to Start.X plus the delta.</summary>
         protected override void MoveEnd(float delta) { End = new PointF(Start.X + delta, End.Y); }
 
-        /// <inheritdoc/>
+        /// <summary>The point on the horizontal dimension line at the given point's X.</summary>
         protected override PointF OnLine(PointF point) { return new PointF(point.X, Start.Y + Offset); }
     }
 
@@ -237,13 +239,13 @@ namespace GARDANIA.Win.Drawing
         /// </summary>
         public DrawingVerticalDimension(string name, PointF start, PointF end, float offset) : base(name, start, end, offset) { }
 
-        /// <inheritdoc/>
+        /// <summary>End.Y minus Start.Y.</summary>
         protected override float Measure() { return End.Y - Start.Y; }
 
-        /// <inheritdoc/>
+        /// <summary>Moves End along Y to Start.Y plus the delta.</summary>
         protected override void MoveEnd(float delta) { End = new PointF(End.X, Start.Y + delta); }
 
-        /// <inheritdoc/>
+        /// <summary>The point on the vertical dimension line at the given point's Y.</summary>
         protected override PointF OnLine(PointF point) { return new PointF(Start.X + Offset, point.Y); }
     }
 }

@@ -221,7 +221,11 @@ namespace GARDANIA.Win.Drawing
         public PointF CenterPoint
         {
             get { return center; }
-            set { center = value; Redraw(); }
+            set
+            {
+                center = value;
+                Redraw();
+            }
         }
 
         /// <summary>
@@ -248,7 +252,8 @@ namespace GARDANIA.Win.Drawing
                 if (value == snapIndex)
                     return;
                 snapIndex = value;
-                SnapChanged?.Invoke(this, EventArgs.Empty);
+                if (SnapChanged != null)
+                    SnapChanged(this, EventArgs.Empty);
             }
         }
 
@@ -293,7 +298,8 @@ namespace GARDANIA.Win.Drawing
                     return;
                 selectedDimension = value;
                 dimensionEditText = null;
-                SelectedDimensionChange?.Invoke(this, EventArgs.Empty);
+                if (SelectedDimensionChange != null)
+                    SelectedDimensionChange(this, EventArgs.Empty);
                 Redraw();
             }
         }
@@ -472,13 +478,13 @@ namespace GARDANIA.Win.Drawing
             Redraw();
         }
 
-        /// <inheritdoc/>
+        /// <summary>Stops painting until <see cref="EndInit"/>.</summary>
         public void BeginInit()
         {
             initializing = true;
         }
 
-        /// <inheritdoc/>
+        /// <summary>Ends a <see cref="BeginInit"/> and redraws.</summary>
         public void EndInit()
         {
             initializing = false;
@@ -608,14 +614,15 @@ namespace GARDANIA.Win.Drawing
         private void CompleteUserPointSelect()
         {
             ExitUserPointSelect();
-            UserPointSelectCompleted?.Invoke(this, EventArgs.Empty);
+            if (UserPointSelectCompleted != null)
+                UserPointSelectCompleted(this, EventArgs.Empty);
         }
 
         #endregion
 
         #region Mouse and keyboard
 
-        /// <inheritdoc/>
+        /// <summary>Starts a handle drag, a selection or a pan at the pressed point.</summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             mouseDownLocation = lastMouseLocation = e.Location;
@@ -644,7 +651,8 @@ namespace GARDANIA.Win.Drawing
             if (handle != null)
             {
                 dragPoint = handle;
-                SelectionPointClicked?.Invoke(this, new SelectionPointEventArgs(handle));
+                if (SelectionPointClicked != null)
+                    SelectionPointClicked(this, new SelectionPointEventArgs(handle));
                 return;
             }
 
@@ -668,7 +676,8 @@ namespace GARDANIA.Win.Drawing
                 Redraw();
                 if (shape != null)
                 {
-                    ShapeSelect?.Invoke(this, new ShapeEventArgs(shape));
+                    if (ShapeSelect != null)
+                        ShapeSelect(this, new ShapeEventArgs(shape));
                     return;
                 }
             }
@@ -719,7 +728,7 @@ namespace GARDANIA.Win.Drawing
             return null;
         }
 
-        /// <inheritdoc/>
+        /// <summary>Drags the image, a handle or the view, or sets the handle cursor.</summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
             SetMouseLocation(e.Location);
@@ -738,7 +747,8 @@ namespace GARDANIA.Win.Drawing
             {
                 suppressClick = true;
                 MoveHandle(dragPoint, SnappedMouseLocation);
-                SelectionPointUserMoving?.Invoke(this, new SelectionPointEventArgs(dragPoint));
+                if (SelectionPointUserMoving != null)
+                    SelectionPointUserMoving(this, new SelectionPointEventArgs(dragPoint));
                 Redraw();
             }
             else if (panning && mouseMoved)
@@ -775,7 +785,7 @@ namespace GARDANIA.Win.Drawing
                 point.LinkedGrip.Location = world;
         }
 
-        /// <inheritdoc/>
+        /// <summary>Ends a drag or pan, or picks a point (left) or ends picking (right).</summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
             // A click that did not move keeps the point where it was pressed: Mono raises Click
@@ -786,8 +796,8 @@ namespace GARDANIA.Win.Drawing
             {
                 var point = dragPoint;
                 dragPoint = null;
-                if (mouseMoved)
-                    SelectionPointUserMoved?.Invoke(this, new SelectionPointEventArgs(point));
+                if (mouseMoved && SelectionPointUserMoved != null)
+                    SelectionPointUserMoved(this, new SelectionPointEventArgs(point));
             }
             panning = false;
 
@@ -798,7 +808,10 @@ namespace GARDANIA.Win.Drawing
             else if (pickingPoints)
             {
                 if (e.Button == MouseButtons.Left && !mouseMoved)
-                    UserPointSelect?.Invoke(this, new PointEventArgs(SnappedMouseLocation));
+                {
+                    if (UserPointSelect != null)
+                        UserPointSelect(this, new PointEventArgs(SnappedMouseLocation));
+                }
                 else if (e.Button == MouseButtons.Right)
                     CompleteUserPointSelect();
             }
@@ -814,7 +827,7 @@ namespace GARDANIA.Win.Drawing
                 base.OnClick(e);
         }
 
-        /// <inheritdoc/>
+        /// <summary>Zooms at the pointer when zooming is allowed.</summary>
         protected override void OnMouseWheel(MouseEventArgs e)
         {
             if (AllowZooming && e.Delta != 0)
@@ -828,7 +841,7 @@ namespace GARDANIA.Win.Drawing
             SnappedMouseLocation = Snap(MouseLocation);
         }
 
-        /// <inheritdoc/>
+        /// <summary>Takes Enter and Escape while picking points or typing a value.</summary>
         protected override bool IsInputKey(Keys keyData)
         {
             if ((keyData == Keys.Enter || keyData == Keys.Escape) && (pickingPoints || dimensionEditText != null))
@@ -874,7 +887,7 @@ namespace GARDANIA.Win.Drawing
             base.OnKeyDown(e);
         }
 
-        /// <inheritdoc/>
+        /// <summary>Digits, '.', ',' and '-' type a value for the selected dimension.</summary>
         protected override void OnKeyPress(KeyPressEventArgs e)
         {
             if (selectedDimension != null && AllowDimensionEditing && (char.IsDigit(e.KeyChar) || e.KeyChar == '.' || e.KeyChar == ',' || e.KeyChar == '-'))
@@ -899,7 +912,7 @@ namespace GARDANIA.Win.Drawing
 
         #region Painting
 
-        /// <inheritdoc/>
+        /// <summary>Paints the drawing unless an update or initialization is in progress.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);

@@ -168,7 +168,11 @@ namespace GARDANIA.Win.Drawing
         public PointF Location
         {
             get { return location; }
-            set { location = value; OnLocationChanged(); }
+            set
+            {
+                location = value;
+                OnLocationChanged();
+            }
         }
 
         /// <summary>
@@ -301,14 +305,37 @@ namespace GARDANIA.Win.Drawing
         /// </summary>
         internal Action Changed { get; set; }
 
-        /// <inheritdoc/>
-        protected override void InsertItem(int index, double item) { base.InsertItem(index, item); Changed?.Invoke(); }
-        /// <inheritdoc/>
-        protected override void SetItem(int index, double item) { base.SetItem(index, item); Changed?.Invoke(); }
-        /// <inheritdoc/>
-        protected override void RemoveItem(int index) { base.RemoveItem(index); Changed?.Invoke(); }
-        /// <inheritdoc/>
-        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(); }
+        /// <summary>Inserts the value, then calls Changed.</summary>
+        protected override void InsertItem(int index, double item)
+        {
+            base.InsertItem(index, item);
+            if (Changed != null)
+                Changed();
+        }
+
+        /// <summary>Replaces the value, then calls Changed.</summary>
+        protected override void SetItem(int index, double item)
+        {
+            base.SetItem(index, item);
+            if (Changed != null)
+                Changed();
+        }
+
+        /// <summary>Removes the value, then calls Changed.</summary>
+        protected override void RemoveItem(int index)
+        {
+            base.RemoveItem(index);
+            if (Changed != null)
+                Changed();
+        }
+
+        /// <summary>Removes all values, then calls Changed.</summary>
+        protected override void ClearItems()
+        {
+            base.ClearItems();
+            if (Changed != null)
+                Changed();
+        }
     }
 
     /// <summary>
@@ -320,7 +347,7 @@ namespace GARDANIA.Win.Drawing
 
         internal ShapeGripCollection(Shape owner) { this.owner = owner; }
 
-        /// <inheritdoc/>
+        /// <summary>Inserts the grip, sets its owner and tells the shape.</summary>
         protected override void InsertItem(int index, ShapeGrip item)
         {
             base.InsertItem(index, item);
@@ -328,7 +355,7 @@ namespace GARDANIA.Win.Drawing
             owner.OnGripsChanged();
         }
 
-        /// <inheritdoc/>
+        /// <summary>Replaces the grip, sets its owner and tells the shape.</summary>
         protected override void SetItem(int index, ShapeGrip item)
         {
             base.SetItem(index, item);
@@ -336,14 +363,14 @@ namespace GARDANIA.Win.Drawing
             owner.OnGripsChanged();
         }
 
-        /// <inheritdoc/>
+        /// <summary>Removes the grip and tells the shape.</summary>
         protected override void RemoveItem(int index)
         {
             base.RemoveItem(index);
             owner.OnGripsChanged();
         }
 
-        /// <inheritdoc/>
+        /// <summary>Removes all grips and tells the shape.</summary>
         protected override void ClearItems()
         {
             base.ClearItems();
@@ -365,7 +392,7 @@ namespace GARDANIA.Win.Drawing
             this.isBoard = isBoard;
         }
 
-        /// <inheritdoc/>
+        /// <summary>Inserts the shape; a board's shape gets the box as its owner.</summary>
         protected override void InsertItem(int index, Shape item)
         {
             base.InsertItem(index, item);
@@ -373,7 +400,7 @@ namespace GARDANIA.Win.Drawing
                 item.Owner = owner;
         }
 
-        /// <inheritdoc/>
+        /// <summary>Removes the shape; a board's box also drops it from the selection.</summary>
         protected override void RemoveItem(int index)
         {
             var shape = this[index];
@@ -382,7 +409,7 @@ namespace GARDANIA.Win.Drawing
                 owner.OnShapeRemoved(shape);
         }
 
-        /// <inheritdoc/>
+        /// <summary>Removes all shapes; a board's box also clears its selection.</summary>
         protected override void ClearItems()
         {
             base.ClearItems();
@@ -425,7 +452,7 @@ namespace GARDANIA.Win.Drawing
             }
         }
 
-        /// <inheritdoc/>
+        /// <summary>Inserts the dimension and tells the box, which may reselect it.</summary>
         protected override void InsertItem(int index, DrawingDimension item)
         {
             base.InsertItem(index, item);

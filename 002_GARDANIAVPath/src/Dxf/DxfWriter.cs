@@ -36,39 +36,66 @@ namespace GARDANIA.VPath
                                                   : Convert.ToString(value, CultureInfo.InvariantCulture));
                 };
 
-                g(0, "SECTION"); g(2, "HEADER");
-                g(9, "$ACADVER"); g(1, "AC1015");
-                g(9, "$INSUNITS"); g(70, 6);
-                g(9, "$HANDSEED"); g(5, (handle + 2 + ltypes.Count + layers.Count + objs.Count).ToString("X"));
+                g(0, "SECTION");
+                g(2, "HEADER");
+                g(9, "$ACADVER");
+                g(1, "AC1015");
+                g(9, "$INSUNITS");
+                g(70, 6);
+                g(9, "$HANDSEED");
+                g(5, (handle + 2 + ltypes.Count + layers.Count + objs.Count).ToString("X"));
                 g(0, "ENDSEC");
 
-                g(0, "SECTION"); g(2, "TABLES");
-                g(0, "TABLE"); g(2, "LTYPE"); g(5, (handle++).ToString("X")); g(100, "AcDbSymbolTable"); g(70, ltypes.Count);
+                g(0, "SECTION");
+                g(2, "TABLES");
+                g(0, "TABLE");
+                g(2, "LTYPE");
+                g(5, (handle++).ToString("X"));
+                g(100, "AcDbSymbolTable");
+                g(70, ltypes.Count);
                 foreach (string lt in ltypes)
                 {
                     bool dashed = !lt.Equals("CONTINUOUS", StringComparison.OrdinalIgnoreCase);
-                    g(0, "LTYPE"); g(5, (handle++).ToString("X"));
-                    g(100, "AcDbSymbolTableRecord"); g(100, "AcDbLinetypeTableRecord");
-                    g(2, lt); g(70, 0); g(3, dashed ? "Dashed __ __ __" : "Solid line"); g(72, 65);
-                    g(73, dashed ? 2 : 0); g(40, dashed ? 1.5 : 0.0);
+                    g(0, "LTYPE");
+                    g(5, (handle++).ToString("X"));
+                    g(100, "AcDbSymbolTableRecord");
+                    g(100, "AcDbLinetypeTableRecord");
+                    g(2, lt);
+                    g(70, 0);
+                    g(3, dashed ? "Dashed __ __ __" : "Solid line");
+                    g(72, 65);
+                    g(73, dashed ? 2 : 0);
+                    g(40, dashed ? 1.5 : 0.0);
                     if (dashed)
                     {
-                        g(49, 1.0); g(74, 0);
-                        g(49, -0.5); g(74, 0);
+                        g(49, 1.0);
+                        g(74, 0);
+                        g(49, -0.5);
+                        g(74, 0);
                     }
                 }
                 g(0, "ENDTAB");
-                g(0, "TABLE"); g(2, "LAYER"); g(5, (handle++).ToString("X")); g(100, "AcDbSymbolTable"); g(70, layers.Count);
+                g(0, "TABLE");
+                g(2, "LAYER");
+                g(5, (handle++).ToString("X"));
+                g(100, "AcDbSymbolTable");
+                g(70, layers.Count);
                 foreach (string layer in layers)
                 {
-                    g(0, "LAYER"); g(5, (handle++).ToString("X"));
-                    g(100, "AcDbSymbolTableRecord"); g(100, "AcDbLayerTableRecord");
-                    g(2, layer); g(70, 0); g(62, 7); g(6, "CONTINUOUS");
+                    g(0, "LAYER");
+                    g(5, (handle++).ToString("X"));
+                    g(100, "AcDbSymbolTableRecord");
+                    g(100, "AcDbLayerTableRecord");
+                    g(2, layer);
+                    g(70, 0);
+                    g(62, 7);
+                    g(6, "CONTINUOUS");
                 }
                 g(0, "ENDTAB");
                 g(0, "ENDSEC");
 
-                g(0, "SECTION"); g(2, "ENTITIES");
+                g(0, "SECTION");
+                g(2, "ENTITIES");
                 foreach (TMRACADObject o in objs)
                 {
                     g(0, o is TMRACADPolyline ? "LWPOLYLINE" : o is TMRACADLine ? "LINE" : "CIRCLE");
@@ -86,7 +113,8 @@ namespace GARDANIA.VPath
                         g(70, (pl.Closed ? 1 : 0) | (pl.PltGen ? 128 : 0));
                         for (int i = 0; i < pl.Points.Count; i++)
                         {
-                            g(10, pl.Points[i].X); g(20, pl.Points[i].Y);
+                            g(10, pl.Points[i].X);
+                            g(20, pl.Points[i].Y);
                             // One bulge per segment start; a missing entry is a straight segment.
                             if (pl.Bulges != null && i < pl.Bulges.Count && pl.Bulges[i] != 0.0)
                                 g(42, pl.Bulges[i]);
@@ -95,13 +123,19 @@ namespace GARDANIA.VPath
                     else if (o is TMRACADLine ln)
                     {
                         g(100, "AcDbLine");
-                        g(10, ln.Start.X); g(20, ln.Start.Y); g(30, 0.0);
-                        g(11, ln.End.X); g(21, ln.End.Y); g(31, 0.0);
+                        g(10, ln.Start.X);
+                        g(20, ln.Start.Y);
+                        g(30, 0.0);
+                        g(11, ln.End.X);
+                        g(21, ln.End.Y);
+                        g(31, 0.0);
                     }
                     else if (o is TMRACADCircle c)
                     {
                         g(100, "AcDbCircle");
-                        g(10, c.Centre.X); g(20, c.Centre.Y); g(30, 0.0);
+                        g(10, c.Centre.X);
+                        g(20, c.Centre.Y);
+                        g(30, 0.0);
                         g(40, c.Radius);
                     }
                 }

@@ -18,7 +18,15 @@ namespace GARDANIA.VPath.Vehicles
         public float DKP
         {
             get { return Vehicle.DKP; }
-            set { if (value != Vehicle.DKP) { SaveToStack(); Vehicle.dkp = value; NotifyPropertyChanged("DKP"); } }
+            set
+            {
+                if (value != Vehicle.DKP)
+                {
+                    SaveToStack();
+                    Vehicle.dkp = value;
+                    NotifyPropertyChanged("DKP");
+                }
+            }
         }
 
         /// <summary>
@@ -28,7 +36,15 @@ namespace GARDANIA.VPath.Vehicles
         public float DT
         {
             get { return Vehicle.DT; }
-            set { if (value != Vehicle.DT) { SaveToStack(); Vehicle.dt = value; NotifyPropertyChanged("DT"); } }
+            set
+            {
+                if (value != Vehicle.DT)
+                {
+                    SaveToStack();
+                    Vehicle.dt = value;
+                    NotifyPropertyChanged("DT");
+                }
+            }
         }
 
         /// <summary>
@@ -38,7 +54,15 @@ namespace GARDANIA.VPath.Vehicles
         public float MSA
         {
             get { return Vehicle.MSA; }
-            set { if (value != Vehicle.MSA) { SaveToStack(); Vehicle.msa = value; NotifyPropertyChanged("MSA"); } }
+            set
+            {
+                if (value != Vehicle.MSA)
+                {
+                    SaveToStack();
+                    Vehicle.msa = value;
+                    NotifyPropertyChanged("MSA");
+                }
+            }
         }
 
         /// <summary>
