@@ -18,15 +18,7 @@ namespace GARDANIA.VPath.Vehicles
         public float DKP
         {
             get { return Vehicle.DKP; }
-            set
-            {
-                if (value != Vehicle.DKP)
-                {
-                    SaveToStack();
-                    Vehicle.dkp = value;
-                    NotifyPropertyChanged("DKP");
-                }
-            }
+            set { if (value != Vehicle.DKP) { SaveToStack(); Vehicle.dkp = value; NotifyPropertyChanged("DKP"); } }
         }
 
         /// <summary>
@@ -36,15 +28,7 @@ namespace GARDANIA.VPath.Vehicles
         public float DT
         {
             get { return Vehicle.DT; }
-            set
-            {
-                if (value != Vehicle.DT)
-                {
-                    SaveToStack();
-                    Vehicle.dt = value;
-                    NotifyPropertyChanged("DT");
-                }
-            }
+            set { if (value != Vehicle.DT) { SaveToStack(); Vehicle.dt = value; NotifyPropertyChanged("DT"); } }
         }
 
         /// <summary>
@@ -54,15 +38,7 @@ namespace GARDANIA.VPath.Vehicles
         public float MSA
         {
             get { return Vehicle.MSA; }
-            set
-            {
-                if (value != Vehicle.MSA)
-                {
-                    SaveToStack();
-                    Vehicle.msa = value;
-                    NotifyPropertyChanged("MSA");
-                }
-            }
+            set { if (value != Vehicle.MSA) { SaveToStack(); Vehicle.msa = value; NotifyPropertyChanged("MSA"); } }
         }
 
         /// <summary>

@@ -77,14 +77,7 @@ namespace GARDANIA.VPath.Vehicles
         public string Description
         {
             get { return description; }
-            set
-            {
-                if (value != description)
-                {
-                    description = value;
-                    isModified = true;
-                }
-            }
+            set { if (value != description) { description = value; isModified = true; } }
         }
 
         /// <summary>
@@ -94,14 +87,7 @@ namespace GARDANIA.VPath.Vehicles
         public string Category
         {
             get { return category; }
-            set
-            {
-                if (value != category)
-                {
-                    category = value;
-                    isModified = true;
-                }
-            }
+            set { if (value != category) { category = value; isModified = true; } }
         }
 
         /// <summary>
@@ -117,42 +103,21 @@ namespace GARDANIA.VPath.Vehicles
         public float DKP
         {
             get { return dkp; }
-            set
-            {
-                if (value != dkp)
-                {
-                    dkp = value;
-                    isModified = true;
-                }
-            }
+            set { if (value != dkp) { dkp = value; isModified = true; } }
         }
 
         [Browsable(true), Category("02 Front Axle"), Description("Width of the front tyres.")]
         public float DT
         {
             get { return dt; }
-            set
-            {
-                if (value != dt)
-                {
-                    dt = value;
-                    isModified = true;
-                }
-            }
+            set { if (value != dt) { dt = value; isModified = true; } }
         }
 
         [Browsable(true), Category("02 Front Axle"), Description("Maximum steering angle of the front wheels in degrees.")]
         public float MSA
         {
             get { return msa; }
-            set
-            {
-                if (value != msa)
-                {
-                    msa = value;
-                    isModified = true;
-                }
-            }
+            set { if (value != msa) { msa = value; isModified = true; } }
         }
 
         /// <summary>
