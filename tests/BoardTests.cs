@@ -16,13 +16,13 @@ namespace GARDANIA.VPath.Tests
     /// </summary>
     public class BoardTests
     {
-        static Session NewSession()
+        internal static Session NewSession()
         {
             return new Session(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vehicles_standard.xml"),
                 Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Vehicles_custom.xml"));
         }
 
-        static object Call(object o, string name, params object[] args)
+        internal static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
         }
@@ -38,7 +38,7 @@ namespace GARDANIA.VPath.Tests
         }
 
         /// <summary>A loaded (not shown) main form on a new session.</summary>
-        static FormMain NewForm(Session s)
+        internal static FormMain NewForm(Session s)
         {
             var form = new FormMain { VPsession = s };
             Call(form, "FormMain_Load", form, EventArgs.Empty);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using GARDANIA.Interop12D;
 using Xunit;
@@ -32,7 +32,7 @@ namespace GARDANIA.VPath.Tests
             {
                 Directory.CreateDirectory(Folder);
                 WriteRoad(shiftX);
-                Environment.SetEnvironmentVariable(Socket12d.PickVariable, pick);
+                Environment.SetEnvironmentVariable("VPATH_12D_PICK", pick);
                 Session = NewSession(Folder);
             }
 
@@ -65,7 +65,7 @@ namespace GARDANIA.VPath.Tests
 
             public void Dispose()
             {
-                Environment.SetEnvironmentVariable(Socket12d.PickVariable, null);
+                Environment.SetEnvironmentVariable("VPATH_12D_PICK", null);
                 try { Directory.Delete(Folder, true); } catch (IOException) { }
             }
         }
@@ -76,6 +76,15 @@ namespace GARDANIA.VPath.Tests
                 Path.Combine(projectFolder, "custom", "Vehicles_custom.xml"));
             Program.ParseArguments(new[] { "-12d", functionName.Length > 0 ? "recalc" : "new", projectFolder, functionName }, session);
             return session;
+        }
+
+        /// <summary>The data_2d points of the first super string with that name in a .12da file.</summary>
+        static List<double[]> Points12da(string file, string name)
+        {
+            string block = Regex.Match(File.ReadAllText(file), "string super \\{\\s*name\\s+\"" + name + "\".*?\\n\\}", RegexOptions.Singleline).Value;
+            string data = Regex.Match(block, "data_2d \\{(.*?)\\}", RegexOptions.Singleline).Groups[1].Value;
+            return data.Split('\n').Select(l => l.Split(new[] { ' ', '\r' }, StringSplitOptions.RemoveEmptyEntries))
+                .Where(v => v.Length > 1).Select(v => v.Select(x => double.Parse(x, CultureInfo.InvariantCulture)).ToArray()).ToList();
         }
 
         static async Task<SteeringPath12D> PickAndRun(Session session)
@@ -99,7 +108,7 @@ namespace GARDANIA.VPath.Tests
                 Assert.Equal("Bend", s.FunctionNameToLoadOnStart);
                 Assert.Equal(Path.GetFileName(p.Folder), s.SessionSettings.ProjectName12d);
                 Assert.True(Directory.Exists(s.SessionSettings.VpathFolder12d));
-                Assert.Equal(p.Folder, SocketHolder.Socket.ProjectFolder);
+                Assert.Equal(p.Folder, s.SessionSettings.ProjectFolder12d);
             }
         }
 
@@ -132,17 +141,19 @@ namespace GARDANIA.VPath.Tests
 
                 Assert.Equal("", await p.Session.Send12dSteeringPath(sp));
 
-                Model12d model = Model12d.Read(Path.Combine(p.Folder, "VP Test.12da")).Single();
-                Assert.Equal("VP Test", model.Name);
-                String12d steering = model.Strings.Single(s => s.Name == "VPT Steering Path");
-                Assert.Equal(sp.SteeringPathPoints.Count, steering.Points.Count);
-                Assert.Equal(sp.SteeringPathPoints[0].Pnt.X, steering.Points[0].X, 6);
-                Assert.Contains(model.Strings, s => s.Name == "VPT Envelope" && s.Closed);
+                string file = Path.Combine(p.Folder, "VP Test.12da");
+                string text = File.ReadAllText(file);
+                Assert.Equal(new[] { "VP Test" }, Regex.Matches(text, "model\\s*\\{\\s*name\\s+\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value));
+                List<double[]> steering = Points12da(file, "VPT Steering Path");
+                Assert.Equal(sp.SteeringPathPoints.Count, steering.Count);
+                Assert.Equal(sp.SteeringPathPoints[0].Pnt.X, steering[0][0], 6);
+                Assert.Matches("string super \\{\\s*name\\s+\"VPT Envelope\"[^}]*closed 1", text);
                 Assert.Contains("<SelectedName12d>CL</SelectedName12d>", File.ReadAllText(Path.Combine(p.Folder, sp.FunctionName12D + ".12dfunction")));
 
                 sp.OverwriteOrAdd = Enum12dImportOption.Add;
                 Assert.Equal("", await p.Session.Send12dSteeringPath(sp));
-                Assert.Equal(2 * model.Strings.Count, Model12d.Read(Path.Combine(p.Folder, "VP Test.12da")).Single().Strings.Count);
+                int strings = Regex.Matches(text, "string super").Count;
+                Assert.Equal(2 * strings, Regex.Matches(File.ReadAllText(file), "string super").Count);
             }
         }
 
@@ -174,8 +185,7 @@ namespace GARDANIA.VPath.Tests
                 Session recalc = NewSession(p.Folder, sp.FunctionName12D);
                 await recalc.Recalc12d();
 
-                String12d steering = Model12d.Read(Path.Combine(p.Folder, "VP Recalc.12da")).Single().Strings.Single(s => s.Name == "VPT Steering Path");
-                Assert.Equal(500100, steering.Points[0].X, 3);
+                Assert.Equal(500100, Points12da(Path.Combine(p.Folder, "VP Recalc.12da"), "VPT Steering Path")[0][0], 3);
                 Assert.True(recalc.SessionSteeringPaths.Single().VPathHasBeenRun);
             }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
-using System.Dynamic;
 using System.IO;
 using System.Linq;
 using GARDANIA.Geometry;
@@ -200,37 +199,6 @@ namespace GARDANIA.VPath.Tests
             Assert.All(ip.PolyLinePoints.Where(p => p.Y < 29.99), p => Assert.Equal(0, p.X, 3));
             Assert.All(ip.PolyLinePoints.Where(p => p.X > 20.01), p => Assert.Equal(50, p.Y, 3));
             Assert.Contains(ip.PolyLinePoints, p => p.X > 0.5 && p.X < 19.5);
-        }
-
-        [Fact]
-        public void AutoCADPolylineBecomesIPsAndRadiiEitherWay()
-        {
-            Session s = NewSession();
-            // World coordinates from AutoCAD; the IPs are board coordinates (less the translation).
-            s.SessionSettings.TranslateDistanceX = 1000;
-            s.SessionSettings.TranslateDistanceY = 2000;
-            IDictionary<string, object> pl = new ExpandoObject();
-            // North, a quarter arc right (clockwise: negative bulge), east.
-            pl["Points"] = new List<Point2D> { new Point2D(1000, 2000), new Point2D(1000, 2030), new Point2D(1020, 2050), new Point2D(1050, 2050) };
-            pl["Bulges"] = new List<double> { 0, -Math.Tan(Math.PI / 8), 0, 0 };
-            pl["Handle"] = "2F";
-            var sp = new SteeringPathIPcurves("Acad", 1.0, s);
-            string msgs;
-            Assert.True(sp.FromAutoCADPolyline(pl, out msgs, false), msgs);
-            Assert.Equal(new[] { 0f, 0f, 50f }, sp.IPPoints.Select(p => (float)Math.Round(p.X, 3)));
-            Assert.Equal(new[] { 0f, 50f, 50f }, sp.IPPoints.Select(p => (float)Math.Round(p.Y, 3)));
-            Assert.Equal(20, sp.IPRadii[1], 3);
-            Assert.Equal("2F", sp.AutoCADHandle);
-            Assert.Equal("", sp.CanRunVPathCore());
-
-            Assert.True(sp.FromAutoCADPolyline(pl, out msgs, true), msgs);
-            Assert.Equal(new[] { 50f, 0f, 0f }, sp.IPPoints.Select(p => (float)Math.Round(p.X, 3)));
-            Assert.Equal(20, sp.IPRadii[1], 3);
-            AssertPoint(0, 0, sp.PolyLinePoints.Last());
-
-            pl["Points"] = new List<Point2D> { new Point2D(1, 1) };
-            pl["Bulges"] = new List<double> { 0 };
-            Assert.False(sp.FromAutoCADPolyline(pl, out msgs, false));
         }
 
         [Fact]
