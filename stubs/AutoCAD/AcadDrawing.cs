@@ -11,9 +11,6 @@ using System.Linq;
 using GARDANIA.AutoCAD.ObjectClasses;
 using GARDANIA.Geometry;
 
-// The tests read a drawing back through AcadDrawing.
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("GARDANIAVPath.Tests")]
-
 namespace GARDANIA.AutoCAD
 {
     /// <summary>
@@ -21,7 +18,7 @@ namespace GARDANIA.AutoCAD
     /// </summary>
     internal sealed class AcadDrawing
     {
-        internal const string DrawingVariable = "VPATH_ACAD_DRAWING";
+        private const string DrawingVariable = "VPATH_ACAD_DRAWING";
 
         private sealed class Entity
         {
@@ -36,7 +33,7 @@ namespace GARDANIA.AutoCAD
         private long nextHandle = 1;
 
         /// <summary>The drawing file named by VPATH_ACAD_DRAWING, or null.</summary>
-        internal static string FileSpec
+        private static string FileSpec
         {
             get
             {
@@ -136,7 +133,8 @@ namespace GARDANIA.AutoCAD
         /// <summary>The object with this handle (case does not matter), or null.</summary>
         internal TMRACADObject Find(string handle)
         {
-            return Objects.FirstOrDefault(o => string.Equals(o.Handle, handle?.Trim(), StringComparison.OrdinalIgnoreCase));
+            string wanted = handle == null ? null : handle.Trim();
+            return Objects.FirstOrDefault(o => string.Equals(o.Handle, wanted, StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>Appends an object with a new handle, which is also set on the object.</summary>
@@ -191,12 +189,24 @@ namespace GARDANIA.AutoCAD
             {
                 switch (p.Key)
                 {
-                    case 5: handle = p.Value; break;
-                    case 8: layer = p.Value; break;
-                    case 6: ltype = p.Value; break;
-                    case 62: colour = int.Parse(p.Value, CultureInfo.InvariantCulture); break;
-                    case 70: flags = int.Parse(p.Value, CultureInfo.InvariantCulture); break;
-                    case 10: x = Num(p.Value); break;
+                    case 5:
+                        handle = p.Value;
+                        break;
+                    case 8:
+                        layer = p.Value;
+                        break;
+                    case 6:
+                        ltype = p.Value;
+                        break;
+                    case 62:
+                        colour = int.Parse(p.Value, CultureInfo.InvariantCulture);
+                        break;
+                    case 70:
+                        flags = int.Parse(p.Value, CultureInfo.InvariantCulture);
+                        break;
+                    case 10:
+                        x = Num(p.Value);
+                        break;
                     case 20:
                         y = Num(p.Value);
                         if (type == "LWPOLYLINE")
@@ -205,10 +215,18 @@ namespace GARDANIA.AutoCAD
                             bulges.Add(0.0);
                         }
                         break;
-                    case 42: if (bulges.Count > 0) bulges[bulges.Count - 1] = Num(p.Value); break;
-                    case 11: x1 = Num(p.Value); break;
-                    case 21: y1 = Num(p.Value); break;
-                    case 40: r = Num(p.Value); break;
+                    case 42:
+                        if (bulges.Count > 0) bulges[bulges.Count - 1] = Num(p.Value);
+                        break;
+                    case 11:
+                        x1 = Num(p.Value);
+                        break;
+                    case 21:
+                        y1 = Num(p.Value);
+                        break;
+                    case 40:
+                        r = Num(p.Value);
+                        break;
                 }
             }
             TMRACADObject o = null;
@@ -251,12 +269,18 @@ namespace GARDANIA.AutoCAD
             }
             else if (o is TMRACADLine ln)
             {
-                add(10, Text(ln.Start.X)); add(20, Text(ln.Start.Y)); add(30, "0");
-                add(11, Text(ln.End.X)); add(21, Text(ln.End.Y)); add(31, "0");
+                add(10, Text(ln.Start.X));
+                add(20, Text(ln.Start.Y));
+                add(30, "0");
+                add(11, Text(ln.End.X));
+                add(21, Text(ln.End.Y));
+                add(31, "0");
             }
             else if (o is TMRACADCircle c)
             {
-                add(10, Text(c.Centre.X)); add(20, Text(c.Centre.Y)); add(30, "0");
+                add(10, Text(c.Centre.X));
+                add(20, Text(c.Centre.Y));
+                add(30, "0");
                 add(40, Text(c.Radius));
             }
             return l;

@@ -46,8 +46,8 @@ namespace GARDANIA.AutoCAD
     /// </summary>
     public static class GetFromAutoCAD
     {
-        internal const string PickVariable = "VPATH_ACAD_PICK";
-        internal const string RegionVariable = "VPATH_ACAD_REGION";
+        private const string PickVariable = "VPATH_ACAD_PICK";
+        private const string RegionVariable = "VPATH_ACAD_REGION";
 
         /// <summary>
         /// Lets the user pick one polyline; returns it (TMRACADPolyline) or null when nothing was picked.
@@ -159,10 +159,12 @@ namespace GARDANIA.AutoCAD
         public static bool UpdatePolyline(string handle, List<Point2D> points, List<double> bulges, bool closed, out string msg)
         {
             AcadDrawing d = AcadDrawing.Open(out msg);
-            var pl = d?.Find(handle) as TMRACADPolyline;
+            if (d == null)
+                return false;
+            var pl = d.Find(handle) as TMRACADPolyline;
             if (pl == null)
             {
-                msg += d == null ? "" : "Polyline " + handle + " is not in the drawing." + Environment.NewLine;
+                msg += "Polyline " + handle + " is not in the drawing." + Environment.NewLine;
                 return false;
             }
             pl.Points = points;

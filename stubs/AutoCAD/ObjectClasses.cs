@@ -1,6 +1,6 @@
 // Stand-in for AutoCAD, a CAD host that cannot run here. These are the plain drawing objects that
 // the program hands to AutoCAD and gets back from it (polyline, line, circle). The stand-in's
-// drawing is a DXF file (see ConnectToAutoCAD.cs); these objects are what it reads and writes.
+// drawing is a DXF file (see AcadDrawing.cs); these objects are what it reads and writes.
 using System.Collections.Generic;
 using GARDANIA.Geometry;
 

@@ -1,8 +1,8 @@
 // STAND-IN for 12d Model, a CAD host that cannot run here.
 // 12d Model keeps its models in a project; this stand-in keeps them as 12d ASCII (*.12da) files in
 // the 12d project folder. Each file is a model (named by its `model { name "..." }` block, else by
-// the file name) and its `string super { ... }` blocks are the model's strings: name, colour,
-// closed flag and the vertices of `data_2d` (x y) or `data_3d` (x y z). Other blocks are skipped.
+// the file name) and its `string super { ... }` blocks are the model's strings: name, closed flag
+// and the vertices of `data_2d` (x y) or `data_3d` (x y z). Other blocks are skipped.
 // It reads the form VPath writes in SteeringPathBase Export12dascii.
 
 using System;
@@ -41,9 +41,6 @@ namespace GARDANIA.Interop12D
         /// <summary>The view the string was picked in.</summary>
         public string ViewName { get; set; } = "";
 
-        /// <summary>12d colour name.</summary>
-        public string Colour { get; set; } = "";
-
         /// <summary>True for a closed string.</summary>
         public bool Closed { get; set; }
 
@@ -54,13 +51,10 @@ namespace GARDANIA.Interop12D
     /// <summary>
     /// A 12d model read from a .12da file.
     /// </summary>
-    public class Model12d
+    internal class Model12d
     {
         /// <summary>Model name.</summary>
         public string Name { get; set; } = "";
-
-        /// <summary>The .12da file the model was read from.</summary>
-        public string FileSpec { get; set; } = "";
 
         /// <summary>The model's super strings in file order.</summary>
         public List<String12d> Strings { get; } = new List<String12d>();
@@ -81,7 +75,7 @@ namespace GARDANIA.Interop12D
                 if (token == "model" && i + 1 < tokens.Count && tokens[i + 1] == "{")
                 {
                     int end = BlockEnd(tokens, i + 1);
-                    current = new Model12d { FileSpec = fileSpec, Name = ValueOf(tokens, i + 2, end, "name") ?? Path.GetFileNameWithoutExtension(fileSpec) };
+                    current = new Model12d { Name = ValueOf(tokens, i + 2, end, "name") ?? Path.GetFileNameWithoutExtension(fileSpec) };
                     models.Add(current);
                     i = end + 1;
                 }
@@ -92,7 +86,7 @@ namespace GARDANIA.Interop12D
                     {
                         if (current == null)
                         {
-                            current = new Model12d { FileSpec = fileSpec, Name = Path.GetFileNameWithoutExtension(fileSpec) };
+                            current = new Model12d { Name = Path.GetFileNameWithoutExtension(fileSpec) };
                             models.Add(current);
                         }
                         String12d s = ReadSuperString(tokens, i + 3, end);
@@ -116,7 +110,7 @@ namespace GARDANIA.Interop12D
         }
 
         /// <summary>A stable model UID made from the model name (FNV-1a of the upper-case name).</summary>
-        public static string Uid(string modelName)
+        private static string Uid(string modelName)
         {
             uint hash = 2166136261;
             foreach (char c in modelName.ToUpperInvariant())
@@ -168,8 +162,8 @@ namespace GARDANIA.Interop12D
                 else
                 {
                     if (token == "name" && i + 1 < end) s.Name = tokens[++i];
-                    else if (token == "colour" && i + 1 < end) s.Colour = tokens[++i];
                     else if (token == "closed" && i + 1 < end) s.Closed = tokens[++i] == "1";
+                    else if (token == "colour" && i + 1 < end) i++;
                     i++;
                 }
             }
@@ -203,12 +197,19 @@ namespace GARDANIA.Interop12D
             while (i < text.Length)
             {
                 char c = text[i];
-                if (char.IsWhiteSpace(c)) { i++; }
+                if (char.IsWhiteSpace(c))
+                {
+                    i++;
+                }
                 else if (c == '/' && i + 1 < text.Length && text[i + 1] == '/')
                 {
                     while (i < text.Length && text[i] != '\n') i++;
                 }
-                else if (c == '{' || c == '}') { tokens.Add(c.ToString()); i++; }
+                else if (c == '{' || c == '}')
+                {
+                    tokens.Add(c.ToString());
+                    i++;
+                }
                 else if (c == '"')
                 {
                     int close = text.IndexOf('"', i + 1);

@@ -34,12 +34,15 @@ namespace GARDANIA.Interop12D
     public static class SocketHolder
     {
         /// <summary>The link; not connected until <see cref="Connect"/> is called.</summary>
-        public static Socket12d Socket { get; private set; } = new Socket12d(null, null, null);
+        public static Socket12d Socket { get; private set; } = new Socket12d(null, null);
 
-        /// <summary>Connects the link to the 12d project, its macro folder and VPath's work folder.</summary>
+        /// <summary>
+        /// Connects the link to the 12d project, its macro folder and VPath's work folder (the
+        /// stand-in exchanges no files through the work folder).
+        /// </summary>
         public static void Connect(string projectFolder12d, string macroFolder12d, string workFolder)
         {
-            Socket = new Socket12d(projectFolder12d, macroFolder12d, workFolder);
+            Socket = new Socket12d(projectFolder12d, macroFolder12d);
         }
     }
 
@@ -49,34 +52,30 @@ namespace GARDANIA.Interop12D
     public class Socket12d
     {
         /// <summary>Environment variable naming the string(s) or model a pick answers with.</summary>
-        public const string PickVariable = "VPATH_12D_PICK";
+        private const string PickVariable = "VPATH_12D_PICK";
 
         /// <summary>Environment variable holding the region box "xmin ymin xmax ymax".</summary>
-        public const string RegionVariable = "VPATH_12D_REGION";
+        private const string RegionVariable = "VPATH_12D_REGION";
+
+        /// <summary>The 12d project folder.</summary>
+        private readonly string projectFolder;
+
+        /// <summary>The 12d macro folder.</summary>
+        private readonly string macroFolder;
 
         private CancellationTokenSource running;
         private bool finished;
 
-        internal Socket12d(string projectFolder, string macroFolder, string workFolder)
+        internal Socket12d(string projectFolder, string macroFolder)
         {
-            ProjectFolder = projectFolder;
-            MacroFolder = macroFolder;
-            WorkFolder = workFolder;
+            this.projectFolder = projectFolder;
+            this.macroFolder = macroFolder;
         }
 
-        /// <summary>The 12d project folder.</summary>
-        public string ProjectFolder { get; }
-
-        /// <summary>The 12d macro folder.</summary>
-        public string MacroFolder { get; }
-
-        /// <summary>VPath's work folder for files exchanged with 12d.</summary>
-        public string WorkFolder { get; }
-
         /// <summary>True while 12d answers requests.</summary>
-        public bool IsConnected
+        private bool IsConnected
         {
-            get { return !finished && !string.IsNullOrEmpty(ProjectFolder) && Directory.Exists(ProjectFolder); }
+            get { return !finished && !string.IsNullOrEmpty(projectFolder) && Directory.Exists(projectFolder); }
         }
 
         /// <summary>Clicks Process on the macro panel: 12d processes the current request.</summary>
@@ -174,7 +173,7 @@ namespace GARDANIA.Interop12D
                 if (string.IsNullOrEmpty(mappingFileSpec) || !File.Exists(mappingFileSpec)) return "12d: no mapping file " + mappingFileSpec;
                 string model = Model12d.ModelNameOf(file12da);
                 if (string.IsNullOrWhiteSpace(model)) return "12d: no model name in " + file12da;
-                string target = Path.Combine(ProjectFolder, FileName(model) + ".12da");
+                string target = Path.Combine(projectFolder, FileName(model) + ".12da");
                 string text = File.ReadAllText(file12da);
                 if (overwrite || !File.Exists(target))
                 {
@@ -195,7 +194,7 @@ namespace GARDANIA.Interop12D
             return Run("create function " + functionName, () =>
             {
                 if (string.IsNullOrWhiteSpace(functionName)) return "12d: a function needs a name.";
-                File.WriteAllText(Path.Combine(ProjectFolder, FileName(functionName) + ".12dfunction"), functionData);
+                File.WriteAllText(Path.Combine(projectFolder, FileName(functionName) + ".12dfunction"), functionData);
                 return "";
             });
         }
@@ -205,7 +204,7 @@ namespace GARDANIA.Interop12D
         {
             return Run("get function " + functionName, () =>
             {
-                string file = Path.Combine(ProjectFolder, FileName(functionName) + ".12dfunction");
+                string file = Path.Combine(projectFolder, FileName(functionName) + ".12dfunction");
                 return File.Exists(file) ? File.ReadAllText(file) : null;
             });
         }
@@ -238,7 +237,7 @@ namespace GARDANIA.Interop12D
         /// <summary>The models of the project: every *.12da file, file names in ordinal order.</summary>
         private List<Model12d> Models()
         {
-            return Directory.GetFiles(ProjectFolder, "*.12da")
+            return Directory.GetFiles(projectFolder, "*.12da")
                 .OrderBy(f => f, StringComparer.Ordinal)
                 .SelectMany(Model12d.Read)
                 .ToList();
@@ -254,7 +253,7 @@ namespace GARDANIA.Interop12D
             if (entries.Count == 0)
             {
                 Model12d first = models.FirstOrDefault(m => m.Strings.Count > 0);
-                if (first == null) throw new InvalidOperationException("No 12d strings in " + ProjectFolder + ".");
+                if (first == null) throw new InvalidOperationException("No 12d strings in " + projectFolder + ".");
                 return many ? first.Strings.ToList() : first.Strings.Take(1).ToList();
             }
             foreach (string entry in entries)
@@ -296,7 +295,7 @@ namespace GARDANIA.Interop12D
         /// <summary>Prints a request when the macro config asks for debug printing.</summary>
         private void Print(string request)
         {
-            string config = string.IsNullOrEmpty(MacroFolder) ? null : Path.Combine(MacroFolder, "VPath12d.config");
+            string config = string.IsNullOrEmpty(macroFolder) ? null : Path.Combine(macroFolder, "VPath12d.config");
             if (config != null && File.Exists(config) && File.ReadAllLines(config).Any(l => l.Trim() == "debug_print"))
                 Console.WriteLine("12d: " + request);
         }
