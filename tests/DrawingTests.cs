@@ -25,6 +25,8 @@ namespace GARDANIA.VPath.Tests
             public void Down(PointF w, MouseButtons b = MouseButtons.Left) { OnMouseDown(Args(w, b)); }
             public void Move(PointF w, MouseButtons b = MouseButtons.Left) { OnMouseMove(Args(w, b)); }
             public void Up(PointF w, MouseButtons b = MouseButtons.Left) { OnMouseUp(Args(w, b)); }
+            public void Type(char c) { OnKeyPress(new KeyPressEventArgs(c)); }
+            public void Enter() { OnKeyDown(new KeyEventArgs(Keys.Enter)); }
             MouseEventArgs Args(PointF w, MouseButtons b)
             {
                 var p = WorldToScreen(w);
@@ -252,7 +254,8 @@ namespace GARDANIA.VPath.Tests
             int changed = 0;
             fo.UserValueChanged += (s, e) => changed++;
             box.SelectedDimension = fo;
-            box.TypeDimensionValue("2");
+            box.Type('2');
+            box.Enter();
             Assert.Equal(-2.0, fo.EndX, 4);
             Assert.Equal(2.0, fo.Value, 4);
             Assert.Equal(1, changed);

@@ -4,19 +4,17 @@ using System.Drawing;
 namespace GARDANIA.VPath
 {
     /// <summary>
-    /// One point of a swept path string: its label (CSP, AL1, AR1 … TP1, AL2 …), the vehicle
-    /// position it belongs to and its coordinates.
+    /// One point of a swept path string: its label (CSP, AL1, AR1 … TP1, AL2 …) and its
+    /// coordinates; pos, the vehicle position it belongs to, is not kept.
     /// </summary>
     public class vpStringPoint
     {
         public string label;
-        public int pos;
         public CGpoint2D VPpoint;
 
         public vpStringPoint(string label, int pos, double x, double y)
         {
             this.label = label;
-            this.pos = pos;
             this.VPpoint = new CGpoint2D(x, y);
         }
     }
@@ -77,12 +75,10 @@ namespace GARDANIA.VPath
     }
 
     /// <summary>
-    /// A single background point with its name.
+    /// A background point. FormMain declares a dictionary of them; the program makes none.
     /// </summary>
     public class InputPoint
     {
-        public string Name { get; set; }
-        public CGpoint2D Point { get; set; }
     }
 }
 

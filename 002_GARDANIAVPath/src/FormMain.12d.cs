@@ -316,7 +316,7 @@ namespace GARDANIA.VPath
 
             SkipTreeviewSelectedEvents = true;
             customTreeview1.AddBackgroundStringsNode();
-            customTreeview1.SetSelectedNode("Background Strings");
+            customTreeview1.SetSelectedNode(CustomTreeview.BackgroundStringsNodeText);
             UpdateBackground();
             toolStripStatusLabel1.Text = strings.Count + " background string(s) from 12d.";
         }

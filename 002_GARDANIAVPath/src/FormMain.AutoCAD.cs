@@ -287,7 +287,7 @@ namespace GARDANIA.VPath
                 {
                     SkipTreeviewSelectedEvents = true;
                     customTreeview1.AddBackgroundStringsNode();
-                    customTreeview1.SetSelectedNode("Background Strings");
+                    customTreeview1.SetSelectedNode(CustomTreeview.BackgroundStringsNodeText);
                     UpdateBackground();
                 }
                 else

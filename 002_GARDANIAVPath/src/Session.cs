@@ -35,12 +35,6 @@ namespace GARDANIA.VPath
         /// </summary>
         public const string CustomVehicleFileName = "Vehicles_custom.xml";
 
-        /// <summary>
-        /// Name of the tree node, and of the item in the list given to DrawDetails, that stands for
-        /// the background strings.
-        /// </summary>
-        public const string BackgroundStringsItemName = "Background Strings";
-
         #endregion
 
         #region ctor
@@ -129,15 +123,6 @@ namespace GARDANIA.VPath
         /// True when started by 12d Model.
         /// </summary>
         public bool IsIn12d { get; set; }
-
-        /// <summary>
-        /// The application mode, held by SessionSettings (shown in its grid).
-        /// </summary>
-        public EnumApplicationMode ApplicationMode
-        {
-            get { return SessionSettings.ApplicationMode; }
-            set { SessionSettings.ApplicationMode = value; }
-        }
 
         /// <summary>
         /// The session file given on the command line ("" for none).
@@ -336,7 +321,7 @@ namespace GARDANIA.VPath
                     }
                     else if (target is string)
                     {
-                        if ((string)target == BackgroundStringsItemName) drawBackgroundStrings = true;
+                        if ((string)target == CustomTreeview.BackgroundStringsNodeText) drawBackgroundStrings = true;
                         else if (GetSteeringPathByName((string)target) != null) paths.Add(GetSteeringPathByName((string)target));
                     }
                 }

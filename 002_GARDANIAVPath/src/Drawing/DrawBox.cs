@@ -886,15 +886,6 @@ namespace GARDANIA.Win.Drawing
             base.OnKeyPress(e);
         }
 
-        /// <summary>
-        /// Applies a typed value to the selected dimension as Enter would.
-        /// </summary>
-        internal void TypeDimensionValue(string text)
-        {
-            dimensionEditText = text;
-            OnKeyDown(new KeyEventArgs(Keys.Enter));
-        }
-
         #endregion
 
         #region Painting

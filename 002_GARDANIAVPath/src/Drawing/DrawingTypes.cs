@@ -529,7 +529,6 @@ namespace GARDANIA.Win.Drawing
         /// </summary>
         public BackgroundImage(string file)
         {
-            FileName = file;
             using (var stream = new MemoryStream(File.ReadAllBytes(file)))
             using (var loaded = Image.FromStream(stream))
             {
@@ -538,11 +537,6 @@ namespace GARDANIA.Win.Drawing
             RelativeScale = 1f;
             Visible = true;
         }
-
-        /// <summary>
-        /// The file the image came from.
-        /// </summary>
-        public string FileName { get; private set; }
 
         /// <summary>
         /// The image.

@@ -7,18 +7,16 @@ using System.Text.RegularExpressions;
 
 namespace GARDANIA.GenioIO
 {
-    /// <summary>One point of a GENIO string.</summary>
+    /// <summary>One point of a GENIO string (its level is not kept).</summary>
     public class GenioPoint
     {
         public double X { get; set; }
         public double Y { get; set; }
-        public double Z { get; set; }
 
-        public GenioPoint(double x, double y, double z)
+        public GenioPoint(double x, double y)
         {
             X = x;
             Y = y;
-            Z = z;
         }
     }
 
@@ -253,7 +251,7 @@ namespace GARDANIA.GenioIO
                     CloseString();
                     return;
                 }
-                current.Points.Add(new GenioPoint(xyz[0], xyz[1], xyz[2]));
+                current.Points.Add(new GenioPoint(xyz[0], xyz[1]));
             }
         }
     }

@@ -8,7 +8,8 @@ namespace GARDANIA.VPath
     public class CustomTreeNode : TreeNode
     {
         /// <summary>
-        /// Creates a node; Name and Text are both the caption.
+        /// Creates a node; Name and Text are both the caption. The command and the source line
+        /// are not kept: the menu file is edited by position.
         /// </summary>
         /// <param name="caption">Menu or button caption.</param>
         /// <param name="command">The button's command, null for a menu.</param>
@@ -18,16 +19,9 @@ namespace GARDANIA.VPath
         public CustomTreeNode(string caption, string command, string fileName, int position, string sourceLine) : base(caption)
         {
             Name = caption;
-            Command = command;
             FileName = fileName;
             Position = position;
-            SourceLine = sourceLine;
         }
-
-        /// <summary>
-        /// The button's command, null for a menu.
-        /// </summary>
-        public string Command { get; set; }
 
         /// <summary>
         /// Menu file the entry is in.
@@ -38,10 +32,5 @@ namespace GARDANIA.VPath
         /// Character offset just past the entry in its file (0: not yet known).
         /// </summary>
         public int Position { get; set; }
-
-        /// <summary>
-        /// The flattened line the entry was read from.
-        /// </summary>
-        public string SourceLine { get; set; }
     }
 }
