@@ -11,8 +11,8 @@ using Xunit;
 namespace GARDANIA.VPath.Tests
 {
     /// <summary>
-    /// The drawing board of FormMain: paths picked point by point, grip editing of spline and
-    /// IP-curves paths, measure and the background image.
+    /// The drawing board of FormMain: paths picked point by point, grip editing of IP-curves
+    /// paths, the tree commands, measure, the print preview page and the background image.
     /// </summary>
     public class BoardTests
     {
@@ -214,30 +214,98 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
-        public void MeasureGivesDistanceAndBearingInDegreesMinutesSeconds()
+        public void TreeToggleRenameAndDeleteActOnThePathAndItsNode()
         {
-            string text = FormMain.MeasureText(new PointF(0, 0), new PointF(3, 4));
-            Assert.Contains("5.000 m", text);
-            // atan(3/4) = 36°52'11.6" clockwise from north.
-            Assert.Contains("36", text);
-            Assert.Contains("52", text);
-            Assert.Contains("12", text);
-            Assert.Contains("180", FormMain.MeasureText(new PointF(1, 1), new PointF(1, -9)));
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            var tree = Field<CustomTreeview>(form, "customTreeview1");
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            TreeNode node = tree.Nodes[0].Nodes[0];
+            tree.SelectedNode = node;
+
+            Call(form, "toggleCheckedToolStripMenuItem_Click", form, EventArgs.Empty);
+            Assert.False(sp.IsCheckedInTree);
+            Assert.DoesNotContain(sp.Shape, Field<DrawBox>(form, "drawBox1").Shapes);
+
+            // As the label editor ends: the name is cleaned, and the tree keeps the cleaned text.
+            Call(form, "renameToolStripMenuItem_Click", form, EventArgs.Empty);
+            tree.Controls.OfType<TextBox>().Single().Text = "Reverse S  path";
+            node.EndEdit(false);
+            Assert.Equal("Reverse S path", sp.SteeringPathName);
+            Assert.Equal("Reverse S path", node.Text);
+
+            // Delete, below its question.
+            Call(form, "DeleteTreeNode", node);
+            Assert.Empty(s.SessionSteeringPaths);
+            Assert.Empty(tree.Nodes[0].Nodes);
+            form.Dispose();
         }
 
         [Fact]
-        public void BackgroundImageHideShowAndRemoveKeepSessionAndTreeInStep()
+        public void MeasureShowsDistanceAndBearingOfTwoPointsClickedOnTheBoard()
+        {
+            FormMain form = NewForm(NewSession());
+            var box = Field<DrawBox>(form, "drawBox1");
+            box.Size = new Size(400, 300);
+            box.Scale = 10;
+            box.CenterPoint = PointF.Empty;
+            Call(form, "measureToolStripMenuItem_Click", form, EventArgs.Empty);
+            foreach (PointF p in new[] { new PointF(0, 0), new PointF(3, 4) })
+            {
+                PointF pixel = box.WorldToScreen(p);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(pixel.X), (int)Math.Round(pixel.Y), 0);
+                Call(box, "OnMouseDown", click);
+                Call(box, "OnMouseUp", click);
+            }
+
+            // atan(3/4) = 36°52'11.6" clockwise from north.
+            Assert.Equal("Distance: 5.000 m  Bearing: 36º 52' 12\"", Field<ToolStripStatusLabel>(form, "toolStripStatusLabel1").Text);
+            Assert.Contains(box.Shapes, shape => shape.Name == "Measure");
+            form.Dispose();
+        }
+
+        [Fact]
+        public void PrintPreviewPageIsTheViewOnAWhiteA4Page()
+        {
+            FormMain form = NewForm(NewSession());
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            var box = Field<DrawBox>(form, "drawBox1");
+            box.ZoomExtents();
+            // Without a printer, Print Preview shows this page.
+            using (Bitmap page = box.CreatePageImage())
+            {
+                Assert.Equal(box.ClientSize.Width > box.ClientSize.Height ? new Size(1169, 827) : new Size(827, 1169), page.Size);
+                Assert.Equal(Color.White.ToArgb(), page.GetPixel(10, 10).ToArgb());
+                var bits = page.LockBits(new Rectangle(Point.Empty, page.Size), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                int[] colours = new int[page.Width * page.Height];
+                System.Runtime.InteropServices.Marshal.Copy(bits.Scan0, colours, 0, colours.Length);
+                page.UnlockBits(bits);
+                Assert.Contains(box.BackColor.ToArgb(), colours);
+                Assert.Contains(sp.Shape.LineColor.ToArgb(), colours);
+            }
+            form.Dispose();
+        }
+
+        [Fact]
+        public void BackgroundImageAddScaleHideShowAndRemoveKeepSessionAndTreeInStep()
         {
             Session s = NewSession();
             FormMain form = NewForm(s);
             var box = Field<DrawBox>(form, "drawBox1");
             var tree = Field<CustomTreeview>(form, "customTreeview1");
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            using (var bmp = new Bitmap(20, 10)) bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
-            box.BackgroundImage = new GARDANIA.Win.Drawing.BackgroundImage(file);
-            s.SessionBackgroundImage = new SessionBackgroundImage { ImageFileSpec = file };
-            TreeNode node = tree.Nodes.Add(CustomTreeview.BackgroundImageNodeText, CustomTreeview.BackgroundImageNodeText);
-            node.Checked = true;
+            using (var bmp = new Bitmap(20, 10))
+                bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+
+            // As Background > Image does once the file is chosen, then Set Scale once 0.5 is typed.
+            Call(form, "AddBackgroundImage", file);
+            Call(form, "ApplyBackgroundImageScale", 0.5.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            Assert.Equal(file, s.SessionBackgroundImage.ImageFileSpec);
+            Assert.Equal(box.CenterPoint.X, s.SessionBackgroundImage.Origin.X, 3);
+            Assert.Equal(0.5, s.SessionBackgroundImage.ImageScale);
+            Assert.Equal(new SizeF(10, 5), box.BackgroundImage.WorldBounds.Size);
+            TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == CustomTreeview.BackgroundImageNodeText);
+            Assert.True(node.Checked);
 
             Call(form, "contextMenuBackgroundVisibility_Click", form, EventArgs.Empty);
             Assert.False(box.BackgroundImage.Visible);

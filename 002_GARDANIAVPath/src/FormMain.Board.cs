@@ -637,8 +637,7 @@ namespace GARDANIA.VPath
         #region Background image
 
         /// <summary>
-        /// Puts an image file behind the drawing, centred on the view, and records it in the
-        /// session with a "Background Image" node in the tree.
+        /// Background > Image: asks for an image file and adds it behind the drawing.
         /// </summary>
         private void imageToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -653,6 +652,15 @@ namespace GARDANIA.VPath
             {
                 return;
             }
+            AddBackgroundImage(dialog.FileName);
+        }
+
+        /// <summary>
+        /// Puts an image file behind the drawing, centred on the view, and records it in the
+        /// session with a "Background Image" node in the tree.
+        /// </summary>
+        private void AddBackgroundImage(string fileName)
+        {
             if (!previewToolStripMenuItem.Checked)
             {
                 previewToolStripMenuItem.PerformClick();
@@ -660,7 +668,7 @@ namespace GARDANIA.VPath
 
             try
             {
-                drawBox1.BackgroundImage = new GARDANIA.Win.Drawing.BackgroundImage(dialog.FileName);
+                drawBox1.BackgroundImage = new GARDANIA.Win.Drawing.BackgroundImage(fileName);
             }
             catch (Exception x)
             {
@@ -671,7 +679,7 @@ namespace GARDANIA.VPath
             drawBox1.BackgroundImage.Location = drawBox1.CenterPoint;
 
             vpSession.SessionBackgroundImage = new SessionBackgroundImage();
-            vpSession.SessionBackgroundImage.ImageFileSpec = dialog.FileName;
+            vpSession.SessionBackgroundImage.ImageFileSpec = fileName;
             vpSession.SessionBackgroundImage.Origin = new CGpoint2D(drawBox1.BackgroundImage.Location.X, drawBox1.BackgroundImage.Location.Y);
             vpSession.SessionBackgroundImage.ImageScale = drawBox1.BackgroundImage.RelativeScale;
             vpSession.SessionBackgroundImage.Visible = true;
@@ -688,7 +696,7 @@ namespace GARDANIA.VPath
 
             drawBox1.Invalidate();
             SetModifiedState(true);
-            toolStripStatusLabel1.Text = "Background image: " + dialog.FileName;
+            toolStripStatusLabel1.Text = "Background image: " + fileName;
         }
 
         private void setScaleToolStripMenuItem_Click(object sender, EventArgs e)
@@ -713,11 +721,19 @@ namespace GARDANIA.VPath
             }
             string text = PromptForValue("Background image scale", "World metres per image pixel:",
                                          drawBox1.BackgroundImage.RelativeScale.ToString(CultureInfo.CurrentCulture));
-            double scale;
             if (text == null)
             {
                 return;
             }
+            ApplyBackgroundImageScale(text);
+        }
+
+        /// <summary>
+        /// Applies the scale typed in the prompt to the board's image and the session.
+        /// </summary>
+        private void ApplyBackgroundImageScale(string text)
+        {
+            double scale;
             if (!double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out scale) || scale <= 0)
             {
                 toolStripStatusLabel1.Text = "The scale must be a number greater than 0.";

@@ -1095,7 +1095,14 @@ namespace GARDANIA.VPath
             {
                 return;
             }
+            DeleteTreeNode(node);
+        }
 
+        /// <summary>
+        /// Deletes the node's path, background image or background strings and the node.
+        /// </summary>
+        private void DeleteTreeNode(TreeNode node)
+        {
             ClearSelections();
             if (node.Tag is SteeringPathBase)
             {
