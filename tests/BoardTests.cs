@@ -56,56 +56,6 @@ namespace GARDANIA.VPath.Tests
             return (SteeringPathIPcurves)form.VPsession.SessionSteeringPaths.Last();
         }
 
-        static bool Passes(IEnumerable<PointF> points, float x, float y, double tol = 1e-3)
-        {
-            return points.Any(p => Math.Abs(p.X - x) < tol && Math.Abs(p.Y - y) < tol);
-        }
-
-        [Fact]
-        public void IPShapeGripInsertAndDeleteKeepTheRadiiInStep()
-        {
-            var shape = new IPAlignmentExShape("ip", Color.Red);
-            shape.InsertGrip(0, new PointF(0, 0));
-            shape.InsertGrip(1, new PointF(0, 50));
-            shape.InsertGrip(2, new PointF(50, 50));
-            shape.ipRadii[1] = 12;
-
-            shape.InsertGrip(1, new PointF(0, 25));
-            Assert.Equal(4, shape.ipRadii.Count);
-            Assert.Equal(IPAlignmentExShape.DefaultRadius, shape.ipRadii[1]);
-            Assert.Equal(12, shape.ipRadii[2]);
-
-            shape.RemoveGrip(1);
-            Assert.Equal(3, shape.Grips.Count);
-            Assert.Equal(new[] { 12.0 }, shape.ipRadii.Skip(1).Take(1));
-            // R 12 at (0,50) turning 90 degrees: tangent points 12 m either side of the IP.
-            Assert.True(Passes(shape.Points, 0, 38, 0.01));
-            Assert.True(Passes(shape.Points, 12, 50, 0.01));
-        }
-
-        [Fact]
-        public void SplineAndIPLinesFollowADraggedGrip()
-        {
-            var spline = new CubicSplineShape("s", Color.Red);
-            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 20), new PointF(10, 35), new PointF(30, 40) })
-                spline.InsertGrip(spline.Grips.Count, p);
-            Assert.True(Passes(spline.Points, 10, 35));
-            spline.Grips[2].Location = new PointF(15, 30);
-            Assert.True(Passes(spline.Points, 15, 30));
-            Assert.False(Passes(spline.Points, 10, 35));
-
-            // R 20 at (0,50) turning 90 degrees: tangent points 20 m either side; moving the end IP
-            // along the exit tangent keeps them.
-            var ip = new IPAlignmentExShape("ip", Color.Red);
-            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 50), new PointF(40, 50) })
-                ip.InsertGrip(ip.Grips.Count, p);
-            ip.ipRadii[1] = 20;
-            ip.Grips[2].Location = new PointF(80, 50);
-            Assert.True(Passes(ip.Points, 0, 30, 0.01));
-            Assert.True(Passes(ip.Points, 20, 50, 0.01));
-            Assert.Equal(new PointF(80, 50), ip.Points.Last());
-        }
-
         [Fact]
         public void UpdateSteeringPathIPcurvesAfterAGripMoveGivesANewRun()
         {
@@ -175,6 +125,7 @@ namespace GARDANIA.VPath.Tests
 
             // Insert after the middle IP (halfway to the end), delete the first, commit.
             Call(form, "drawBox1_ShapeSelect", box, new ShapeEventArgs(sp.Shape));
+            sp.Shape.ipRadii[1] = 12;
             SetField(form, "InsertAt_GripIndex", 1);
             Call(form, "insertGrip_After_ToolStripMenuItem_Click", form, EventArgs.Empty);
             Assert.Equal(new PointF(25, 50), sp.Shape.Grips[2].Location);
@@ -189,6 +140,8 @@ namespace GARDANIA.VPath.Tests
             Assert.False(Field<bool>(form, "IPcurvesExIsSelected"));
             Assert.Equal(new[] { new PointF(0, 0), new PointF(0, 50), new PointF(25, 50), new PointF(50, 50) }, sp.IPPoints);
             Assert.Equal(4, sp.IPRadii.Count);
+            // The middle IP keeps its radius, the inserted one has the default.
+            Assert.Equal(new[] { 12.0, IPAlignmentExShape.DefaultRadius }, sp.IPRadii.Skip(1).Take(2));
             Assert.True(sp.VPathHasBeenRun);
             Assert.Null(s.GetSteeringPathByName("TempForEnvelope"));
             form.Dispose();

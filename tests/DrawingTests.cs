@@ -229,13 +229,6 @@ namespace GARDANIA.VPath.Tests
             // A radius of 0 is a sharp corner.
             ip.ipRadii[1] = 0;
             Assert.Equal(3, ip.Points.Count);
-
-            // Inserted IPs get the default radius, removed ones take theirs along.
-            ip.InsertGrip(2, new PointF(100, 50));
-            Assert.Equal(new[] { 0.0, 0.0, IPAlignmentExShape.DefaultRadius, 0.0 }, ip.ipRadii.ToArray());
-            ip.RemoveGrip(1);
-            Assert.Equal(3, ip.Grips.Count);
-            Assert.Equal(new[] { 0.0, IPAlignmentExShape.DefaultRadius, 0.0 }, ip.ipRadii.ToArray());
         }
 
         [Fact]

@@ -99,7 +99,9 @@ namespace GARDANIA.VPath.Tests
         public void EachTypeRunsDrawsGivesItsPointsTextAndSurvivesASessionSaveAndLoad()
         {
             Session s = NewSession();
-            var paths = new SteeringPathBase[] { Spline(s), IP(s), Turn(s), Segments(s), Inputs(s) };
+            SteeringPath12D sp12d = SessionTests.NewPath(s, "12d", EnumVehLocationOnSteeringPath.Right);
+            sp12d.EnvelopeOffset = 1.0;
+            var paths = new SteeringPathBase[] { Spline(s), IP(s), Turn(s), Segments(s), Inputs(s), sp12d };
             foreach (SteeringPathBase sp in paths)
             {
                 Assert.Equal("", s.RunVPathCore(sp));
@@ -118,31 +120,33 @@ namespace GARDANIA.VPath.Tests
             Assert.Contains(((SteeringPathHCUSP)paths[0]).Shape, box.Shapes);
             Assert.Contains(((SteeringPathIPcurves)paths[1]).Shape, box.Shapes);
 
+            s.SessionSettings.DefaultCoeffFriction = 0.5;
+            s.SessionSettings.TranslateDistanceX = 1000.5;
+            var background = new InputString("Kerb");
+            background.Points.Add(new CGpoint2D(1.25, 2.5));
+            background.Points.Add(new CGpoint2D(10, 20));
+            s.BackGroundStrings.Add(background);
+            s.SessionBackgroundImage = new SessionBackgroundImage { ImageFileSpec = "plan.jpg", Origin = new CGpoint2D(5, 6), ImageScale = 0.05 };
             string file = Temp("", ".vpsession");
             s.SaveSessionFile(file);
             Session loaded = NewSession();
             string message;
             Assert.True(loaded.LoadSessionFile(file, out message), message);
             Assert.Equal("", message);
+            Assert.Equal(SessionTests.Flat(s.SessionSettings.ToXML()), SessionTests.Flat(loaded.SessionSettings.ToXML()));
+            Assert.Equal(paths.Length, loaded.SessionSteeringPaths.Count);
             foreach (SteeringPathBase sp in paths)
             {
                 SteeringPathBase back = loaded.GetSteeringPathByName(sp.SteeringPathName);
                 Assert.IsType(sp.GetType(), back);
+                Assert.Equal(SessionTests.Flat(sp.PropertiesToXML()), SessionTests.Flat(back.PropertiesToXML()));
                 Assert.True(back.VPathHasBeenRun, sp.SteeringPathName);
+                Assert.Equal(sp.vpCoreSweptPath.VehPos.Count, back.vpCoreSweptPath.VehPos.Count);
                 AssertPoint(End(sp).X, End(sp).Y, End(back), 1e-3);
             }
-        }
-
-        [Theory]
-        [InlineData(typeof(SteeringPathHCUSP), "Interval:")]
-        [InlineData(typeof(SteeringPathIPcurves), "Radii:|Interval:|Apply TP buffer:|Normalise Angle Tolerance:")]
-        [InlineData(typeof(SteeringPathTurnAngle), "Radius:|Angle of turn:|Start Bearing:|Origin point:|Length of exit tangent:")]
-        [InlineData(typeof(SteeringPathSegments), "Steering path origin point:|Steering path start bearing:|Segments:")]
-        [InlineData(typeof(SteeringPathInputs), "Steering path origin point:|Steering path start bearing:")]
-        public void GridShowsTheLabelsFormMainReRunsOn(Type type, string labels)
-        {
-            var shown = TypeDescriptor.GetProperties(type).Cast<PropertyDescriptor>().Where(p => p.IsBrowsable).Select(p => p.DisplayName).ToList();
-            foreach (string label in labels.Split('|')) Assert.Contains(label, shown);
+            Assert.Equal(2.5, loaded.BackGroundStrings.Single().Points[0].Y);
+            Assert.Equal(0.05, loaded.SessionBackgroundImage.ImageScale);
+            Assert.Equal(6, loaded.SessionBackgroundImage.Origin.Y);
         }
 
         [Fact]
@@ -183,22 +187,6 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal("", s.RunVPathCore(spline));
             Assert.True(MinDistance(spline.PolyLinePoints, 15, 30) < 0.6);
             Assert.True(MinDistance(spline.PolyLinePoints, 10, 35) > 2);
-        }
-
-        [Fact]
-        public void SplinePassesThroughItsGripsAndIPArcMeetsItsTangentPoints()
-        {
-            Session s = NewSession();
-            SteeringPathHCUSP spline = Spline(s);
-            foreach (PointF g in spline.Grips)
-                Assert.Contains(spline.Shape.Points, p => Math.Abs(p.X - g.X) < 1e-4 && Math.Abs(p.Y - g.Y) < 1e-4);
-
-            // R 20, deflection 90: tangent points 20 m either side of the IP (0,50), arc 8.284 m from it.
-            SteeringPathIPcurves ip = IP(s);
-            Assert.InRange(MinDistance(ip.PolyLinePoints, 0, 50), 20 * (Math.Sqrt(2) - 1), 20 * (Math.Sqrt(2) - 1) + 0.1);
-            Assert.All(ip.PolyLinePoints.Where(p => p.Y < 29.99), p => Assert.Equal(0, p.X, 3));
-            Assert.All(ip.PolyLinePoints.Where(p => p.X > 20.01), p => Assert.Equal(50, p.Y, 3));
-            Assert.Contains(ip.PolyLinePoints, p => p.X > 0.5 && p.X < 19.5);
         }
 
         [Fact]

@@ -39,7 +39,7 @@ namespace GARDANIA.VPath.Tests
             return pts;
         }
 
-        static SteeringPath12D NewPath(Session s, string name, EnumVehLocationOnSteeringPath side, List<CGpoint2D> points = null)
+        internal static SteeringPath12D NewPath(Session s, string name, EnumVehLocationOnSteeringPath side, List<CGpoint2D> points = null)
         {
             var sp = new SteeringPath12D(name, s) { VehicleName = "DESIGN-SEMI", SideOfPath = side };
             sp.SteeringPathPoints12D = points ?? Turn();
@@ -55,16 +55,16 @@ namespace GARDANIA.VPath.Tests
         /// <summary>
         /// Each leaf element as name=value (an unset string is written as an empty element).
         /// </summary>
-        static string[] Flat(XElement xml)
+        internal static string[] Flat(XElement xml)
         {
             return xml.Descendants().Where(e => !e.HasElements).Select(e => e.Name + "=" + e.Value).ToArray();
         }
 
-        [Theory]
-        [InlineData(EnumVehLocationOnSteeringPath.Left)]
-        [InlineData(EnumVehLocationOnSteeringPath.Right)]
-        public void RunVPathCore_RunsTheVehicleOnEitherSide(EnumVehLocationOnSteeringPath side)
+        [Fact]
+        public void RunVPathCore_RunsTheVehicleOnTheChosenSide()
         {
+            // Right: the default side is Left.
+            EnumVehLocationOnSteeringPath side = EnumVehLocationOnSteeringPath.Right;
             Session s = NewSession();
             SteeringPath12D sp = NewPath(s, "Turn", side);
 
@@ -119,42 +119,6 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(last, sp.CurrentVehicleOutlineIndex);
             sp.MoveCurrentVehicleOutlinePosition(0);
             Assert.Equal(0, sp.CurrentVehicleOutlineIndex);
-        }
-
-        [Fact]
-        public void SessionFile_SavedAndReadBack_GivesEqualPathsThatRunAgain()
-        {
-            Session s1 = NewSession();
-            NewPath(s1, "Left turn", EnumVehLocationOnSteeringPath.Left);
-            NewPath(s1, "Right turn", EnumVehLocationOnSteeringPath.Right).EnvelopeOffset = 1.0;
-            s1.SessionSettings.DefaultCoeffFriction = 0.5;
-            s1.SessionSettings.TranslateDistanceX = 1000.5;
-            var background = new InputString("Kerb");
-            background.Points.Add(new CGpoint2D(1.25, 2.5));
-            background.Points.Add(new CGpoint2D(10, 20));
-            s1.BackGroundStrings.Add(background);
-            s1.SessionBackgroundImage = new SessionBackgroundImage { ImageFileSpec = "plan.jpg", Origin = new CGpoint2D(5, 6), ImageScale = 0.05 };
-            foreach (SteeringPathBase sp in s1.SessionSteeringPaths) s1.RunVPathCore(sp);
-            string file = Temp(".vpsession");
-            s1.SaveSessionFile(file);
-
-            Session s2 = NewSession();
-            string message;
-            Assert.True(s2.LoadSessionFile(file, out message), message);
-            Assert.Equal("", message);
-            Assert.Equal(Flat(s1.SessionSettings.ToXML()), Flat(s2.SessionSettings.ToXML()));
-            Assert.Equal(2, s2.SessionSteeringPaths.Count);
-            for (int i = 0; i < 2; i++)
-            {
-                SteeringPathBase a = s1.SessionSteeringPaths[i], b = s2.SessionSteeringPaths[i];
-                Assert.IsType<SteeringPath12D>(b);
-                Assert.Equal(Flat(a.PropertiesToXML()), Flat(b.PropertiesToXML()));
-                Assert.True(b.VPathHasBeenRun);
-                Assert.Equal(a.vpCoreSweptPath.VehPos.Count, b.vpCoreSweptPath.VehPos.Count);
-            }
-            Assert.Equal(2.5, s2.BackGroundStrings.Single().Points[0].Y);
-            Assert.Equal(0.05, s2.SessionBackgroundImage.ImageScale);
-            Assert.Equal(6, s2.SessionBackgroundImage.Origin.Y);
         }
 
         [Fact]

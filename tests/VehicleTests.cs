@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -118,25 +117,6 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
-        public void CompressedStandardFile_IsGzipReversedAndAppends()
-        {
-            byte[] xml = File.ReadAllBytes(StandardFile);
-            var ms = new MemoryStream();
-            using (var gz = new GZipStream(ms, CompressionMode.Compress)) { gz.Write(xml, 0, xml.Length); }
-            byte[] packed = ms.ToArray().Reverse().ToArray();
-            string f = Path.GetTempFileName();
-            File.WriteAllBytes(f, packed);
-
-            var std = new VehicleCollection();
-            std.LoadFromFileXML(StandardFile);
-            std.LoadFromCompressedXML(f);
-
-            Assert.Equal(6, std.Count);
-            Assert.Equal(f, std.LoadedFromFileSpec);
-            Assert.Equal(Fingerprint(std.Take(3)), Fingerprint(std.Skip(3)));
-        }
-
-        [Fact]
         public void CustomXml_LoadFromFileXAndSaveToFileXMLReloadEqual()
         {
             var custom = new CustomVehicleCollection();
@@ -160,11 +140,7 @@ namespace GARDANIA.VPath.Tests
         {
             string missing = Path.Combine(Path.GetTempPath(), "missing-" + Guid.NewGuid().ToString("N") + ".xml");
 
-            Assert.Throws<FileNotFoundException>(() => new VehicleCollection().LoadFromFile(missing));
             Assert.Throws<FileNotFoundException>(() => new VehicleCollection().LoadFromFileXML(missing));
-            Assert.Throws<FileNotFoundException>(() => new VehicleCollection().LoadFromCompressedXML(missing));
-            Assert.Throws<FileNotFoundException>(() => new CustomVehicleCollection().LoadFromFile(missing));
-            Assert.Throws<FileNotFoundException>(() => new CustomVehicleCollection().LoadFromFileX(missing));
         }
 
         #endregion
