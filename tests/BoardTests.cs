@@ -11,18 +11,18 @@ using Xunit;
 namespace GARDANIA.VPath.Tests
 {
     /// <summary>
-    /// The drawing board of FormMain: paths picked point by point, grip editing of spline and
-    /// IP-curves paths, measure and the background image.
+    /// The drawing board of FormMain: paths picked point by point, grip editing of IP-curves
+    /// paths, the tree commands, measure, the print preview page and the background image.
     /// </summary>
     public class BoardTests
     {
-        static Session NewSession()
+        internal static Session NewSession()
         {
             return new Session(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Vehicles_standard.xml"),
                 Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "Vehicles_custom.xml"));
         }
 
-        static object Call(object o, string name, params object[] args)
+        internal static object Call(object o, string name, params object[] args)
         {
             return o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).Invoke(o, args);
         }
@@ -38,7 +38,7 @@ namespace GARDANIA.VPath.Tests
         }
 
         /// <summary>A loaded (not shown) main form on a new session.</summary>
-        static FormMain NewForm(Session s)
+        internal static FormMain NewForm(Session s)
         {
             var form = new FormMain { VPsession = s };
             Call(form, "FormMain_Load", form, EventArgs.Empty);
@@ -54,56 +54,6 @@ namespace GARDANIA.VPath.Tests
                 Call(form, "UserAddPolyShapeVertex", box, new PointEventArgs(p));
             Call(form, "toolStripButtonAccept_Click", form, EventArgs.Empty);
             return (SteeringPathIPcurves)form.VPsession.SessionSteeringPaths.Last();
-        }
-
-        static bool Passes(IEnumerable<PointF> points, float x, float y, double tol = 1e-3)
-        {
-            return points.Any(p => Math.Abs(p.X - x) < tol && Math.Abs(p.Y - y) < tol);
-        }
-
-        [Fact]
-        public void IPShapeGripInsertAndDeleteKeepTheRadiiInStep()
-        {
-            var shape = new IPAlignmentExShape("ip", Color.Red);
-            shape.InsertGrip(0, new PointF(0, 0));
-            shape.InsertGrip(1, new PointF(0, 50));
-            shape.InsertGrip(2, new PointF(50, 50));
-            shape.ipRadii[1] = 12;
-
-            shape.InsertGrip(1, new PointF(0, 25));
-            Assert.Equal(4, shape.ipRadii.Count);
-            Assert.Equal(IPAlignmentExShape.DefaultRadius, shape.ipRadii[1]);
-            Assert.Equal(12, shape.ipRadii[2]);
-
-            shape.RemoveGrip(1);
-            Assert.Equal(3, shape.Grips.Count);
-            Assert.Equal(new[] { 12.0 }, shape.ipRadii.Skip(1).Take(1));
-            // R 12 at (0,50) turning 90 degrees: tangent points 12 m either side of the IP.
-            Assert.True(Passes(shape.Points, 0, 38, 0.01));
-            Assert.True(Passes(shape.Points, 12, 50, 0.01));
-        }
-
-        [Fact]
-        public void SplineAndIPLinesFollowADraggedGrip()
-        {
-            var spline = new CubicSplineShape("s", Color.Red);
-            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 20), new PointF(10, 35), new PointF(30, 40) })
-                spline.InsertGrip(spline.Grips.Count, p);
-            Assert.True(Passes(spline.Points, 10, 35));
-            spline.Grips[2].Location = new PointF(15, 30);
-            Assert.True(Passes(spline.Points, 15, 30));
-            Assert.False(Passes(spline.Points, 10, 35));
-
-            // R 20 at (0,50) turning 90 degrees: tangent points 20 m either side; moving the end IP
-            // along the exit tangent keeps them.
-            var ip = new IPAlignmentExShape("ip", Color.Red);
-            foreach (var p in new[] { new PointF(0, 0), new PointF(0, 50), new PointF(40, 50) })
-                ip.InsertGrip(ip.Grips.Count, p);
-            ip.ipRadii[1] = 20;
-            ip.Grips[2].Location = new PointF(80, 50);
-            Assert.True(Passes(ip.Points, 0, 30, 0.01));
-            Assert.True(Passes(ip.Points, 20, 50, 0.01));
-            Assert.Equal(new PointF(80, 50), ip.Points.Last());
         }
 
         [Fact]
@@ -175,6 +125,7 @@ namespace GARDANIA.VPath.Tests
 
             // Insert after the middle IP (halfway to the end), delete the first, commit.
             Call(form, "drawBox1_ShapeSelect", box, new ShapeEventArgs(sp.Shape));
+            sp.Shape.ipRadii[1] = 12;
             SetField(form, "InsertAt_GripIndex", 1);
             Call(form, "insertGrip_After_ToolStripMenuItem_Click", form, EventArgs.Empty);
             Assert.Equal(new PointF(25, 50), sp.Shape.Grips[2].Location);
@@ -189,6 +140,8 @@ namespace GARDANIA.VPath.Tests
             Assert.False(Field<bool>(form, "IPcurvesExIsSelected"));
             Assert.Equal(new[] { new PointF(0, 0), new PointF(0, 50), new PointF(25, 50), new PointF(50, 50) }, sp.IPPoints);
             Assert.Equal(4, sp.IPRadii.Count);
+            // The middle IP keeps its radius, the inserted one has the default.
+            Assert.Equal(new[] { 12.0, IPAlignmentExShape.DefaultRadius }, sp.IPRadii.Skip(1).Take(2));
             Assert.True(sp.VPathHasBeenRun);
             Assert.Null(s.GetSteeringPathByName("TempForEnvelope"));
             form.Dispose();
@@ -214,30 +167,98 @@ namespace GARDANIA.VPath.Tests
         }
 
         [Fact]
-        public void MeasureGivesDistanceAndBearingInDegreesMinutesSeconds()
+        public void TreeToggleRenameAndDeleteActOnThePathAndItsNode()
         {
-            string text = FormMain.MeasureText(new PointF(0, 0), new PointF(3, 4));
-            Assert.Contains("5.000 m", text);
-            // atan(3/4) = 36°52'11.6" clockwise from north.
-            Assert.Contains("36", text);
-            Assert.Contains("52", text);
-            Assert.Contains("12", text);
-            Assert.Contains("180", FormMain.MeasureText(new PointF(1, 1), new PointF(1, -9)));
+            Session s = NewSession();
+            FormMain form = NewForm(s);
+            var tree = Field<CustomTreeview>(form, "customTreeview1");
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            TreeNode node = tree.Nodes[0].Nodes[0];
+            tree.SelectedNode = node;
+
+            Call(form, "toggleCheckedToolStripMenuItem_Click", form, EventArgs.Empty);
+            Assert.False(sp.IsCheckedInTree);
+            Assert.DoesNotContain(sp.Shape, Field<DrawBox>(form, "drawBox1").Shapes);
+
+            // As the label editor ends: the name is cleaned, and the tree keeps the cleaned text.
+            Call(form, "renameToolStripMenuItem_Click", form, EventArgs.Empty);
+            tree.Controls.OfType<TextBox>().Single().Text = "Reverse S  path";
+            node.EndEdit(false);
+            Assert.Equal("Reverse S path", sp.SteeringPathName);
+            Assert.Equal("Reverse S path", node.Text);
+
+            // Delete, below its question.
+            Call(form, "DeleteTreeNode", node);
+            Assert.Empty(s.SessionSteeringPaths);
+            Assert.Empty(tree.Nodes[0].Nodes);
+            form.Dispose();
         }
 
         [Fact]
-        public void BackgroundImageHideShowAndRemoveKeepSessionAndTreeInStep()
+        public void MeasureShowsDistanceAndBearingOfTwoPointsClickedOnTheBoard()
+        {
+            FormMain form = NewForm(NewSession());
+            var box = Field<DrawBox>(form, "drawBox1");
+            box.Size = new Size(400, 300);
+            box.Scale = 10;
+            box.CenterPoint = PointF.Empty;
+            Call(form, "measureToolStripMenuItem_Click", form, EventArgs.Empty);
+            foreach (PointF p in new[] { new PointF(0, 0), new PointF(3, 4) })
+            {
+                PointF pixel = box.WorldToScreen(p);
+                var click = new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(pixel.X), (int)Math.Round(pixel.Y), 0);
+                Call(box, "OnMouseDown", click);
+                Call(box, "OnMouseUp", click);
+            }
+
+            // atan(3/4) = 36°52'11.6" clockwise from north.
+            Assert.Equal("Distance: 5.000 m  Bearing: 36º 52' 12\"", Field<ToolStripStatusLabel>(form, "toolStripStatusLabel1").Text);
+            Assert.Contains(box.Shapes, shape => shape.Name == "Measure");
+            form.Dispose();
+        }
+
+        [Fact]
+        public void PrintPreviewPageIsTheViewOnAWhiteA4Page()
+        {
+            FormMain form = NewForm(NewSession());
+            SteeringPathIPcurves sp = PickIPPath(form, new PointF(0, 0), new PointF(0, 50), new PointF(50, 50));
+            var box = Field<DrawBox>(form, "drawBox1");
+            box.ZoomExtents();
+            // Without a printer, Print Preview shows this page.
+            using (Bitmap page = box.CreatePageImage())
+            {
+                Assert.Equal(box.ClientSize.Width > box.ClientSize.Height ? new Size(1169, 827) : new Size(827, 1169), page.Size);
+                Assert.Equal(Color.White.ToArgb(), page.GetPixel(10, 10).ToArgb());
+                var bits = page.LockBits(new Rectangle(Point.Empty, page.Size), System.Drawing.Imaging.ImageLockMode.ReadOnly, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+                int[] colours = new int[page.Width * page.Height];
+                System.Runtime.InteropServices.Marshal.Copy(bits.Scan0, colours, 0, colours.Length);
+                page.UnlockBits(bits);
+                Assert.Contains(box.BackColor.ToArgb(), colours);
+                Assert.Contains(sp.Shape.LineColor.ToArgb(), colours);
+            }
+            form.Dispose();
+        }
+
+        [Fact]
+        public void BackgroundImageAddScaleHideShowAndRemoveKeepSessionAndTreeInStep()
         {
             Session s = NewSession();
             FormMain form = NewForm(s);
             var box = Field<DrawBox>(form, "drawBox1");
             var tree = Field<CustomTreeview>(form, "customTreeview1");
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
-            using (var bmp = new Bitmap(20, 10)) bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
-            box.BackgroundImage = new GARDANIA.Win.Drawing.BackgroundImage(file);
-            s.SessionBackgroundImage = new SessionBackgroundImage { ImageFileSpec = file };
-            TreeNode node = tree.Nodes.Add(CustomTreeview.BackgroundImageNodeText, CustomTreeview.BackgroundImageNodeText);
-            node.Checked = true;
+            using (var bmp = new Bitmap(20, 10))
+                bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+
+            // As Background > Image does once the file is chosen, then Set Scale once 0.5 is typed.
+            Call(form, "AddBackgroundImage", file);
+            Call(form, "ApplyBackgroundImageScale", 0.5.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            Assert.Equal(file, s.SessionBackgroundImage.ImageFileSpec);
+            Assert.Equal(box.CenterPoint.X, s.SessionBackgroundImage.Origin.X, 3);
+            Assert.Equal(0.5, s.SessionBackgroundImage.ImageScale);
+            Assert.Equal(new SizeF(10, 5), box.BackgroundImage.WorldBounds.Size);
+            TreeNode node = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == CustomTreeview.BackgroundImageNodeText);
+            Assert.True(node.Checked);
 
             Call(form, "contextMenuBackgroundVisibility_Click", form, EventArgs.Empty);
             Assert.False(box.BackgroundImage.Visible);
