@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using System.Xml.Linq;
+using GARDANIA.Win.Drawing;
 using Xunit;
 
 namespace GARDANIA.VPath.Tests
@@ -119,6 +122,9 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(last, sp.CurrentVehicleOutlineIndex);
             sp.MoveCurrentVehicleOutlinePosition(0);
             Assert.Equal(0, sp.CurrentVehicleOutlineIndex);
+            // The board keeps Shift+arrow from moving the focus, so each press reaches FormMain_KeyDown.
+            MethodInfo isInputKey = typeof(DrawBox).GetMethod("IsInputKey", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True((bool)isInputKey.Invoke(new DrawBox(), new object[] { Keys.Shift | Keys.Up }));
         }
 
         [Fact]
@@ -213,13 +219,11 @@ namespace GARDANIA.VPath.Tests
             Assert.False(s.LoadSessionFile(Temp(".vpsession"), out message));
             Assert.Same(sp, s.SessionSteeringPaths.Single());
 
-            // Missing vehicle files leave empty collections and say so.
+            // Missing vehicle files leave empty collections.
             // The custom file's folder would sit under a plain file, so it cannot be made.
             Session none = new Session(Temp(".xml"), Path.Combine(notXml, "Vehicles_custom.xml"));
             Assert.Empty(none.StandardVehicles);
             Assert.Empty(none.VehicleNames);
-            Assert.Contains("Standard vehicles not loaded", none.VehicleLoadMessage);
-            Assert.Contains("Custom vehicles not loaded", none.VehicleLoadMessage);
         }
 
         [Fact]

@@ -51,9 +51,8 @@ namespace GARDANIA.VPath
 
         /// <summary>
         /// Loads the vehicles from the given files, then creates the session settings. A file that
-        /// is missing or cannot be read leaves its collection empty and a line in
-        /// VehicleLoadMessage; a missing custom file is created empty so that the vehicle editor can
-        /// save to it.
+        /// is missing or cannot be read leaves its collection empty; a missing custom file is
+        /// created empty so that the vehicle editor can save to it.
         /// </summary>
         public Session(string stdVehicleFileSpec, string custVehicleFileSpec)
         {
@@ -66,9 +65,7 @@ namespace GARDANIA.VPath
             FileSpecToLoadOnStart = "";
             FunctionNameToLoadOnStart = "";
 
-            StringBuilder messages = new StringBuilder();
-            LoadVehicles(messages);
-            VehicleLoadMessage = messages.ToString().TrimEnd();
+            LoadVehicles();
 
             // SessionSettings reads VehicleNames and the vehicle file specs, so it comes last.
             SessionSettings = new SessionSettings(this);
@@ -79,16 +76,15 @@ namespace GARDANIA.VPath
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "GARDANIA VPath", CustomVehicleFileName);
         }
 
-        private void LoadVehicles(StringBuilder messages)
+        private void LoadVehicles()
         {
             try
             {
                 StandardVehicles.LoadFromFileXML(StdVehicleFileSpec);
             }
-            catch (Exception ex)
+            catch
             {
                 StandardVehicles.Clear();
-                messages.AppendLine(String.Format("Standard vehicles not loaded from {0}: {1}", StdVehicleFileSpec, ex.Message));
             }
 
             try
@@ -103,10 +99,9 @@ namespace GARDANIA.VPath
                 }
                 CustomVehicles.LoadFromFileX(CustVehicleFileSpec);
             }
-            catch (Exception ex)
+            catch
             {
                 CustomVehicles.Clear();
-                messages.AppendLine(String.Format("Custom vehicles not loaded from {0}: {1}", CustVehicleFileSpec, ex.Message));
             }
         }
 
@@ -153,11 +148,6 @@ namespace GARDANIA.VPath
         public CustomVehicleCollection CustomVehicles { get; private set; }
         public string StdVehicleFileSpec { get; private set; }
         public string CustVehicleFileSpec { get; private set; }
-
-        /// <summary>
-        /// Why a vehicle file did not load, one line per file; "" when both loaded.
-        /// </summary>
-        public string VehicleLoadMessage { get; private set; }
 
         /// <summary>
         /// Every vehicle name with its description and source file, standard vehicles first; a

@@ -841,10 +841,15 @@ namespace GARDANIA.Win.Drawing
             SnappedMouseLocation = Snap(MouseLocation);
         }
 
-        /// <summary>Takes Enter and Escape while picking points or typing a value.</summary>
+        /// <summary>
+        /// Takes Enter and Escape while picking points or typing a value, and Shift with an arrow
+        /// key, which steps the vehicle outline, so that it does not move the focus.
+        /// </summary>
         protected override bool IsInputKey(Keys keyData)
         {
             if ((keyData == Keys.Enter || keyData == Keys.Escape) && (pickingPoints || dimensionEditText != null))
+                return true;
+            if (keyData == (Keys.Shift | Keys.Up) || keyData == (Keys.Shift | Keys.Down) || keyData == (Keys.Shift | Keys.Left) || keyData == (Keys.Shift | Keys.Right))
                 return true;
             return base.IsInputKey(keyData);
         }
