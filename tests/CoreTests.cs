@@ -160,6 +160,16 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(334.233957603, COGOConvert.DMS2DecimalDegrees("334º 14' 2.247371\""), 6);
             Assert.Equal(Math.PI / 2, COGOConvert.DMS2Radians("90 00 00"), 12);
             Assert.Equal(350, COGOConvert.DMS2DecimalDegrees("-10 0 0"), 9);
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(334.233957603, COGOConvert.DMS2DecimalDegrees("334 14 2.247371"), 6);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
             Assert.Equal("-10 30 00.00000", COGOConvert.DecimalDegrees2DMS(-10.5));
             Assert.Equal("90 00 00.00", COGOConvert.Radians2DMS(Math.PI / 2, GARDANIA.COGOConstants.formatDMS.spaces, 2));
             Assert.Equal(0, COGOConvert.AngleToBearing(Math.PI / 2), 12);

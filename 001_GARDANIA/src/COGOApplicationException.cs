@@ -49,9 +49,11 @@ namespace GARDANIA
         /// </summary>
         internal void LogError()
         {
-            System.Diagnostics.EventLog e = new System.Diagnostics.EventLog();
-            e.Source = "COGO";
-            e.WriteEntry(this.Message);
+            using (System.Diagnostics.EventLog e = new System.Diagnostics.EventLog())
+            {
+                e.Source = "COGO";
+                e.WriteEntry(this.Message);
+            }
         }
 
         /// <summary>

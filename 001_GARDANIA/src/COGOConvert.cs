@@ -178,12 +178,12 @@ namespace GARDANIA
             }
 
             //convert
-            double degrees = Convert.ToDouble(parts[0]);
-            // The sign comes from degrees alone and applies to the whole value. "-0 30 0"
-            // therefore loses its sign and gives 0.5.
-            int sign = (degrees < 0.0 ? -1 : 1);
-            double minutes = Convert.ToDouble(parts[1]);
-            double seconds = Convert.ToDouble(parts[2]);
+            double degrees = Convert.ToDouble(parts[0], CultureInfo.InvariantCulture);
+            // The sign comes from the degrees part alone and applies to the whole value, so
+            // "-0 30 0" gives -0.5, wrapped to 359.5.
+            int sign = (parts[0].StartsWith("-") ? -1 : 1);
+            double minutes = Convert.ToDouble(parts[1], CultureInfo.InvariantCulture);
+            double seconds = Convert.ToDouble(parts[2], CultureInfo.InvariantCulture);
 
             //validate
             if ((minutes < 0.0 || minutes > 60.0 || seconds < 0.0) || seconds > 60.0)
