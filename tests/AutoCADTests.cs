@@ -162,6 +162,12 @@ namespace GARDANIA.VPath.Tests
 
             BoardTests.Call(form, "eraseInAutoCADToolStripMenuItem_Click", form, EventArgs.Empty);
             Assert.Equal(new[] { "2A", "2B", "2C" }, Handles(drawing));
+            // With all point strings, the back right corner and the tow point have traces of their own.
+            sp.SweptPathStringsToOutput = EnumSweptPathStringsToOutput.AllPoints;
+            sp.SingleLayerOutput = false;
+            List<string> layers = sp.GetDXFObjects(0, 0).Select(o => o.Layer).ToList();
+            Assert.Contains(layers, l => l.EndsWith("Back Right Corner Unit 1 (BR)"));
+            Assert.Contains(layers, l => l.Contains("Towing Point Unit 1"));
             form.Dispose();
         }
 

@@ -147,6 +147,20 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(2.5, loaded.BackGroundStrings.Single().Points[0].Y);
             Assert.Equal(0.05, loaded.SessionBackgroundImage.ImageScale);
             Assert.Equal(6, loaded.SessionBackgroundImage.Origin.Y);
+
+            // The picked 12d points read back the same where the decimal separator is a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var back12d = new SteeringPath12D("12d", s);
+                back12d.PropertiesFromXML(sp12d.PropertiesToXML());
+                Assert.Equal(sp12d.SteeringPathPoints12D[3].X, back12d.SteeringPathPoints12D[3].X, 9);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -142,6 +142,19 @@ namespace GARDANIA.VPath.Tests
             Assert.Contains("\"VPT AL1\"", text);
             Assert.Contains("VEHICLE PATH", text);
             Assert.Equal(sp.SteeringPathPoints.Count, Regex.Matches(text, "\"Chainage\"").Count);
+
+            // The same file where the decimal separator is a comma.
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                sp.Export12d(file);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(Regex.Replace(text, "Export date.*", ""), Regex.Replace(File.ReadAllText(file), "Export date.*", ""));
         }
 
         [Fact]

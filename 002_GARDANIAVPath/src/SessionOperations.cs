@@ -147,6 +147,7 @@ namespace GARDANIA.VPath
                                 }
                                 catch (Exception)
                                 {
+                                    bwhileActive = false;
                                     continue;
                                 }
                                 if (Math.Sign(Distance) != -1)

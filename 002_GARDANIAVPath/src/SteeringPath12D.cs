@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Xml.Linq;
 
@@ -216,10 +217,10 @@ namespace GARDANIA.VPath
             // add 12d string info
             if (this.SelectedStringModel12d.Length > 0)
             {
-                ExportModelnameHints.Add("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : ""));
-                ExportModelnameHints.Add("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelelSide);
-                ExportModelnameHints.Add("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelelSide + modelDateTime);
-                ExportModelnameHints.Add("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelDateTime);
+                ExportModelnameHints.Add(Clean12dName("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "")));
+                ExportModelnameHints.Add(Clean12dName("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelelSide));
+                ExportModelnameHints.Add(Clean12dName("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelelSide + modelDateTime));
+                ExportModelnameHints.Add(Clean12dName("VP " + vehicleName + " " + SelectedStringModel12d + (SelectedName12d.Length > 0 ? " " + SelectedName12d : "") + modelDateTime));
                 
             }
             this.ExportModelnameHints = ExportModelnameHints;
@@ -291,7 +292,7 @@ namespace GARDANIA.VPath
             XElement spPointsXML12d = new XElement("SteeringPathPoints12D");
             // One Point element per picked point, in list order, with X and Y joined by a comma.
             foreach (CGpoint2D pt in this.steerinpathPoints12D)
-                spPointsXML12d.Add(new XElement("Point", string.Format("{0},{1}", pt.X, pt.Y)));
+                spPointsXML12d.Add(new XElement("Point", string.Format(CultureInfo.InvariantCulture, "{0},{1}", pt.X, pt.Y)));
             vpXML.Add(spPointsXML12d);
             return vpXML;
         }
@@ -320,9 +321,9 @@ namespace GARDANIA.VPath
             {
                 foreach (XElement pt in spPointsXML12d.Elements("Point"))
                 {
-                    // Written as "X,Y" in the current culture.
+                    // Written as "X,Y" in the invariant culture.
                     string[] xy = ((string)pt).Split(',');
-                    points.Add(new CGpoint2D(double.Parse(xy[0]), double.Parse(xy[1])));
+                    points.Add(new CGpoint2D(double.Parse(xy[0], CultureInfo.InvariantCulture), double.Parse(xy[1], CultureInfo.InvariantCulture)));
                 }
             }
             // Assigning the list processes the geometry; an empty path stays empty.

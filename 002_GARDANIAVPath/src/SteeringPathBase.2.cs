@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using GARDANIA.AutoCAD.ObjectClasses;
 using GARDANIA.Geometry;
 using GARDANIA.VPath.Utilities;
@@ -27,12 +29,12 @@ namespace GARDANIA.VPath
                     {string.Format("AL{0}", unit), string.Format("Front Left Corner Unit {0} (AL)", unit)},
                     {string.Format("AR{0}", unit), string.Format("Front Right Corner Unit {0} (AR)", unit)},
                     {string.Format("BL{0}", unit), string.Format("Back Left Corner Unit {0} (BL)", unit)},
-                    {string.Format("BR{0}", unit), string.Format("Back Left Corner Unit {0} (BR)", unit)},
+                    {string.Format("BR{0}", unit), string.Format("Back Right Corner Unit {0} (BR)", unit)},
                     {string.Format("WL{0}", unit), string.Format("Midpoint of Rear Axle Group Left Edge Unit {0} (BL)", unit)},
                     {string.Format("WR{0}", unit), string.Format("Midpoint of Rear Axle Group Rightt Edge Unit {0} (BR)", unit)},
                     {string.Format("CL{0}", unit), string.Format("Effective Axle Point Left Unit {0} (CL)", unit)},
                     {string.Format("CR{0}", unit), string.Format("Effective Axle Point Right Unit {0} (CR)", unit)},
-                    {string.Format("TL{0}", unit), string.Format("Towing Point Unit {0} (BL)", unit)},
+                    {string.Format("TP{0}", unit), string.Format("Towing Point Unit {0} (BL)", unit)},
                 };
                 foreach (var key in strings.Keys)
                 {
@@ -111,9 +113,9 @@ namespace GARDANIA.VPath
                         // positions, with halves going to the even number.
                         int stepInt = Convert.ToInt32(this.VehOutlineInterval);
                         int maxVehPosition = vpCoreSweptPath.VehPos.Count;
-                        // Intermediate outlines are skipped when the interval is larger than the
-                        // number of positions.
-                        if (maxVehPosition / stepInt > 0)
+                        // Intermediate outlines are skipped when the interval rounds to zero or
+                        // is larger than the number of positions.
+                        if (stepInt > 0 && maxVehPosition / stepInt > 0)
                         {
                             for (int i = stepInt; i < maxVehPosition - intVehLen; i = i + stepInt)
                             {
@@ -441,45 +443,55 @@ namespace GARDANIA.VPath
         /// </summary>
         public void Export12dascii(string ExportFileSpec, double translateX = 0, double translateY = 0)
         {
-            using (StreamWriter SW = new StreamWriter(ExportFileSpec))
+            // The 12d ASCII file takes "." decimals whatever the user's culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
+            try
             {
-                // Output File Header
-                WriteFileHeader12da(SW);
-
-                // Output Model Name
-                WriteModelname12da(SW);
-
-                if (outputEnvelope)
+                using (StreamWriter SW = new StreamWriter(ExportFileSpec))
                 {
-                    // Output VP Envelope as Green 12d strings
-                    WriteVPEnvelopeOffset12da(SW, translateX, translateY);
-                    // Offset envelopes are written before the envelope itself.
-                    WriteVPEnvelope12da(SW, translateX, translateY);
-                }
+                    // Output File Header
+                    WriteFileHeader12da(SW);
 
-                // Output Cloud Strings as Yellow 12d Strings
-                switch (sweptPathStringsToOutput)
-                {
-                    case EnumSweptPathStringsToOutput.AllPoints:
-                        {
-                            WriteVPAllpointStrings12da(SW, translateX, translateY);
+                    // Output Model Name
+                    WriteModelname12da(SW);
+
+                    if (outputEnvelope)
+                    {
+                        // Output VP Envelope as Green 12d strings
+                        WriteVPEnvelopeOffset12da(SW, translateX, translateY);
+                        // Offset envelopes are written before the envelope itself.
+                        WriteVPEnvelope12da(SW, translateX, translateY);
+                    }
+
+                    // Output Cloud Strings as Yellow 12d Strings
+                    switch (sweptPathStringsToOutput)
+                    {
+                        case EnumSweptPathStringsToOutput.AllPoints:
+                            {
+                                WriteVPAllpointStrings12da(SW, translateX, translateY);
+                                break;
+                            }
+                        case EnumSweptPathStringsToOutput.Main:
+                            {
+                                WriteVPMainPointStrings12da(SW, translateX, translateY);
+                                break;
+                            }
+                        // Any other option writes no point strings.
+                        default:
                             break;
-                        }
-                    case EnumSweptPathStringsToOutput.Main:
-                        {
-                            WriteVPMainPointStrings12da(SW, translateX, translateY);
-                            break;
-                        }
-                    // Any other option writes no point strings.
-                    default:
-                        break;
+                    }
+
+                    // Output VP Vehicle Outline as Blue 12d Strings
+                    WriteVPVehicleOutLine12da(SW, translateX, translateY);
+
+                    // Output Steering string as Magenta 12d string
+                    WriteSteeringPathString12da(SW, translateX, translateY);
                 }
-
-                // Output VP Vehicle Outline as Blue 12d Strings
-                WriteVPVehicleOutLine12da(SW, translateX, translateY);
-
-                // Output Steering string as Magenta 12d string
-                WriteSteeringPathString12da(SW, translateX, translateY);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
             }
         }
         private void WriteFileHeader12da(StreamWriter sw)

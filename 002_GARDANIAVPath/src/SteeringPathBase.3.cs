@@ -232,14 +232,14 @@ namespace GARDANIA.VPath
                 VehCount = vehEdStd.Units[0].FTC;
                 VehTyreDia = vehEdStd.Units[0].FTD;
                 VehTyreWidth = vehEdStd.Units[0].FTW;
-                VehTyreSpread = vehEdStd.Units[0].FTW;
+                VehTyreSpread = vehEdStd.Units[0].FTS;
             }
             else
             {
                 VehCount = vehEdCus.Units[0].FTC;
                 VehTyreDia = vehEdCus.Units[0].FTD;
                 VehTyreWidth = vehEdCus.Units[0].FTW;
-                VehTyreSpread = vehEdCus.Units[0].FTW;
+                VehTyreSpread = vehEdCus.Units[0].FTS;
             }
 
             // A zero value falls back to a default: 1 tyre, 0.5 diameter, 0.3 width and 0.1
