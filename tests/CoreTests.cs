@@ -103,6 +103,17 @@ namespace GARDANIA.VPath.Tests
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.X, -left.VehPos[i].UnitPos[1].TP.X, 3);
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.Y, left.VehPos[i].UnitPos[1].TP.Y, 3);
             }
+            // On the centre line the kingpin-fixed move turns the trailer as the tyre-fixed one does.
+            SweptPath centre = RunTurn("DESIGN-SEMI", 1, 0);
+            var points = new SteeringPath();
+            points.Load_SteeringPoints(TurnPointsFile(1));
+            Vehicle semi = LoadVehicle("DESIGN-SEMI");
+            VehiclePosition pos = centre.VehPos[0].CopyToNew();
+            for (int i = 1; i < centre.VehPos.Count; i++)
+            {
+                pos = semi.MoveToPoint_KingPinFixed(ref pos, points.SteeringPoints[i], 0, 0.3);
+                Assert.Equal(centre.VehPos[i].UnitPos[1].UnitAngle, pos.UnitPos[1].UnitAngle, 6);
+            }
         }
 
         [Fact]

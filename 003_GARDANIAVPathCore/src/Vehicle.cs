@@ -886,8 +886,9 @@ namespace GARDANIA.VPathCore
                     if (!Utility.LineIntersect(p1, tarHead - Math.PI / 2, p3, uAngle - Math.PI / 2, out p4))
                     {
                         // Turn angle from chord length and the distance from the turn centre to
-                        // fp1: 2·asin(d / 2r). With d = 4, r = 10, Alpha is about 0.40 rad.
-                        Alpha = 2 * Math.Asin(Math.Abs(pp2Dist) / (Utility.Calc_Distance(p4, fp1) * 2));
+                        // the unit's start point (fp1 for the lead unit, its kingpin gdp for the
+                        // others): 2·asin(d / 2r). With d = 4, r = 10, Alpha is about 0.40 rad.
+                        Alpha = 2 * Math.Asin(Math.Abs(pp2Dist) / (Utility.Calc_Distance(p4, i == 0 ? fp1 : gdp) * 2));
                         if (pp2Dist < 0)
                         {
                             Alpha = (-1)*Alpha;
