@@ -255,6 +255,10 @@ namespace GARDANIA.VPath.Tests
             double lf = sp.VehPos[32].UnitPos[0].LF;
             Assert.InRange(lf, 6.4 - 1e-6, 6.4 + da1 + da2 + da3 + 1e-6);
             if (da1 > 0) Assert.True(lf > 6.4 + 0.05 && lf < 6.4 + da1 + da2 + da3 - 0.05, "LF = " + lf);
+            // A slip far past the tyre's limit, either way, gives at most the axle's full side force.
+            veh.CalcForces(0, 0.1, 50, 1, 0);
+            VehicleUnit u = veh.Units[0];
+            Assert.All(new[] { u.FY1, u.FY2, u.FY3, u.FY4 }, fy => Assert.InRange(fy, -u.ZM1 - 1e-9, u.ZM1 + 1e-9));
         }
 
         private static double Dist(Point p, double x, double y)

@@ -1722,12 +1722,12 @@ namespace GARDANIA.VPathCore
         //Method that has been provided in papers describing the "Heavy Segering Model" for work out the lateral tyre forces
         private double FBAR(double a)
         {
-            // Clamps the normalised tyre force at 1 once the argument reaches 3; below that it
-            // follows a - a|a|/3 + a³/27, which is also 1 at a = 3, so the curve joins the flat
-            // part without a jump. Example: a = 1.5 gives 1.5 - 0.75 + 0.125 = 0.875. For large
-            // negative a the clamp does not apply, so the cubic keeps growing in magnitude.
-            double fBar = 1;
-            if (a < 3)
+            // Clamps the normalised tyre force at 1 (or -1) once the argument reaches 3 (or -3);
+            // between them it follows a - a|a|/3 + a³/27, which is also ±1 at ±3, so the curve
+            // joins the flat parts without a jump. Example: a = 1.5 gives 1.5 - 0.75 + 0.125 =
+            // 0.875.
+            double fBar = a < 0 ? -1 : 1;
+            if (Math.Abs(a) < 3)
             {
                 fBar = a - a * Math.Abs(a) / 3 + a * a * a / 27;
             }
