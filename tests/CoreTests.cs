@@ -78,6 +78,10 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(40, semi.MSA);
             Assert.Equal(8000, semi.Units[0].AL2);
             Assert.Equal(3, semi.Units[1].N_Axles);
+            // A continuation line may also start at the margin.
+            Vehicle joined = new VehicleList(TempFile(VehicleFile.Replace("\n             8000", "\n8000"))).Vehicles[1];
+            Assert.Equal(0, joined.Units[0].TS4);
+            Assert.Equal(8000, joined.Units[0].AL2);
         }
 
         [Fact]

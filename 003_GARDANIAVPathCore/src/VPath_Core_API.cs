@@ -609,8 +609,8 @@ namespace GARDANIA.VPathCore
                         }
                         else
                         {
-                            // The continuation is joined to the held line with no separator added.
-                            tempStr = tempStr + str;
+                            // The continuation is joined to the held line with a space between.
+                            tempStr = tempStr + " " + str;
                             // Both held and joined lines still begin with the 12-character
                             // VEHICLE/UNIT prefix, which is removed here.
                             Vehicles.Last().Units.Add(new VehicleUnit(tempStr.Trim().Substring(12)));
