@@ -107,9 +107,15 @@ namespace GARDANIA.VPath.Tests
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.X, -left.VehPos[i].UnitPos[1].TP.X, 3);
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.Y, left.VehPos[i].UnitPos[1].TP.Y, 3);
             }
+            // The outline is for the side the run is made on, whatever side the swept path was made with.
+            var points = new SteeringPath();
+            points.Load_SteeringPoints(TurnPointsFile(-1));
+            var leftRun = new SweptPath(1) { Veh = LoadVehicle("DESIGN-SEMI") };
+            leftRun.GenerateSweptPath(points.SteeringPoints, -1, 0.3);
+            Assert.Equal(left.VehPos[40].UnitPos[1].TP.X, leftRun.VehPos[40].UnitPos[1].TP.X, 6);
             // On the centre line the kingpin-fixed move turns the trailer as the tyre-fixed one does.
             SweptPath centre = RunTurn("DESIGN-SEMI", 1, 0);
-            var points = new SteeringPath();
+            points = new SteeringPath();
             points.Load_SteeringPoints(TurnPointsFile(1));
             Vehicle semi = LoadVehicle("DESIGN-SEMI");
             VehiclePosition pos = centre.VehPos[0].CopyToNew();

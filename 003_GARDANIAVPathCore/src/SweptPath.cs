@@ -106,6 +106,7 @@ namespace GARDANIA.VPathCore
 
             // Drops the position produced by the final move.
             this.VehPos.Remove(this.VehPos.Last());
+            SideOfPath = sideOfPath;
             Calc_VehiclePoints();
         }
 
@@ -158,6 +159,7 @@ namespace GARDANIA.VPathCore
             // The last position produced is discarded, so N inputs leave N positions including the
             // start.
             this.VehPos.Remove(this.VehPos.Last());
+            SideOfPath = sideOfPath;
             Calc_VehiclePoints();
         }
 
@@ -210,7 +212,7 @@ namespace GARDANIA.VPathCore
         }
 
         /// <summary>
-        /// Uses the SideOfPath property, not the side passed to the generate methods.
+        /// Uses the SideOfPath property, which the generate methods set to the side they ran on.
         /// </summary>
         public void Calc_VehiclePoints()
         {
