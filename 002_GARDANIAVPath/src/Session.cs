@@ -259,7 +259,7 @@ namespace GARDANIA.VPath
 
                 int side = (int)sp.SideOfPath;
                 sp.vpCoreSweptPath = new SweptPath(side) { Veh = sp.vpCoreVeh };
-                // GenerateSweptPath appends to the list it is given, so it gets a copy.
+                // The run gets a copy of the steering points.
                 double startAngle = sp.vpCoreSteeringPath.SteeringPoints[0].P_Tangent + GARDANIA.Geometry.Angles.Deg2Rad(sp.VehicleAngle);
                 sp.vpCoreSweptPath.GenerateSweptPath(new Collection<SteeringPoint>(sp.vpCoreSteeringPath.SteeringPoints.ToList()),
                     side, sp.CoeffFriction, startAngle);

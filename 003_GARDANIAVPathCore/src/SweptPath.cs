@@ -38,8 +38,8 @@ namespace GARDANIA.VPathCore
         #region METHODS
 
         /// <summary>
-        /// Appends a copy of the last steering point to the caller's collection, so the caller's
-        /// list grows by one on every call.
+        /// Works on a copy of the caller's collection with the last steering point repeated, so
+        /// the caller's list is left as it was.
         /// </summary>
         public void GenerateSweptPath(Collection<SteeringPoint> steeringPoints, int sideOfPath, double mu = 0.3, double vehStartAngle = double.NaN)
         {
@@ -53,6 +53,7 @@ namespace GARDANIA.VPathCore
             VehiclePosition previousVehPos = new VehiclePosition();
             // The duplicate end point gives the loop one extra move; its trailing position is
             // removed after the loop.
+            steeringPoints = new Collection<SteeringPoint>(steeringPoints.ToList());
             steeringPoints.Add(steeringPoints.Last());
             int i = 0;
             int i1 = 0;
@@ -289,7 +290,7 @@ namespace GARDANIA.VPathCore
                     }
                     else
                     {
-                        sb.Append(string.Format("     {0,5}", "-")); //    FailMaxI
+                        sb.Append(string.Format("      {0,5}", "-")); //    FailMaxI
                     }
                     // The iteration count follows the FailMaxI flag with no separator, for example
                     // "    Y(0012)".

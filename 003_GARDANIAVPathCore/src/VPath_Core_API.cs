@@ -501,9 +501,10 @@ namespace GARDANIA.VPathCore
         {
             //Left = -1, Inline = 0, Right = 1
             double d = Cmds.isLeft(p1.X, p1.Y, p2.X, p2.Y, p3.X, p3.Y);
-            // A positive isLeft value means p3 is left of the line p1 to p2, which maps to -1.
-            if (d > 0) return -1;
-            else if (d == 0) return 0;
+            // A positive isLeft value means p3 is left of the line p1 to p2, which maps to -1;
+            // within the tolerance of zero it is in line.
+            if (d > tolerance) return -1;
+            else if (d >= -tolerance) return 0;
             else return 1;
         }
 
