@@ -759,8 +759,8 @@ namespace GARDANIA.VPathCore
             //Next we want to test the MSA requirement satisfied
             if (MSA > 0)
             {
-                // MSA is in degrees here, since it is converted again on this line; the string
-                // constructors store it already in radians.
+                // MSA is in degrees here, as the string constructors and the program store it, so
+                // it is converted on this line.
                 if (Math.Abs(newvehiclePos.SteeringAngle) > Math.Abs(Utility.Degrees2Radians(MSA)))
 
                 {
