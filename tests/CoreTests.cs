@@ -78,6 +78,10 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(40, semi.MSA);
             Assert.Equal(8000, semi.Units[0].AL2);
             Assert.Equal(3, semi.Units[1].N_Axles);
+            // A continuation line may also start at the margin.
+            Vehicle joined = new VehicleList(TempFile(VehicleFile.Replace("\n             8000", "\n8000"))).Vehicles[1];
+            Assert.Equal(0, joined.Units[0].TS4);
+            Assert.Equal(8000, joined.Units[0].AL2);
         }
 
         [Fact]
@@ -102,6 +106,23 @@ namespace GARDANIA.VPath.Tests
             {
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.X, -left.VehPos[i].UnitPos[1].TP.X, 3);
                 Assert.Equal(right.VehPos[i].UnitPos[1].TP.Y, left.VehPos[i].UnitPos[1].TP.Y, 3);
+            }
+            // The outline is for the side the run is made on, whatever side the swept path was made with.
+            var points = new SteeringPath();
+            points.Load_SteeringPoints(TurnPointsFile(-1));
+            var leftRun = new SweptPath(1) { Veh = LoadVehicle("DESIGN-SEMI") };
+            leftRun.GenerateSweptPath(points.SteeringPoints, -1, 0.3);
+            Assert.Equal(left.VehPos[40].UnitPos[1].TP.X, leftRun.VehPos[40].UnitPos[1].TP.X, 6);
+            // On the centre line the kingpin-fixed move turns the trailer as the tyre-fixed one does.
+            SweptPath centre = RunTurn("DESIGN-SEMI", 1, 0);
+            points = new SteeringPath();
+            points.Load_SteeringPoints(TurnPointsFile(1));
+            Vehicle semi = LoadVehicle("DESIGN-SEMI");
+            VehiclePosition pos = centre.VehPos[0].CopyToNew();
+            for (int i = 1; i < centre.VehPos.Count; i++)
+            {
+                pos = semi.MoveToPoint_KingPinFixed(ref pos, points.SteeringPoints[i], 0, 0.3);
+                Assert.Equal(centre.VehPos[i].UnitPos[1].UnitAngle, pos.UnitPos[1].UnitAngle, 6);
             }
         }
 
@@ -254,6 +275,10 @@ namespace GARDANIA.VPath.Tests
             double lf = sp.VehPos[32].UnitPos[0].LF;
             Assert.InRange(lf, 6.4 - 1e-6, 6.4 + da1 + da2 + da3 + 1e-6);
             if (da1 > 0) Assert.True(lf > 6.4 + 0.05 && lf < 6.4 + da1 + da2 + da3 - 0.05, "LF = " + lf);
+            // A slip far past the tyre's limit, either way, gives at most the axle's full side force.
+            veh.CalcForces(0, 0.1, 50, 1, 0);
+            VehicleUnit u = veh.Units[0];
+            Assert.All(new[] { u.FY1, u.FY2, u.FY3, u.FY4 }, fy => Assert.InRange(fy, -u.ZM1 - 1e-9, u.ZM1 + 1e-9));
         }
 
         private static double Dist(Point p, double x, double y)

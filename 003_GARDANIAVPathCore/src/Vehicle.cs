@@ -759,8 +759,8 @@ namespace GARDANIA.VPathCore
             //Next we want to test the MSA requirement satisfied
             if (MSA > 0)
             {
-                // MSA is in degrees here, since it is converted again on this line; the string
-                // constructors store it already in radians.
+                // MSA is in degrees here, as the string constructors and the program store it, so
+                // it is converted on this line.
                 if (Math.Abs(newvehiclePos.SteeringAngle) > Math.Abs(Utility.Degrees2Radians(MSA)))
 
                 {
@@ -886,8 +886,9 @@ namespace GARDANIA.VPathCore
                     if (!Utility.LineIntersect(p1, tarHead - Math.PI / 2, p3, uAngle - Math.PI / 2, out p4))
                     {
                         // Turn angle from chord length and the distance from the turn centre to
-                        // fp1: 2·asin(d / 2r). With d = 4, r = 10, Alpha is about 0.40 rad.
-                        Alpha = 2 * Math.Asin(Math.Abs(pp2Dist) / (Utility.Calc_Distance(p4, fp1) * 2));
+                        // the unit's start point (fp1 for the lead unit, its kingpin gdp for the
+                        // others): 2·asin(d / 2r). With d = 4, r = 10, Alpha is about 0.40 rad.
+                        Alpha = 2 * Math.Asin(Math.Abs(pp2Dist) / (Utility.Calc_Distance(p4, i == 0 ? fp1 : gdp) * 2));
                         if (pp2Dist < 0)
                         {
                             Alpha = (-1)*Alpha;
@@ -1721,12 +1722,12 @@ namespace GARDANIA.VPathCore
         //Method that has been provided in papers describing the "Heavy Segering Model" for work out the lateral tyre forces
         private double FBAR(double a)
         {
-            // Clamps the normalised tyre force at 1 once the argument reaches 3; below that it
-            // follows a - a|a|/3 + a³/27, which is also 1 at a = 3, so the curve joins the flat
-            // part without a jump. Example: a = 1.5 gives 1.5 - 0.75 + 0.125 = 0.875. For large
-            // negative a the clamp does not apply, so the cubic keeps growing in magnitude.
-            double fBar = 1;
-            if (a < 3)
+            // Clamps the normalised tyre force at 1 (or -1) once the argument reaches 3 (or -3);
+            // between them it follows a - a|a|/3 + a³/27, which is also ±1 at ±3, so the curve
+            // joins the flat parts without a jump. Example: a = 1.5 gives 1.5 - 0.75 + 0.125 =
+            // 0.875.
+            double fBar = a < 0 ? -1 : 1;
+            if (Math.Abs(a) < 3)
             {
                 fBar = a - a * Math.Abs(a) / 3 + a * a * a / 27;
             }
