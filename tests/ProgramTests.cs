@@ -152,6 +152,18 @@ namespace GARDANIA.VPath.Tests
                 // As opening a session in another folder, then File > Exit, do.
                 first.SessionSettings.UserDataFolderSpec = Path.GetTempPath();
                 typeof(FormMain).GetMethod("SaveUserSettings", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(form, null);
+
+                // Ctrl+X is left to the text being edited, and Exit on a modified session stays
+                // open when Yes (save) is followed by a cancelled Save As.
+                Assert.False((bool)BoardTests.Call(form, "ProcessCmdKey", Message.Create(form.Handle, 0x100, IntPtr.Zero, IntPtr.Zero), Keys.Control | Keys.X));
+                BoardTests.Call(form, "SetModifiedState", true);
+                var closing = new FormClosingEventArgs(CloseReason.UserClosing, false);
+                using (var answer = new Timer { Interval = 200, Enabled = true })
+                {
+                    answer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.DialogResult = f.Text == "TMRVPath" ? DialogResult.Yes : DialogResult.Cancel; };
+                    BoardTests.Call(form, "FormMain_FormClosing", form, closing);
+                }
+                Assert.True(closing.Cancel);
             }
             Assert.Equal(first.CustVehicleFileSpec, new Session().CustVehicleFileSpec);
             settings.UserDataFolder = userDataFolder;

@@ -586,7 +586,8 @@ namespace GARDANIA.VPath
         #region File menu
 
         /// <summary>
-        /// Closes the session, offering to save it first, and leaves an empty "Untitled" session.
+        /// Closes the session, offering to save it first, and leaves an empty "Untitled" session. A
+        /// save that fails or is cancelled keeps the session open.
         /// </summary>
         private void closeToolStripMenuItem_Click(object sender, EventArgs e)
         {
@@ -596,9 +597,12 @@ namespace GARDANIA.VPath
                 if (drslt == DialogResult.Yes)
                 {
                     if (File.Exists(vpSession.SessionSettings.CurrentSessionFileSpec))
-                        SaveExistingSessionFile();
-                    else
-                        SaveAsNewSessionFile();
+                    {
+                        if (!SaveExistingSessionFile())
+                            return;
+                    }
+                    else if (!SaveAsNewSessionFile())
+                        return;
                 }
             }
 

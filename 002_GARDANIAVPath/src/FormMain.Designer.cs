@@ -258,7 +258,7 @@ namespace GARDANIA.VPath
 			//exitToolStripMenuItem
 			//
 			exitToolStripMenuItem.Name = "exitToolStripMenuItem";
-			exitToolStripMenuItem.ShortcutKeys = (Keys)Shortcut.CtrlX;
+			exitToolStripMenuItem.ShortcutKeys = (Keys)Shortcut.AltF4;
 			exitToolStripMenuItem.Size = new System.Drawing.Size(309, 44);
 			exitToolStripMenuItem.Text = "Exit";
 			exitToolStripMenuItem.ToolTipText = "Close the current vpsession and exit the program.";

@@ -629,16 +629,17 @@ namespace GARDANIA.VPath
             {
 
                 // Yes saves, No closes without saving, and Cancel keeps the form open. A file that
-                // no longer exists on disk goes through Save As.
+                // no longer exists on disk goes through Save As. A save that fails or is cancelled
+                // keeps the form open too.
                 DialogResult rslt = FlexibleMessageBox.Show(this, "Save this session ?",
                                                     "TMRVPath",
                                                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                 if (rslt == DialogResult.Yes)
                 {
                     if (File.Exists(vpSession.SessionSettings.CurrentSessionFileSpec))
-                        SaveExistingSessionFile();
+                        CloseOK = SaveExistingSessionFile();
                     else
-                        SaveAsNewSessionFile();
+                        CloseOK = SaveAsNewSessionFile();
                 }
                 else if (rslt == DialogResult.Cancel)
                     CloseOK = false;
@@ -718,17 +719,20 @@ namespace GARDANIA.VPath
                     bool isModified = false;
                     try
                     {
-                        // This prompt has no Cancel option, so the chosen file is loaded whether
-                        // or not the current session is saved.
+                        // This prompt has no Cancel option: No loads the chosen file without
+                        // saving, and a save that fails or is cancelled keeps the current session.
                         if (SessionIsModified)
                         {
                             DialogResult drslt = FlexibleMessageBox.Show(this, "Save this session?", "TMRVPath", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                             if (drslt == DialogResult.Yes)
                             {
                                 if (File.Exists(vpSession.SessionSettings.CurrentSessionFileSpec))
-                                    SaveExistingSessionFile();
-                                else
-                                    SaveAsNewSessionFile();
+                                {
+                                    if (!SaveExistingSessionFile())
+                                        return;
+                                }
+                                else if (!SaveAsNewSessionFile())
+                                    return;
                             }
                         }
                         VPsession.SessionSettings.CurrentSessionFileSpec = filePath;
@@ -753,15 +757,19 @@ namespace GARDANIA.VPath
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            // A save that fails or is cancelled keeps the current session.
             if (SessionIsModified)
             {
                 DialogResult drslt = FlexibleMessageBox.Show(this, "Save this session?", "TMRVPath", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (drslt == DialogResult.Yes)
                 {
                     if (File.Exists(vpSession.SessionSettings.CurrentSessionFileSpec))
-                        SaveExistingSessionFile();
-                    else
-                        SaveAsNewSessionFile();
+                    {
+                        if (!SaveExistingSessionFile())
+                            return;
+                    }
+                    else if (!SaveAsNewSessionFile())
+                        return;
                 }
             }
 
