@@ -353,6 +353,23 @@ namespace GARDANIA.VPath.Tests
 
                         Invoke(form, "btnOk_Click", null, EventArgs.Empty);
                         Assert.False(File.Exists(backup));
+
+                        // A menu whose name begins another menu's name keeps its own entries.
+                        var other = Path.Combine(folder, "other.4d");
+                        File.WriteAllText(other, "Menu \"User\" {\n    Button \"A\" {\n        Walk_Right \"More\"\n    }\n    Button \"B\" {\n        Walk_Right \"More tools\"\n    }\n}\n" +
+                                                 "Menu \"More tools\" {\n    Button \"Long\" {\n        Command \"l\"\n    }\n}\nMenu \"More\" {\n    Button \"Short\" {\n        Command \"s\"\n    }\n}\n");
+                        Invoke(form, "PopulateTreeView", other);
+                        Assert.Equal("Short", tree.Nodes[0].Nodes[0].Nodes.Cast<TreeNode>().Single().Text);
+                        Assert.Equal("Long", tree.Nodes[0].Nodes[1].Nodes.Cast<TreeNode>().Single().Text);
+
+                        // A missing include is reported (the message closed here) and clears the tree.
+                        File.WriteAllText(other, menu.Replace("more.4d", "gone.4d"));
+                        using (var answer = new System.Windows.Forms.Timer { Interval = 200, Enabled = true })
+                        {
+                            answer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
+                            Invoke(form, "PopulateTreeView", other);
+                        }
+                        Assert.Empty(tree.Nodes);
                         form.Close();
                     }
                 });

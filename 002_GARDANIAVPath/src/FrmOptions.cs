@@ -1225,8 +1225,18 @@ namespace GARDANIA.VPath
             // Include file names and node file names are combined with it.
             UserMenuFolder = Path.GetDirectoryName(fileSpec);
             var fileName = Path.GetFileName(fileSpec);
-            // Must be built before BuildBranch, which consumes it.
-            FormattedText = GetFormattedText(fileName);
+            // Must be built before BuildBranch, which consumes it. A missing include file leaves
+            // the tab as a cancelled Open does.
+            try
+            {
+                FormattedText = GetFormattedText(fileName);
+            }
+            catch (ArgumentException ex)
+            {
+                ShowMessage(ex.Message);
+                Config12Dmenu_Load();
+                return;
+            }
 
             treeView1.BeginUpdate();
             treeView1.Nodes.Clear();
@@ -1253,7 +1263,7 @@ namespace GARDANIA.VPath
             var text = string.Empty;
             // Include names are resolved against the folder of the file that was opened, not the
             // folder of the including file. A missing file throws here; PopulateTreeView checks
-            // only the top-level file.
+            // only the top-level file and reports the throw.
             var path = Path.Combine(UserMenuFolder, fileName);
             if (!File.Exists(path))
                 throw new ArgumentException(string.Format("Cannot find specified file '{0}' in folder '{1}'", fileName, UserMenuFolder), "fileName");
@@ -1400,7 +1410,7 @@ namespace GARDANIA.VPath
 
             // Find the 'menu' in the 'FormattedText', create a node from it then delete it
 
-            var menuStart = FormattedText.IndexOf(string.Format("Menu\"{0}", node.Name));
+            var menuStart = FormattedText.IndexOf(string.Format("Menu\"{0}\"", node.Name));
             if (menuStart > -1) // we found the menu node we're looking for
             {
                 // Lines end in CRLF from AppendLine, so a line runs to the next '\r', and the +2
