@@ -270,6 +270,8 @@ namespace GARDANIA.VPath
             toolStripStatusLabel1.Text = "Errors occurred.  Click to see messages.";
             toolStripStatusLabel1.BackColor = Color.Red;
             toolStripStatusLabel1.ForeColor = Color.White;
+            // Removed first, so a second message in a row leaves the handler attached once.
+            this.toolStripStatusLabel1.Click -= new System.EventHandler(this.StatusMessage_Click);
             this.toolStripStatusLabel1.Click += new System.EventHandler(this.StatusMessage_Click);
         }
 
@@ -283,6 +285,8 @@ namespace GARDANIA.VPath
             toolStripStatusLabel1.Text = WarningText;
             toolStripStatusLabel1.BackColor = Color.Orange;
             toolStripStatusLabel1.ForeColor = Color.White;
+            // Removed first, so a second message in a row leaves the handler attached once.
+            this.toolStripStatusLabel1.Click -= new System.EventHandler(this.StatusMessage_Click);
             this.toolStripStatusLabel1.Click += new System.EventHandler(this.StatusMessage_Click);
         }
 

@@ -1648,6 +1648,9 @@ namespace GARDANIA.VPath
                     catch (Exception ex)
                     {
                         MessageBox.Show("A problem occurred backing up the menu file:" + Environment.NewLine + ex.Message, "VPath options", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        // Without a backup the file is left as it is, and a later edit tries again.
+                        MenuBackupFileList.Remove(MenuBackupFileSpec);
+                        return;
                     }
                 }
 
@@ -1670,7 +1673,8 @@ namespace GARDANIA.VPath
         }
 
         /// <summary>
-        /// Inserts commandBlock into the file the node came from, backing that file up first.
+        /// Inserts commandBlock into the file the node came from, backing that file up first. The
+        /// file is left as it is when the backup fails.
         /// </summary>
         private void AddCommandAfterNode(CustomTreeNode node, string commandBlock)
         {
@@ -1694,6 +1698,9 @@ namespace GARDANIA.VPath
                     catch (Exception ex)
                     {
                         MessageBox.Show("A problem occurred backing up the menu file:" + Environment.NewLine + ex.Message, "VPath options", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        // Without a backup the file is left as it is, and a later edit tries again.
+                        MenuBackupFileList.Remove(MenuBackupFileSpec);
+                        return;
                     }
                 }
 

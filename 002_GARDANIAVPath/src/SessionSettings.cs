@@ -686,7 +686,7 @@ namespace GARDANIA.VPath
                 new XElement("DefaultSweptPathStringsToOutput", defaultsweptPathStringsToOutput.ToString()),
                 new XElement("DefaultOutputEnvelope", defaultOutputEnvelope.ToString()),
                 new XElement("DefaultEnvelopeOffset", defaultEnvelopeOffset.ToString()),
-                new XElement("DefaultTransparencyForEnvelope", defaultEnvelopeOffset.ToString()),
+                new XElement("DefaultTransparencyForEnvelope", VPoptions.Element.EnvelopeOpacity.ToString()),
                 new XElement("DefaultIPcurveRadius", defaultIPcurveRadius.ToString()),
                 new XElement("DefaultMinimumRadiusCheckValue", defaultMinimumRadiusCheckValue.ToString()),
                 new XElement("ApplicationMode", applicationMode.ToString()),
