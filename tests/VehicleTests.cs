@@ -89,6 +89,14 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(250000f, custom[0].Units[1].TS3);
             Assert.Equal(Fingerprint(std), Fingerprint(custom));
 
+            // The same file with LF line ends: the wrapped unit lines are joined as well.
+            var lf = new VehicleCollection();
+            lf.LoadFromFile(TempCopy(CustomDat.Replace("\r\n", "\n"), ".dat"));
+            Assert.Equal(Fingerprint(std), Fingerprint(lf));
+            var customLf = new CustomVehicleCollection();
+            customLf.LoadFromFile(TempCopy(CustomDat.Replace("\r\n", "\n"), ".dat"));
+            Assert.Equal(Fingerprint(custom), Fingerprint(customLf));
+
             custom[0].Units[2].LA = 8.75f;
             Assert.True(custom.IsModified);
             custom.SaveToFile();

@@ -131,8 +131,8 @@ namespace GARDANIA.VPath.Vehicles
             // Tidying up multiline duplicate parameters
             // 1. replace tab characters with spaces
             vehicles = vehicles.Replace("\t", "     ");
-            // 2. join indented continuation lines, to reveal space separation
-            vehicles = vehicles.Replace("\r\n             ", " ");
+            // 2. join indented continuation lines (after CRLF or LF), to reveal space separation
+            vehicles = vehicles.Replace("\r\n             ", " ").Replace("\n             ", " ");
             // 3. remove triple spaces, to reveal space separation
             vehicles = vehicles.Replace("   ", " ");
             // 4. remove double spaces, to reveal space separation
