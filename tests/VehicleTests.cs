@@ -133,6 +133,9 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal("Semi-trailers", custom.Find("DESIGN-SEMI").Category);
 
             custom.Find("DESIGN-SEMI").DKP = 0.95f;
+            // A vehicle without a category is saved as "Uncategorised".
+            custom.Find("DESIGN-RIGID").Category = null;
+            Assert.Equal("Uncategorised", (string)custom.ExportXElement("DESIGN-RIGID").Attribute("Category"));
             Assert.True(custom.IsModified);
             custom.SaveToFileXML();
             Assert.False(custom.IsModified);
@@ -141,6 +144,13 @@ namespace GARDANIA.VPath.Tests
             reloaded.LoadFromFileX(custom.FileSpec);
             Assert.Equal(Fingerprint(custom), Fingerprint(reloaded));
             Assert.Equal(0.95f, reloaded.Find("DESIGN-SEMI").Units.OfType<PrimeMoverUnit>().Single().DKP);
+            Assert.Equal("Uncategorised", reloaded.Find("DESIGN-RIGID").Category);
+
+            // With every vehicle removed the file is saved without vehicles.
+            reloaded.Clear();
+            reloaded.SaveToFileXML();
+            reloaded.LoadFromFileX(reloaded.FileSpec);
+            Assert.Empty(reloaded);
         }
 
         [Fact]

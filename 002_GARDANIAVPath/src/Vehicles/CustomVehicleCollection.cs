@@ -216,9 +216,9 @@ namespace GARDANIA.VPath.Vehicles
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Parameter definitions:");
-            // Descriptions come from the first unit of the first vehicle. The collection therefore
-            // needs at least one vehicle with a unit, even when vehname is not found.
-            foreach (KeyValuePair<String, String> kvp in this[0].Units[0].PropertyDescriptionsList())
+            // Descriptions are those of a prime mover unit, which has every unit parameter and DKP,
+            // DT and MSA, so they are listed whatever vehicles and units the collection holds.
+            foreach (KeyValuePair<String, String> kvp in new PrimeMoverUnit().PropertyDescriptionsList())
             {
                 sb.AppendLine(String.Format("{0} - {1}", kvp.Key, kvp.Value));
             }
@@ -268,7 +268,7 @@ namespace GARDANIA.VPath.Vehicles
             {
                 vehicleElt = new XElement("Vehicle");
                 vehicleElt.Add(new XAttribute("Name", vehicle.Name));
-                vehicleElt.Add(new XAttribute("Category", vehicle.Category));
+                vehicleElt.Add(new XAttribute("Category", vehicle.Category ?? "Uncategorised"));
                 vehicleElt.Add(new XElement("Description", vehicle.Description));
                 vehicleElt.Add(new XElement("NO", vehicle.Units.Count));
                 vehicleElt.Add(new XElement("DKP", vehicle.DKP));
@@ -284,8 +284,8 @@ namespace GARDANIA.VPath.Vehicles
         }
         /// <summary>
         /// With vehName "" every vehicle is exported; otherwise only matching names are. An unknown
-        /// name gives a file with parameters but no vehicles. Parameter descriptions come from
-        /// this[0].Units[0].
+        /// name gives a file with parameters but no vehicles. Parameter descriptions are those of a
+        /// prime mover unit, so an empty collection is written as a file without vehicles.
         /// </summary>
         public void ExportToXML(String FileSpec, String vehName = "")
         {
@@ -295,7 +295,7 @@ namespace GARDANIA.VPath.Vehicles
             XElement root = new XElement("VehiclesFile");
             XElement vehList = new XElement("Vehicle_Definitions");
             XElement parameters = new XElement("Parameters");
-            foreach (KeyValuePair<String, String> kvp in this[0].Units[0].PropertyDescriptionsList())
+            foreach (KeyValuePair<String, String> kvp in new PrimeMoverUnit().PropertyDescriptionsList())
             {
                 // Each key becomes an element name, so keys must be valid XML names or XElement
                 // throws.
@@ -310,7 +310,7 @@ namespace GARDANIA.VPath.Vehicles
                 {
                     XElement vehicleElt = new XElement("Vehicle");
                     vehicleElt.Add(new XAttribute("Name", vehicle.Name));
-                    vehicleElt.Add(new XAttribute("Category", vehicle.Category));
+                    vehicleElt.Add(new XAttribute("Category", vehicle.Category ?? "Uncategorised"));
                     vehicleElt.Add(new XElement("Description", vehicle.Description));
                     vehicleElt.Add(new XElement("NO", vehicle.Units.Count));
                     vehicleElt.Add(new XElement("DKP", vehicle.DKP));

@@ -239,7 +239,7 @@ namespace GARDANIA.VPath.Vehicles
             XElement root = new XElement("VehiclesFile");
             XElement vehList = new XElement("Vehicle_Definitions");
             XElement parameters = new XElement("Parameters");
-            foreach (KeyValuePair<String, String> kvp in this[0].Units[0].PropertyDescriptionsList())
+            foreach (KeyValuePair<String, String> kvp in new PrimeMoverUnit().PropertyDescriptionsList())
             {
                 parameters.Add(new XElement(kvp.Key, kvp.Value));
             }
