@@ -234,6 +234,7 @@ namespace GARDANIA.VPath.Tests
             CustomVehicle v = CustomVehicle.Parse("V\nVEHICLE/TYPE 1 0.9 0.3 38\nVEHICLE/UNIT 1.5 1.25 1.25 9.7 0 6.4 1.3 0 0 4000 4000 0 0 8500 8500 0 0 0\n");
             var pm = (PrimeMoverUnit)v.Units[0];
             Assert.False(v.IsModified);
+            pm.ATC1 = 4;
 
             pm.DKP = 1.05f;
             pm.FO = 1.6f;
@@ -247,6 +248,8 @@ namespace GARDANIA.VPath.Tests
             pm.UndoEdit();
             Assert.Equal(0.9f, v.DKP);
             Assert.False(v.IsModified);
+            // Undo leaves the tyre details as the user set them.
+            Assert.Equal(4, pm.ATC1);
 
             // Vehicle-level edits count too.
             v.Description = "Renamed";

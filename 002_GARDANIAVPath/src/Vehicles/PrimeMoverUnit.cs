@@ -84,7 +84,7 @@ namespace GARDANIA.VPath.Vehicles
         {
             string[] values = undoText.Trim().Split(new char[] { ' ' });
 
-            LoadParameters(String.Join(" ", values, 0, 18));
+            LoadParameters(String.Join(" ", values, 0, 18), false);
             if (values.Length > 20)
             {
                 Vehicle.dkp = float.Parse(values[18]);

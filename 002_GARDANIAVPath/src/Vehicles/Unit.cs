@@ -634,7 +634,7 @@ namespace GARDANIA.VPath.Vehicles
         }
 
 
-        internal void LoadParameters(string text)
+        internal void LoadParameters(string text, bool setTyreDefaults = true)
         {
             // Splits on single spaces only, so doubled spaces yield empty entries that change the
             // count or fail float.Parse.
@@ -665,6 +665,9 @@ namespace GARDANIA.VPath.Vehicles
             this.AL3 = float.Parse(values[15]); 
             this.AL4 = float.Parse(values[16]); 
             this.MTA = float.Parse(values[17]);
+
+            // Undo restores only these 18 values, so the tyre details are kept as they are.
+            if (!setTyreDefaults) { IsNotifyChangeEnabled = true; return; }
 
             //NOTE: values below are only set when reading legacy GARDANIA.VPx files, as such files are read the defaults will need to be set...
 
@@ -776,7 +779,7 @@ namespace GARDANIA.VPath.Vehicles
         /// </summary>
         protected virtual void LoadFromStack(string undoText)
         {
-            LoadParameters(undoText);
+            LoadParameters(undoText, false);
         }
 
         public void UndoEdit()
