@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -198,6 +199,21 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal("Custom", c.Category);
             Assert.True(c.IsModified);
             Assert.Null(Vehicle.ParseXML(new XElement("Vehicle")));
+
+            // Numbers are read and written with "." whatever the culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                v = Vehicle.ParseXML(el);
+                Assert.Equal("0.300", (string)v.Units[0].ToXMLElementAlt().Element("FO").Attribute("FTW"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(new[] { 1.4f, 3.4f }, new[] { v.Units[0].FO, v.Units[0].LA });
+            Assert.Equal(0.3, v.Units[0].FTW);
         }
 
         #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -397,7 +398,7 @@ namespace GARDANIA.VPath.Vehicles
                         // An element that is missing or empty is skipped, so the property keeps
                         // its current value and the tyre attributes on that element are not read
                         // or defaulted either.
-                        info.SetValue(this, Convert.ChangeType(Unit.Element(info.Name).Value, info.PropertyType));
+                        info.SetValue(this, Convert.ChangeType(Unit.Element(info.Name).Value, info.PropertyType, CultureInfo.InvariantCulture));
                         //Front axle
                         if (info.Name == "FO")
                         {
@@ -417,7 +418,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("FTD") != null && Unit.Element(info.Name).Attribute("FTD").Value != string.Empty)
                             {
-                                this.FTD = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTD").Value);
+                                this.FTD = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTD").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -427,7 +428,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("FTW") != null && Unit.Element(info.Name).Attribute("FTW").Value != string.Empty)
                             {
-                                this.FTW = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTW").Value);
+                                this.FTW = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTW").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -437,7 +438,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("FTS") != null && Unit.Element(info.Name).Attribute("FTS").Value != string.Empty)
                             {
-                                this.FTS = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTS").Value);
+                                this.FTS = Convert.ToDouble(Unit.Element(info.Name).Attribute("FTS").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -462,7 +463,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATD1") != null && Unit.Element(info.Name).Attribute("ATD1").Value != string.Empty)
                             {
-                                this.ATD1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD1").Value);
+                                this.ATD1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD1").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -472,7 +473,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATW1") != null && Unit.Element(info.Name).Attribute("ATW1").Value != string.Empty)
                             {
-                                this.ATW1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW1").Value);
+                                this.ATW1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW1").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -482,7 +483,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATS1") != null && Unit.Element(info.Name).Attribute("ATS1").Value != string.Empty)
                             {
-                                this.ATS1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS1").Value);
+                                this.ATS1 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS1").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -508,7 +509,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATD2") != null && Unit.Element(info.Name).Attribute("ATD2").Value != string.Empty)
                             {
-                                this.ATD2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD2").Value);
+                                this.ATD2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD2").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -518,7 +519,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATW2") != null && Unit.Element(info.Name).Attribute("ATW2").Value != string.Empty)
                             {
-                                this.ATW2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW2").Value);
+                                this.ATW2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW2").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -528,7 +529,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATS2") != null && Unit.Element(info.Name).Attribute("ATS2").Value != string.Empty)
                             {
-                                this.ATS2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS2").Value);
+                                this.ATS2 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS2").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -552,7 +553,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATD3") != null && Unit.Element(info.Name).Attribute("ATD3").Value != string.Empty)
                             {
-                                this.ATD3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD3").Value);
+                                this.ATD3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD3").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -562,7 +563,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATW3") != null && Unit.Element(info.Name).Attribute("ATW3").Value != string.Empty)
                             {
-                                this.ATW3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW3").Value);
+                                this.ATW3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW3").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -572,7 +573,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATS3") != null && Unit.Element(info.Name).Attribute("ATS3").Value != string.Empty)
                             {
-                                this.ATS3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS3").Value);
+                                this.ATS3 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS3").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -596,7 +597,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATD4") != null && Unit.Element(info.Name).Attribute("ATD4").Value != string.Empty)
                             {
-                                this.ATD4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD4").Value);
+                                this.ATD4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATD4").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -606,7 +607,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATW4") != null && Unit.Element(info.Name).Attribute("ATW4").Value != string.Empty)
                             {
-                                this.ATW4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW4").Value);
+                                this.ATW4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATW4").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -616,7 +617,7 @@ namespace GARDANIA.VPath.Vehicles
 
                             if (Unit.Element(info.Name).Attribute("ATS4") != null && Unit.Element(info.Name).Attribute("ATS4").Value != string.Empty)
                             {
-                                this.ATS4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS4").Value);
+                                this.ATS4 = Convert.ToDouble(Unit.Element(info.Name).Attribute("ATS4").Value, CultureInfo.InvariantCulture);
                             }
                             else
                             {
@@ -903,9 +904,9 @@ namespace GARDANIA.VPath.Vehicles
                         XElement fx = new XElement(info.Name, info.GetValue(this, null));
                         fx.Add(
                             new XAttribute("FTC", this.FTC.ToString()),
-                            new XAttribute("FTD", this.FTD.ToString("F3")),
-                            new XAttribute("FTW", this.FTW.ToString("F3")),
-                            new XAttribute("FTS", this.FTS.ToString("F3"))
+                            new XAttribute("FTD", this.FTD.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("FTW", this.FTW.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("FTS", this.FTS.ToString("F3", CultureInfo.InvariantCulture))
                         );
                         element.Add(fx);
                     }
@@ -914,9 +915,9 @@ namespace GARDANIA.VPath.Vehicles
                         XElement fx = new XElement(info.Name, info.GetValue(this, null));
                         fx.Add(
                             new XAttribute("ATC1", this.ATC1.ToString()),
-                            new XAttribute("ATD1", this.ATD1.ToString("F3")),
-                            new XAttribute("ATW1", this.ATW1.ToString("F3")),
-                            new XAttribute("ATS1", this.ATS1.ToString("F3"))
+                            new XAttribute("ATD1", this.ATD1.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATW1", this.ATW1.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATS1", this.ATS1.ToString("F3", CultureInfo.InvariantCulture))
                         );
                         element.Add(fx);
                     }
@@ -925,9 +926,9 @@ namespace GARDANIA.VPath.Vehicles
                         XElement fx = new XElement(info.Name, info.GetValue(this, null));
                         fx.Add(
                             new XAttribute("ATC2", this.ATC2.ToString()),
-                            new XAttribute("ATD2", this.ATD2.ToString("F3")),
-                            new XAttribute("ATW2", this.ATW2.ToString("F3")),
-                            new XAttribute("ATS2", this.ATS2.ToString("F3"))
+                            new XAttribute("ATD2", this.ATD2.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATW2", this.ATW2.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATS2", this.ATS2.ToString("F3", CultureInfo.InvariantCulture))
                         );
                         element.Add(fx);
                     }
@@ -936,9 +937,9 @@ namespace GARDANIA.VPath.Vehicles
                         XElement fx = new XElement(info.Name, info.GetValue(this, null));
                         fx.Add(
                             new XAttribute("ATC3", this.ATC3.ToString()),
-                            new XAttribute("ATD3", this.ATD3.ToString("F3")),
-                            new XAttribute("ATW3", this.ATW3.ToString("F3")),
-                            new XAttribute("ATS3", this.ATS3.ToString("F3"))
+                            new XAttribute("ATD3", this.ATD3.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATW3", this.ATW3.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATS3", this.ATS3.ToString("F3", CultureInfo.InvariantCulture))
                         );
                         element.Add(fx);
                     }
@@ -947,9 +948,9 @@ namespace GARDANIA.VPath.Vehicles
                         XElement fx = new XElement(info.Name, info.GetValue(this, null));
                         fx.Add(
                             new XAttribute("ATC4", this.ATC4.ToString()),
-                            new XAttribute("ATD4", this.ATD4.ToString("F3")),
-                            new XAttribute("ATW4", this.ATW4.ToString("F3")),
-                            new XAttribute("ATS4", this.ATS4.ToString("F3"))
+                            new XAttribute("ATD4", this.ATD4.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATW4", this.ATW4.ToString("F3", CultureInfo.InvariantCulture)),
+                            new XAttribute("ATS4", this.ATS4.ToString("F3", CultureInfo.InvariantCulture))
                         );
                         element.Add(fx);
            
