@@ -240,7 +240,7 @@ namespace GARDANIA.VPath.Vehicles
                     SaveToStack();
                     // Only LT moves; WB stays as it is.
                     lt = value + WB;
-                    NotifyPropertyChanged("WBRT");
+                    NotifyPropertyChanged("WBT");
                 }
             }
         }
