@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using GARDANIA.VPath.Vehicles;
 using GARDANIA.Win.Drawing;
 using Xunit;
 
@@ -132,6 +133,30 @@ namespace GARDANIA.VPath.Tests
             box.Up(new PointF(6, 1));
             Assert.Equal(new PointF(3.5f, 1), handle.Location);
             Assert.Equal(1, moved);
+
+            // The unit editor's LA handle and typed WB on a unit with one rear axle and no hitch
+            // (no WB handle, no WBT dimension), and the WB handle of a unit without a hitch.
+            var unitBox = new TestBox { Name = "drawBoxUnit" };
+            var agent = new UnitDrawingAgent(unitBox, null) { Unit = CustomVehicle.Parse("V\nVEHICLE/TYPE 1 0.9 0.3 38\nVEHICLE/UNIT 1.5 1.25 1.25 9.7 0 6.4 0 0 0 4000 0 0 0 8500 0 0 0 0\n").Units[0] };
+            agent.UpdateDisplay();
+            unitBox.Down(new PointF(6.4f, 0.5f));
+            unitBox.Move(new PointF(7, 0.5f));
+            unitBox.Up(new PointF(7, 0.5f));
+            Assert.Equal(7, agent.Unit.LA, 1);
+            unitBox.SelectedDimension = unitBox.DrawingDimensions["WB"];
+            unitBox.Type('8');
+            unitBox.Enter();
+            Assert.Equal(8, agent.Unit.LA, 3);
+            agent.Unit = CustomVehicle.Parse("V\nVEHICLE/TYPE 1 0.9 0.3 38\nVEHICLE/UNIT 1.5 1.25 1.25 11 0 6.4 1.3 0 0 4000 4000 0 0 8500 8500 0 0 0\n").Units[0];
+            agent.UpdateDisplay();
+            unitBox.Down(new PointF(7.05f, 4.4f));
+            unitBox.Move(new PointF(7.55f, 4.4f));
+            unitBox.Up(new PointF(7.55f, 4.4f));
+            Assert.Equal(6.9, agent.Unit.LA, 1);
+            unitBox.Down(new PointF(8.2f, 0.5f));
+            unitBox.Move(new PointF(8.7f, 0.5f));
+            unitBox.Up(new PointF(8.7f, 0.5f));
+            Assert.Equal(1.8, agent.Unit.DA1, 1);
         }
 
         [Fact]

@@ -997,7 +997,9 @@ namespace GARDANIA.VPath.Vehicles
 
         void DimensionWB_UserValueChanged(object sender, EventArgs e)
         {
-            this.SelectionPointWB.X = this.DimensionWB.End.X;
+            // The WB handle is only drawn when the unit has a DA1 axle.
+            if (this.SelectionPointWB != null)
+                this.SelectionPointWB.X = this.DimensionWB.End.X;
             this.Unit.WB = this.DimensionWB.Value;
         }
 
@@ -1076,11 +1078,15 @@ namespace GARDANIA.VPath.Vehicles
                 // The WB handle sits at the middle of the rear axle group: LA plus half the sum of
                 // the DA spacings. With the LA handle at 3, DA1 = 1.3 and DA2 = 1.3, WB lands at 3
                 // + 2.6 / 2 = 4.3. The WBT and WBR dimensions are measured from WB, so their start
-                // points follow.
-                this.SelectionPointWB.X = this.SelectionPointLA.X + ((this.Unit.DA1 + this.Unit.DA2 + this.Unit.DA3) / 2);
-                this.DimensionWB.EndX=this.SelectionPointWB.X;
-                this.DimensionWBT.StartX = this.SelectionPointWB.X;
-                this.DimensionWBR.StartX = this.SelectionPointWB.X;
+                // points follow. The WB handle exists only with a DA1 axle, WBT only with a hitch
+                // and WBR only with a rear overhang.
+                this.DimensionWB.EndX = this.SelectionPointLA.X + ((this.Unit.DA1 + this.Unit.DA2 + this.Unit.DA3) / 2);
+                if (this.SelectionPointWB != null)
+                    this.SelectionPointWB.X = this.DimensionWB.EndX;
+                if (this.DimensionWBT != null)
+                    this.DimensionWBT.StartX = this.DimensionWB.EndX;
+                if (this.DimensionWBR != null)
+                    this.DimensionWBR.StartX = this.DimensionWB.EndX;
             }
             #endregion
 
@@ -1088,12 +1094,19 @@ namespace GARDANIA.VPath.Vehicles
             else if (e.SelectionPoint == this.SelectionPointWB)
             {
                 this.DimensionWB.EndX = this.SelectionPointWB.X;
-                this.SelectionPointWBT.X = this.SelectionPointWB.X + this.Unit.WBT;
-                this.DimensionWBT.StartX = this.SelectionPointWB.X;
-                this.DimensionWBT.EndX = this.SelectionPointWB.X + this.Unit.WBT;
-                this.SelectionPointWBR.X = this.SelectionPointWB.X + this.Unit.WBR;
-                this.DimensionWBR.StartX = this.SelectionPointWB.X;
-                this.DimensionWBR.EndX = this.SelectionPointWB.X + this.Unit.WBR;
+                // The WBT handle is drawn only for a unit with a hitch, WBR only with a rear overhang.
+                if (this.SelectionPointWBT != null)
+                {
+                    this.SelectionPointWBT.X = this.SelectionPointWB.X + this.Unit.WBT;
+                    this.DimensionWBT.StartX = this.SelectionPointWB.X;
+                    this.DimensionWBT.EndX = this.SelectionPointWB.X + this.Unit.WBT;
+                }
+                if (this.SelectionPointWBR != null)
+                {
+                    this.SelectionPointWBR.X = this.SelectionPointWB.X + this.Unit.WBR;
+                    this.DimensionWBR.StartX = this.SelectionPointWB.X;
+                    this.DimensionWBR.EndX = this.SelectionPointWB.X + this.Unit.WBR;
+                }
                 // Dragging WB moves the whole rear group. LA is recomputed so that WB stays at the
                 // group's midpoint. With WB dragged to 5 and DA1 + DA2 + DA3 = 2.6, LA moves to 5
                 // - 1.3 = 3.7, and the DA axles are re-chained from there.
@@ -1141,8 +1154,10 @@ namespace GARDANIA.VPath.Vehicles
                 // + 1.3) / 2 = 4.4.
                 this.SelectionPointWB.X = this.SelectionPointLA.X + ((this.SelectionPointDA1.X - this.Unit.LA + this.Unit.DA2 + this.Unit.DA3) / 2);
                 this.DimensionWB.EndX = this.SelectionPointWB.X;
-                this.DimensionWBT.StartX = this.SelectionPointWB.X;
-                this.DimensionWBR.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBT != null)
+                    this.DimensionWBT.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBR != null)
+                    this.DimensionWBR.StartX = this.SelectionPointWB.X;
             }
             #endregion
 
@@ -1161,8 +1176,10 @@ namespace GARDANIA.VPath.Vehicles
                 // 2 = 4.5.
                 this.SelectionPointWB.X = this.Unit.LA + ((this.SelectionPointDA2.X - this.Unit.LA + this.Unit.DA3) / 2);
                 this.DimensionWB.EndX = this.SelectionPointWB.X;
-                this.DimensionWBT.StartX = this.SelectionPointWB.X;
-                this.DimensionWBR.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBT != null)
+                    this.DimensionWBT.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBR != null)
+                    this.DimensionWBR.StartX = this.SelectionPointWB.X;
             }
             #endregion
 
@@ -1172,8 +1189,10 @@ namespace GARDANIA.VPath.Vehicles
                 this.DimensionDA3.EndX = this.SelectionPointDA3.X;
                 this.SelectionPointWB.X = this.Unit.LA + ((this.SelectionPointDA3.X - this.Unit.LA) / 2);
                 this.DimensionWB.EndX = this.SelectionPointWB.X;
-                this.DimensionWBT.StartX = this.SelectionPointWB.X;
-                this.DimensionWBR.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBT != null)
+                    this.DimensionWBT.StartX = this.SelectionPointWB.X;
+                if (this.DimensionWBR != null)
+                    this.DimensionWBR.StartX = this.SelectionPointWB.X;
             }
             #endregion
 
