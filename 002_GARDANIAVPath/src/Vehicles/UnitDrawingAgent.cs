@@ -183,7 +183,7 @@ namespace GARDANIA.VPath.Vehicles
                 drawBox.Shapes.Add(new RectangleShape(new PointF(offset, PlanCenterY + unit.Vehicle.DKP + (unit.Vehicle.DT / 2)), new SizeF(1.2f, unit.Vehicle.DT), color));
                 drawBox.Shapes.Add(new RectangleShape(new PointF(offset, PlanCenterY - unit.Vehicle.DKP - (unit.Vehicle.DT / 2)), new SizeF(1.2f, unit.Vehicle.DT), color));
                 //Add spacing
-                drawBox.Shapes.Add(new RectangleShape(new PointF(offset, PlanCenterY), new SizeF(offset + 0.1f, unit.Vehicle.DKP * 2), color));
+                drawBox.Shapes.Add(new RectangleShape(new PointF(offset, PlanCenterY), new SizeF(0.1f, unit.Vehicle.DKP * 2), color));
 
                 //Dimension to DKP
                 DimensionDKP = new DrawingVerticalDimension("DKP", new PointF(offset + -1.5f, PlanCenterY), new PointF(offset + -1.5f, PlanCenterY - unit.Vehicle.DKP), DimOffset);
@@ -466,9 +466,9 @@ namespace GARDANIA.VPath.Vehicles
             }
 
             float hitchOffset = 0;
-            if (readOnly && unit.Index % 2 == 1)
+            if (readOnly && unit.Index % 2 == 1 && unit.PreviousUnit.LT < unit.PreviousUnit.LR)
             {
-                dimOffset = -1.3f;
+                hitchOffset = -0.6f;
             }
 
             // Set by each DrawAxle call and read for the handle height of the axle just drawn.
