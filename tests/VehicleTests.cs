@@ -293,6 +293,7 @@ namespace GARDANIA.VPath.Tests
             std.LoadFromFileXML(StandardFile);
             var custom = new CustomVehicleCollection();
             custom.LoadFromFileX(TempCopy(File.ReadAllText(StandardFile).Replace("DESIGN-", "MY-"), ".xml"));
+            custom[2].Units.Clear();
 
             RunSta(() =>
             {
@@ -324,6 +325,11 @@ namespace GARDANIA.VPath.Tests
                     Assert.Same(std[2].Units[1], grid.SelectedObject);
                     Assert.NotNull(unitBox.DrawingDimensions["LA"]);
                     Assert.Equal(std[2].Units[1].LA, unitBox.DrawingDimensions["LA"].Value, 3);
+
+                    // Copy as Text on a custom vehicle without units.
+                    tree.SelectedNode = customNode.Nodes[2];
+                    customNode.Nodes[2].ContextMenuStrip.Items["menuItemVehAsText"].PerformClick();
+                    Assert.Contains("Units:     0", Clipboard.GetText());
                     form.Close();
                 }
             });

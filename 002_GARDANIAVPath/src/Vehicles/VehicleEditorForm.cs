@@ -1119,9 +1119,9 @@ namespace GARDANIA.VPath.Vehicles
 
                 // Need to Copy
                 record.AppendLine( "Parameter definitions:" );
-                // Parameter descriptions come from the first unit, so the vehicle must have at
-                // least one unit.
-                foreach (var item in v.Units[0].PropertyDescriptionsList())
+                // Parameter descriptions are those of a prime mover unit, so they are listed for a
+                // vehicle without units too.
+                foreach (var item in new PrimeMoverUnit().PropertyDescriptionsList())
                 {
                     record.AppendLine( String.Format( "{0} - {1}", item.Key, item.Value ));
                 }
@@ -1181,7 +1181,7 @@ namespace GARDANIA.VPath.Vehicles
 
                 // Need to Copy
                 record.AppendLine( "Parameter definitions:" );
-                foreach (var item in v.Units[0].PropertyDescriptionsList())
+                foreach (var item in new PrimeMoverUnit().PropertyDescriptionsList())
                 {
                     record.AppendLine( String.Format( "{0} - {1}", item.Key, item.Value ));
                 }
