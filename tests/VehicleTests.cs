@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -330,6 +331,18 @@ namespace GARDANIA.VPath.Tests
                     tree.SelectedNode = customNode.Nodes[2];
                     customNode.Nodes[2].ContextMenuStrip.Items["menuItemVehAsText"].PerformClick();
                     Assert.Contains("Units:     0", Clipboard.GetText());
+
+                    // A new tree label renames a vehicle not in use, and Save is offered.
+                    typeof(TreeView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new NodeLabelEditEventArgs(customNode.Nodes[1], "MY-RENAMED") });
+                    Assert.Equal("MY-RENAMED", custom[1].Name);
+                    ToolStripItem save = ((ToolStrip)form.Controls.Find("toolStripVehicleBrowser", true).Single()).Items["btnSave"];
+                    Assert.True(save.Enabled);
+
+                    // Message boxes are answered Yes or OK, so closing saves the changes.
+                    var answer = new System.Windows.Forms.Timer { Interval = 100 };
+                    answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).SelectMany(f => f.Controls.OfType<Button>())
+                        .Where(b => b.Text == "Yes" || b.Text == "OK").ToList().ForEach(b => b.PerformClick());
+                    answer.Start();
                     form.Close();
                 }
             });

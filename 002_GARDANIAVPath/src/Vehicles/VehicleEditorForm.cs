@@ -770,6 +770,12 @@ namespace GARDANIA.VPath.Vehicles
                     MessageBox.Show( "This vehicle is used by a steering path in the session\n Can't rename.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information );
                     e.CancelEdit = true;
                 }
+                else if (e.Label != null)
+                {
+                    // The new label becomes the vehicle's name, as a name edit in the grid does.
+                    (e.Node.Tag as CustomVehicle).Name = e.Label;
+                    this.IsModified = this.CustomVehicles.IsModified;
+                }
             }
 
         }
