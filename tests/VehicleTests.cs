@@ -343,6 +343,16 @@ namespace GARDANIA.VPath.Tests
                     answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).SelectMany(f => f.Controls.OfType<Button>())
                         .Where(b => b.Text == "Yes" || b.Text == "OK").ToList().ForEach(b => b.PerformClick());
                     answer.Start();
+
+                    // A save that fails keeps Save offered, and closing with Yes to saving keeps the
+                    // form open.
+                    File.Delete(custom.FileSpec);
+                    Directory.CreateDirectory(custom.FileSpec);
+                    save.PerformClick();
+                    Assert.True(save.Enabled);
+                    form.Close();
+                    Assert.True(form.Visible);
+                    Directory.Delete(custom.FileSpec);
                     form.Close();
                 }
             });

@@ -442,7 +442,8 @@ namespace GARDANIA.VPath.Vehicles
 
             if (IsModified)
             {
-                // Only Cancel keeps the form open. Yes saves first, and No discards.
+                // Cancel keeps the form open, and so does a save that fails. Yes saves first, and
+                // No discards.
                 switch (MessageBox.Show( "Do you want to save changes to Custom Vehicles?", Application.ProductName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question ))
                 {
                     case DialogResult.No:
@@ -450,7 +451,7 @@ namespace GARDANIA.VPath.Vehicles
 
                     case DialogResult.Yes:
 
-                        SaveCustomVehicleFile();
+                        cancel = !SaveCustomVehicleFile();
                         break;
 
                     case DialogResult.Cancel:
@@ -463,20 +464,26 @@ namespace GARDANIA.VPath.Vehicles
             return cancel;
         }
 
-        private void SaveCustomVehicleFile()
+        /// <summary>
+        /// Save the custom vehicle file; a failure is shown in a message.
+        /// </summary>
+        /// <returns>True when the file was saved.</returns>
+        private bool SaveCustomVehicleFile()
         {
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                // An exception skips the next two lines, so the saved and modified flags change
-                // only when the write completes.
+                // An exception skips the next lines, so the saved and modified flags change only
+                // when the write completes.
                 CustomVehicles.SaveToFileXML();
                 this.CustomVehicleFileSaved = true;
                 this.IsModified = false;
+                return true;
             }
             catch (Exception error)
             {
                 Utils.ShowExceptionMessage( error, "Error saving custom vehicle file.", String.Format( "File: {0}", CustomVehicles.FileSpec ) );
+                return false;
             }
             finally
             {
@@ -1533,8 +1540,10 @@ namespace GARDANIA.VPath.Vehicles
         /// <param name="e"></param>
         private void btnSave_Click( object sender, EventArgs e )
         {
-            SaveCustomVehicleFile();
-            this.IsModified = false;
+            if (SaveCustomVehicleFile())
+            {
+                this.IsModified = false;
+            }
         }
 
         #endregion
