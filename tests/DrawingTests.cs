@@ -147,12 +147,14 @@ namespace GARDANIA.VPath.Tests
             unitBox.Type('8');
             unitBox.Enter();
             Assert.Equal(8, agent.Unit.LA, 3);
+            Assert.Equal(0, agent.Unit.LT);
             agent.Unit = CustomVehicle.Parse("V\nVEHICLE/TYPE 1 0.9 0.3 38\nVEHICLE/UNIT 1.5 1.25 1.25 11 0 6.4 1.3 0 0 4000 4000 0 0 8500 8500 0 0 0\n").Units[0];
             agent.UpdateDisplay();
             unitBox.Down(new PointF(7.05f, 4.4f));
             unitBox.Move(new PointF(7.55f, 4.4f));
             unitBox.Up(new PointF(7.55f, 4.4f));
             Assert.Equal(6.9, agent.Unit.LA, 1);
+            Assert.Equal(0, agent.Unit.LT);
             unitBox.Down(new PointF(8.2f, 0.5f));
             unitBox.Move(new PointF(8.7f, 0.5f));
             unitBox.Up(new PointF(8.7f, 0.5f));

@@ -194,9 +194,9 @@ namespace GARDANIA.VPath.Vehicles
                     // WBR and WBT must be read here, while LA still holds its old value, so the
                     // rear overhang and hitch offset measured from the axle group centre stay the
                     // same. Example: LA 4, DA1 1.3, LR 7 gives WB 4.65 and WBR 2.35; setting WB to
-                    // 5 gives LR 7.35 and LA 4.35.
+                    // 5 gives LR 7.35 and LA 4.35. A unit without a hitch (LT 0) keeps LT 0.
                     lr = value + WBR;
-                    lt = value + WBT;
+                    if (lt > 0) lt = value + WBT;
                     // Rounded to three decimals like the getter, so reading WB back returns the
                     // value set: 5 - 1.3 / 2 = 4.35. The fields are written directly, so the whole
                     // edit makes one undo entry and raises only "WB".
