@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
@@ -89,6 +91,14 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal(250000f, custom[0].Units[1].TS3);
             Assert.Equal(Fingerprint(std), Fingerprint(custom));
 
+            // The same file with LF line ends: the wrapped unit lines are joined as well.
+            var lf = new VehicleCollection();
+            lf.LoadFromFile(TempCopy(CustomDat.Replace("\r\n", "\n"), ".dat"));
+            Assert.Equal(Fingerprint(std), Fingerprint(lf));
+            var customLf = new CustomVehicleCollection();
+            customLf.LoadFromFile(TempCopy(CustomDat.Replace("\r\n", "\n"), ".dat"));
+            Assert.Equal(Fingerprint(custom), Fingerprint(customLf));
+
             custom[0].Units[2].LA = 8.75f;
             Assert.True(custom.IsModified);
             custom.SaveToFile();
@@ -125,6 +135,9 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal("Semi-trailers", custom.Find("DESIGN-SEMI").Category);
 
             custom.Find("DESIGN-SEMI").DKP = 0.95f;
+            // A vehicle without a category is saved as "Uncategorised".
+            custom.Find("DESIGN-RIGID").Category = null;
+            Assert.Equal("Uncategorised", (string)custom.ExportXElement("DESIGN-RIGID").Attribute("Category"));
             Assert.True(custom.IsModified);
             custom.SaveToFileXML();
             Assert.False(custom.IsModified);
@@ -133,6 +146,13 @@ namespace GARDANIA.VPath.Tests
             reloaded.LoadFromFileX(custom.FileSpec);
             Assert.Equal(Fingerprint(custom), Fingerprint(reloaded));
             Assert.Equal(0.95f, reloaded.Find("DESIGN-SEMI").Units.OfType<PrimeMoverUnit>().Single().DKP);
+            Assert.Equal("Uncategorised", reloaded.Find("DESIGN-RIGID").Category);
+
+            // With every vehicle removed the file is saved without vehicles.
+            reloaded.Clear();
+            reloaded.SaveToFileXML();
+            reloaded.LoadFromFileX(reloaded.FileSpec);
+            Assert.Empty(reloaded);
         }
 
         [Fact]
@@ -180,6 +200,21 @@ namespace GARDANIA.VPath.Tests
             Assert.Equal("Custom", c.Category);
             Assert.True(c.IsModified);
             Assert.Null(Vehicle.ParseXML(new XElement("Vehicle")));
+
+            // Numbers are read and written with "." whatever the culture.
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                v = Vehicle.ParseXML(el);
+                Assert.Equal("0.300", (string)v.Units[0].ToXMLElementAlt().Element("FO").Attribute("FTW"));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(new[] { 1.4f, 3.4f }, new[] { v.Units[0].FO, v.Units[0].LA });
+            Assert.Equal(0.3, v.Units[0].FTW);
         }
 
         #endregion
@@ -216,6 +251,7 @@ namespace GARDANIA.VPath.Tests
             CustomVehicle v = CustomVehicle.Parse("V\nVEHICLE/TYPE 1 0.9 0.3 38\nVEHICLE/UNIT 1.5 1.25 1.25 9.7 0 6.4 1.3 0 0 4000 4000 0 0 8500 8500 0 0 0\n");
             var pm = (PrimeMoverUnit)v.Units[0];
             Assert.False(v.IsModified);
+            pm.ATC1 = 4;
 
             pm.DKP = 1.05f;
             pm.FO = 1.6f;
@@ -229,6 +265,8 @@ namespace GARDANIA.VPath.Tests
             pm.UndoEdit();
             Assert.Equal(0.9f, v.DKP);
             Assert.False(v.IsModified);
+            // Undo leaves the tyre details as the user set them.
+            Assert.Equal(4, pm.ATC1);
 
             // Vehicle-level edits count too.
             v.Description = "Renamed";
@@ -256,6 +294,7 @@ namespace GARDANIA.VPath.Tests
             std.LoadFromFileXML(StandardFile);
             var custom = new CustomVehicleCollection();
             custom.LoadFromFileX(TempCopy(File.ReadAllText(StandardFile).Replace("DESIGN-", "MY-"), ".xml"));
+            custom[2].Units.Clear();
 
             RunSta(() =>
             {
@@ -287,6 +326,33 @@ namespace GARDANIA.VPath.Tests
                     Assert.Same(std[2].Units[1], grid.SelectedObject);
                     Assert.NotNull(unitBox.DrawingDimensions["LA"]);
                     Assert.Equal(std[2].Units[1].LA, unitBox.DrawingDimensions["LA"].Value, 3);
+
+                    // Copy as Text on a custom vehicle without units.
+                    tree.SelectedNode = customNode.Nodes[2];
+                    customNode.Nodes[2].ContextMenuStrip.Items["menuItemVehAsText"].PerformClick();
+                    Assert.Contains("Units:     0", Clipboard.GetText());
+
+                    // A new tree label renames a vehicle not in use, and Save is offered.
+                    typeof(TreeView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tree, new object[] { new NodeLabelEditEventArgs(customNode.Nodes[1], "MY-RENAMED") });
+                    Assert.Equal("MY-RENAMED", custom[1].Name);
+                    ToolStripItem save = ((ToolStrip)form.Controls.Find("toolStripVehicleBrowser", true).Single()).Items["btnSave"];
+                    Assert.True(save.Enabled);
+
+                    // Message boxes are answered Yes or OK, so closing saves the changes.
+                    var answer = new System.Windows.Forms.Timer { Interval = 100 };
+                    answer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f != form).SelectMany(f => f.Controls.OfType<Button>())
+                        .Where(b => b.Text == "Yes" || b.Text == "OK").ToList().ForEach(b => b.PerformClick());
+                    answer.Start();
+
+                    // A save that fails keeps Save offered, and closing with Yes to saving keeps the
+                    // form open.
+                    File.Delete(custom.FileSpec);
+                    Directory.CreateDirectory(custom.FileSpec);
+                    save.PerformClick();
+                    Assert.True(save.Enabled);
+                    form.Close();
+                    Assert.True(form.Visible);
+                    Directory.Delete(custom.FileSpec);
                     form.Close();
                 }
             });

@@ -39,8 +39,8 @@ namespace GARDANIA.VPath.Vehicles
                 vehicles = streamReader.ReadToEnd();
             }
 
-            // 2. join indented continuation lines, to reveal space separation
-            vehicles = vehicles.Replace("\r\n             ", " ");
+            // 2. join indented continuation lines (after CRLF or LF), to reveal space separation
+            vehicles = vehicles.Replace("\r\n             ", " ").Replace("\n             ", " ");
             // 3. remove triple spaces, to reveal space separation
             vehicles = vehicles.Replace("   ", " ");
             // 4. remove double spaces, to reveal space separation
@@ -239,7 +239,7 @@ namespace GARDANIA.VPath.Vehicles
             XElement root = new XElement("VehiclesFile");
             XElement vehList = new XElement("Vehicle_Definitions");
             XElement parameters = new XElement("Parameters");
-            foreach (KeyValuePair<String, String> kvp in this[0].Units[0].PropertyDescriptionsList())
+            foreach (KeyValuePair<String, String> kvp in new PrimeMoverUnit().PropertyDescriptionsList())
             {
                 parameters.Add(new XElement(kvp.Key, kvp.Value));
             }

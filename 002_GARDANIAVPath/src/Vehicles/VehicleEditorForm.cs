@@ -442,7 +442,8 @@ namespace GARDANIA.VPath.Vehicles
 
             if (IsModified)
             {
-                // Only Cancel keeps the form open. Yes saves first, and No discards.
+                // Cancel keeps the form open, and so does a save that fails. Yes saves first, and
+                // No discards.
                 switch (MessageBox.Show( "Do you want to save changes to Custom Vehicles?", Application.ProductName, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question ))
                 {
                     case DialogResult.No:
@@ -450,7 +451,7 @@ namespace GARDANIA.VPath.Vehicles
 
                     case DialogResult.Yes:
 
-                        SaveCustomVehicleFile();
+                        cancel = !SaveCustomVehicleFile();
                         break;
 
                     case DialogResult.Cancel:
@@ -463,20 +464,26 @@ namespace GARDANIA.VPath.Vehicles
             return cancel;
         }
 
-        private void SaveCustomVehicleFile()
+        /// <summary>
+        /// Save the custom vehicle file; a failure is shown in a message.
+        /// </summary>
+        /// <returns>True when the file was saved.</returns>
+        private bool SaveCustomVehicleFile()
         {
             Cursor.Current = Cursors.WaitCursor;
             try
             {
-                // An exception skips the next two lines, so the saved and modified flags change
-                // only when the write completes.
+                // An exception skips the next lines, so the saved and modified flags change only
+                // when the write completes.
                 CustomVehicles.SaveToFileXML();
                 this.CustomVehicleFileSaved = true;
                 this.IsModified = false;
+                return true;
             }
             catch (Exception error)
             {
                 Utils.ShowExceptionMessage( error, "Error saving custom vehicle file.", String.Format( "File: {0}", CustomVehicles.FileSpec ) );
+                return false;
             }
             finally
             {
@@ -769,6 +776,12 @@ namespace GARDANIA.VPath.Vehicles
                 {
                     MessageBox.Show( "This vehicle is used by a steering path in the session\n Can't rename.", Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Information );
                     e.CancelEdit = true;
+                }
+                else if (e.Label != null)
+                {
+                    // The new label becomes the vehicle's name, as a name edit in the grid does.
+                    (e.Node.Tag as CustomVehicle).Name = e.Label;
+                    this.IsModified = this.CustomVehicles.IsModified;
                 }
             }
 
@@ -1119,9 +1132,9 @@ namespace GARDANIA.VPath.Vehicles
 
                 // Need to Copy
                 record.AppendLine( "Parameter definitions:" );
-                // Parameter descriptions come from the first unit, so the vehicle must have at
-                // least one unit.
-                foreach (var item in v.Units[0].PropertyDescriptionsList())
+                // Parameter descriptions are those of a prime mover unit, so they are listed for a
+                // vehicle without units too.
+                foreach (var item in new PrimeMoverUnit().PropertyDescriptionsList())
                 {
                     record.AppendLine( String.Format( "{0} - {1}", item.Key, item.Value ));
                 }
@@ -1181,7 +1194,7 @@ namespace GARDANIA.VPath.Vehicles
 
                 // Need to Copy
                 record.AppendLine( "Parameter definitions:" );
-                foreach (var item in v.Units[0].PropertyDescriptionsList())
+                foreach (var item in new PrimeMoverUnit().PropertyDescriptionsList())
                 {
                     record.AppendLine( String.Format( "{0} - {1}", item.Key, item.Value ));
                 }
@@ -1527,8 +1540,10 @@ namespace GARDANIA.VPath.Vehicles
         /// <param name="e"></param>
         private void btnSave_Click( object sender, EventArgs e )
         {
-            SaveCustomVehicleFile();
-            this.IsModified = false;
+            if (SaveCustomVehicleFile())
+            {
+                this.IsModified = false;
+            }
         }
 
         #endregion
