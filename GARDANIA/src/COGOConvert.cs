@@ -223,15 +223,9 @@ namespace GARDANIA
         static private bool IsNumeric(System.Object Expression)
         {
 
-            bool blnRtn = false;
-            double dblOut;
-
             // NumberStyles.Any also accepts thousands separators, currency symbols and brackets.
-            blnRtn = double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any,
-                System.Globalization.NumberFormatInfo.InvariantInfo, out dblOut);
-
-
-            return blnRtn;
+            return double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any,
+                System.Globalization.NumberFormatInfo.InvariantInfo, out _);
         }
 
 
@@ -246,9 +240,7 @@ namespace GARDANIA
         private static double ToFromBearingAngle(double radians)
         {
 
-            double b = (Math.PI * 2.5 - radians) % (2 * Math.PI);
-
-            return b;
+            return (Math.PI * 2.5 - radians) % (2 * Math.PI);
         }
         public static double AngleToBearing(double radians)
         {
