@@ -97,7 +97,7 @@ namespace GARDANIA
             else
             {
                 minutes = Math.Truncate(fracDegs);
-                seconds = (fracDegs - System.Convert.ToDouble(minutes)) * 60.0;
+                seconds = (fracDegs - minutes) * 60.0;
                 // Carries 60 seconds into the minutes in the same way; that can give 60 minutes,
                 // which is not carried on into the degrees.
                 if ((60.0 - seconds) < GARDANIA.COGOConstants.Tolerance)
@@ -108,9 +108,9 @@ namespace GARDANIA
                 }
             }
 
-            string degreeSymbol = System.Convert.ToString(format == COGOConstants.formatDMS.symbols ? COGOConstants.symDegrees() : " ");
-            string minuteSymbol = System.Convert.ToString(format == COGOConstants.formatDMS.symbols ? COGOConstants.symMinutes() : " ");
-            string secondSymbol = System.Convert.ToString(format == COGOConstants.formatDMS.symbols ? COGOConstants.symSeconds() : "");
+            string degreeSymbol = format == COGOConstants.formatDMS.symbols ? COGOConstants.symDegrees() : " ";
+            string minuteSymbol = format == COGOConstants.formatDMS.symbols ? COGOConstants.symMinutes() : " ";
+            string secondSymbol = format == COGOConstants.formatDMS.symbols ? COGOConstants.symSeconds() : "";
 
             // Inserts decimalPlaces zeros after "00." so the seconds print with that many
             // decimals, e.g. 2 gives {0:00.00}. Uses the current culture, so the decimal separator
