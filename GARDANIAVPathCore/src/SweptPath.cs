@@ -614,7 +614,6 @@ namespace GARDANIA.VPathCore
         {
             // Output Swept Path to a COGO text file.
 
-            string qq = "";
             string line;
 
             File.WriteAllText(outFile, "VPath Output - " + DateTime.Now.ToString() + Environment.NewLine);
