@@ -226,7 +226,7 @@ namespace GARDANIA.VPathCore
         {
             StringBuilder sb = new StringBuilder();
 
-            string qq = "";
+            string rowMarker = "";
             //                    1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7
             //           1234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901
             sb.AppendLine(string.Format("VPath Output - {0:dd / MM / yyyy HH: mm: ss}", DateTime.Now));
@@ -257,12 +257,12 @@ namespace GARDANIA.VPathCore
 
                 // ">" marks the first unit row of each position, and "-" marks the rows for the
                 // following units.
-                qq = ">";
+                rowMarker = ">";
                 for (int i1 = 0; i1 <= Enumerable.Count(v.UnitPos) - 1; i1++)
                 {
                     UnitPosition unitPos = v.UnitPos[i1];
 
-                    sb.Append(string.Format("{0}      {1,3:0}", qq, i)); //    Index
+                    sb.Append(string.Format("{0}      {1,3:0}", rowMarker, i)); //    Index
                     sb.Append(string.Format("      {0,15:0.000000} {1,15:0.000000}", v.P.X, v.P.Y));   //    Point
                     sb.Append(string.Format("      {0,15:0.000000}", Utility.AngleToBearing(v.P_Tangent)));               //    Tangent
                     sb.Append(string.Format("      {0,2:00}", i1));                                                //    Unit
@@ -321,7 +321,7 @@ namespace GARDANIA.VPathCore
                     sb.Append(string.Format("      {0,15:0.000000} {1,15:0.000000}", unitPos.WR.X, unitPos.WR.Y));     //    WR
                     sb.Append(string.Format("      {0,15:0.000000} {1,15:0.000000}", unitPos.TP.X, unitPos.TP.Y));     //    TP
                     sb.AppendLine();
-                    qq = "-";
+                    rowMarker = "-";
                 }
             }
 
@@ -334,7 +334,7 @@ namespace GARDANIA.VPathCore
         /// </summary>
         public void ToTextFile(string outFile, int sideOfPath)
         {
-            string qq = "";
+            string rowMarker = "";
             string line;
             //                    1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7         8         9         0         1         2         3         4         5         6         7
             //           1234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901
@@ -367,12 +367,12 @@ namespace GARDANIA.VPathCore
             {
                 VehiclePosition v = VehPos[i];
 
-                qq = ">";
+                rowMarker = ">";
                 for (int i1 = 0; i1 <= Enumerable.Count(v.UnitPos) - 1; i1++)
                 {
                     UnitPosition unitPos = v.UnitPos[i1];
 
-                    line = qq + "      " + String.Format("{0,3:0}", i); //    Index
+                    line = rowMarker + "      " + String.Format("{0,3:0}", i); //    Index
                     line = line + "      " + string.Format("{0,15:0.000000} {1,15:0.000000}", v.P.X, v.P.Y); //    Point
                     line = line + "      " + String.Format("{0,15:0.000000}", Utility.AngleToBearing(v.P_Tangent));   //    Tangent
                     line = line + "      " + String.Format("{0,2:00}", i1);  //    Unit
@@ -428,7 +428,7 @@ namespace GARDANIA.VPathCore
                     line = line + "      " + String.Format("{0,15:0.000000} {1,15:0.000000}", unitPos.WR.X, unitPos.WR.Y); //    WR
                     line = line + "      " + String.Format("{0,15:0.000000} {1,15:0.000000}", unitPos.TP.X, unitPos.TP.Y); //    TP
                     File.AppendAllText(outFile, line + Environment.NewLine);
-                    qq = "-";
+                    rowMarker = "-";
                 }
             }
         }
