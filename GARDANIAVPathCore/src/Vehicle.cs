@@ -439,7 +439,7 @@ namespace GARDANIA.VPathCore
             Point p3 = new Point();
             Point p4 = new Point();
             Point gdp = new Point();
-            double fromHead = 0;
+            double fromSteerAngle = 0;
             double tarHead = 0;
             double pp2Dist = 0;
             double newPP1Head = 0;
@@ -458,9 +458,9 @@ namespace GARDANIA.VPathCore
 
             //starting steering angle and position
             fp1 = fromPos.p1;
-            // The steering angle is stored in fromHead, and its tangent feeds the small angle
+            // The steering angle is stored in fromSteerAngle, and its tangent feeds the small angle
             // form.
-            fromHead = fromPos.SteeringAngle;
+            fromSteerAngle = fromPos.SteeringAngle;
             uAngle = fromPos.UnitPos[0].UnitAngle;
 
 
@@ -485,7 +485,7 @@ namespace GARDANIA.VPathCore
             else
             {
                 //move DT along unit head - negative or +ve to place this point
-                kingPin = Utility.LocatePoint(fp1, DT, uAngle - fromHead - sideOfPath * Math.PI / 2);
+                kingPin = Utility.LocatePoint(fp1, DT, uAngle - fromSteerAngle - sideOfPath * Math.PI / 2);
                 fp2 = kingPin;
             }
             tp2 = toSP.P;
@@ -582,7 +582,7 @@ namespace GARDANIA.VPathCore
                         {
                             // Small angle result is taken as final; the next pass recomputes the
                             // forces once and then breaks.
-                            local_LF = SmallAngleApproximation(Units[i], i, Math.Tan(fromHead));
+                            local_LF = SmallAngleApproximation(Units[i], i, Math.Tan(fromSteerAngle));
                             smallAngleApprox = true;
                         }
                         else
@@ -1191,7 +1191,7 @@ namespace GARDANIA.VPathCore
             Point p3 = new Point();
             Point p4 = new Point();
             Point gdp = new Point();
-            double fromHead = 0;
+            double fromSteerAngle = 0;
             double tarHead = 0;
             double newPP1Head = 0;
             double testSteerAngle = 0;
@@ -1207,7 +1207,7 @@ namespace GARDANIA.VPathCore
             double SMALL_AB = 0.15;
 
             fp1 = fromPos.p1;
-            fromHead = fromPos.SteeringAngle;
+            fromSteerAngle = fromPos.SteeringAngle;
             // SteerAngle arrives in degrees and is turned into radians here.
             testSteerAngle = Utility.Degrees2Radians(toSI.SteerAngle);
             double c = toSI.Distance;
@@ -1246,7 +1246,7 @@ namespace GARDANIA.VPathCore
                             if (fromPos.kp.X == 0 && fromPos.kp.Y == 0 && fromPos.kp.Z == 0)
                             {
                                 //move DT along unit head - negative or +ve to place this point
-                                p2 = Utility.LocatePoint(fp1, DT, uAngle - fromHead - sideOfPath * Math.PI / 2);
+                                p2 = Utility.LocatePoint(fp1, DT, uAngle - fromSteerAngle - sideOfPath * Math.PI / 2);
                                 p3 = Utility.LocatePoint(p2, local_LF, uAngle + Math.PI);
                                 p4 = Utility.LocatePoint(p3, DKP, uAngle - sideOfPath * Math.PI / 2);
                                 fp2 = p2;
@@ -1348,7 +1348,7 @@ namespace GARDANIA.VPathCore
                     //if small angle approx conditions are already meet - need to recompute new LEF and break the iteration loop
                     if (Math.Abs(Units[i].AB1) < SMALL_AB && Math.Abs(Units[i].AB2) < SMALL_AB && Math.Abs(Units[i].AB3) < SMALL_AB && Math.Abs(Units[i].AB4) < SMALL_AB)
                     {
-                        local_LF = SmallAngleApproximation(Units[i], i, Math.Tan(fromHead));
+                        local_LF = SmallAngleApproximation(Units[i], i, Math.Tan(fromSteerAngle));
                         small_AngleApprox = true;
                     }
                     else
