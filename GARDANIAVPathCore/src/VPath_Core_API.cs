@@ -98,7 +98,7 @@ namespace GARDANIA.VPathCore
 
                 //Points A, B, C, W, TP
                 //If Tr is greater than w/2 then use A(BL), B(BR), W(WL, WR), C(CL, CR), TP
-                Point A = new Point(); Point B = new Point(); Point C = new Point(); Point D = new Point(); Point BL = new Point(); Point BR = new Point(); Point WL = new Point(); Point WR = new Point(); Point TP = new Point();
+                Point A = new Point(); Point B = new Point(); Point C = new Point(); Point D = new Point(); Point TP2 = new Point(); Point TP3 = new Point(); Point WL = new Point(); Point WR = new Point(); Point TP1 = new Point();
                 // With the rule on, the front corners use W and the rear corners use the larger of
                 // Tr and W. With it off, all four corners use W, giving a plain rectangle.
                 if (UseTrGreaterWrule) {
@@ -122,9 +122,9 @@ namespace GARDANIA.VPathCore
                 WR.X = P1.X + v.Units[i].W; WR.Y = P1.Y - UnitPos[i].LF;
                 // Two points lie Tr either side of the centre line, LEF behind, and one lies on
                 // the centre line, LT behind.
-                TP.X = P1.X - v.Units[i].Tr; TP.Y = P1.Y - v.Units[i].LEF;
-                BL.X = P1.X + v.Units[i].Tr; BL.Y = P1.Y - v.Units[i].LEF;
-                BR.X = P1.X; BR.Y = P1.Y - v.Units[i].LT;
+                TP1.X = P1.X - v.Units[i].Tr; TP1.Y = P1.Y - v.Units[i].LEF;
+                TP2.X = P1.X + v.Units[i].Tr; TP2.Y = P1.Y - v.Units[i].LEF;
+                TP3.X = P1.X; TP3.Y = P1.Y - v.Units[i].LT;
 
                 //Rotate points
                 UnitPos[i].AL = Utility.RotatePoint(RefP, A, angle);
@@ -133,9 +133,9 @@ namespace GARDANIA.VPathCore
                 UnitPos[i].BR = Utility.RotatePoint(RefP, D, angle);
                 UnitPos[i].CL = Utility.RotatePoint(RefP, WL, angle);
                 UnitPos[i].CR = Utility.RotatePoint(RefP, WR, angle);
-                UnitPos[i].WL = Utility.RotatePoint(RefP, TP, angle);
-                UnitPos[i].WR = Utility.RotatePoint(RefP, BL, angle);
-                UnitPos[i].TP = Utility.RotatePoint(RefP, BR, angle);
+                UnitPos[i].WL = Utility.RotatePoint(RefP, TP1, angle);
+                UnitPos[i].WR = Utility.RotatePoint(RefP, TP2, angle);
+                UnitPos[i].TP = Utility.RotatePoint(RefP, TP3, angle);
 
                 //For the next unit, the C or P point is at the prime movers B or T point
                 P1.Y = P1.Y - v.Units[i].LT;
