@@ -24,7 +24,7 @@ namespace GARDANIA.VPath
             List<CGpoint2D> Cpoints = new List<CGpoint2D>();
             foreach (PointF P in PolyLineToCondition)
             {
-                Cpoints.Add(new CGpoint2D((double)Convert.ToDouble(P.X), (double)Convert.ToDouble(P.Y)));
+                Cpoints.Add(new CGpoint2D(Convert.ToDouble(P.X), Convert.ToDouble(P.Y)));
             }
 
             return CalculateEvenIntervalsOnPolyLine(Cpoints, EvenIntervalDistance);
@@ -88,7 +88,7 @@ namespace GARDANIA.VPath
             {
                 foreach (CGpoint2D P in PolyLineToCondition)
                 {
-                    NewConditionedPolyLine.Add(new CGpoint2D((double)Convert.ToDouble(P.X), (double)Convert.ToDouble(P.Y)));
+                    NewConditionedPolyLine.Add(new CGpoint2D(P.X, P.Y));
                 }
                 return NewConditionedPolyLine;
             }
@@ -100,7 +100,7 @@ namespace GARDANIA.VPath
             double currentDistApx;
             double currentDistApy;
             bool bwhileActive = true;
-            NewConditionedPolyLine.Add(new CGpoint2D((double)Convert.ToDouble(PolyLineToCondition[0].X), (double)Convert.ToDouble(PolyLineToCondition[0].Y)));
+            NewConditionedPolyLine.Add(new CGpoint2D(PolyLineToCondition[0].X, PolyLineToCondition[0].Y));
             for (int i = 1; i < PolyLineToCondition.Count; i++)
             {
                 cc2x = PolyLineToCondition[i].X;

@@ -174,7 +174,7 @@ namespace GARDANIA.VPath
 
             // Create the rear axle group
             Point2D rearAxleCenter = new Point2D(frontAxleCentre, frontAxleCentreDirection *
-                (Convert.ToDouble(vpCoreSweptPath.Veh.Units[UnitNumber].LA) * -1));
+                (vpCoreSweptPath.Veh.Units[UnitNumber].LA * -1));
 
             // The first rear axle is LA behind the front axle centre, because the heading is
             // negated.
@@ -188,7 +188,7 @@ namespace GARDANIA.VPath
                 // axle, so DA1, DA2 and DA3 add up. With LA 5 and DA1 1.2, axle 2 sits 6.2 behind
                 // the front axle centre.
                 rearAxleCenter = new Point2D(rearAxleCenter, 
-                    frontAxleCentreDirection * (Convert.ToDouble(vpCoreSweptPath.Veh.Units[UnitNumber].DA1) * -1));
+                    frontAxleCentreDirection * (vpCoreSweptPath.Veh.Units[UnitNumber].DA1 * -1));
 
                 retList.AddRange(DXFRearAxle(UnitNumber, rearAxleCenter, frontAxleCentreDirection, 2,
                                 LayerName, ColourIndex));
@@ -196,7 +196,7 @@ namespace GARDANIA.VPath
             if (vpCoreSweptPath.Veh.Units[UnitNumber].DA2 > 0)
             {
                 rearAxleCenter = new Point2D(rearAxleCenter, 
-                    frontAxleCentreDirection * (Convert.ToDouble(vpCoreSweptPath.Veh.Units[UnitNumber].DA2) * -1));
+                    frontAxleCentreDirection * (vpCoreSweptPath.Veh.Units[UnitNumber].DA2 * -1));
 
                 retList.AddRange(DXFRearAxle(UnitNumber, rearAxleCenter, frontAxleCentreDirection, 3, 
                     LayerName, ColourIndex));
@@ -204,7 +204,7 @@ namespace GARDANIA.VPath
             if (vpCoreSweptPath.Veh.Units[UnitNumber].DA3 > 0)
             {
                 rearAxleCenter = new Point2D(rearAxleCenter, 
-                    frontAxleCentreDirection * (Convert.ToDouble(vpCoreSweptPath.Veh.Units[UnitNumber].DA3) * -1));
+                    frontAxleCentreDirection * (vpCoreSweptPath.Veh.Units[UnitNumber].DA3 * -1));
 
                 retList.AddRange(DXFRearAxle(UnitNumber, rearAxleCenter, frontAxleCentreDirection, 4, 
                     LayerName, ColourIndex));
