@@ -138,7 +138,7 @@ namespace GARDANIA.VPath
                 new XElement("VehicleHeight", vehicleHeight),
                 new XElement("MappingFileSpec", mappingFileSpec),
                 new XElement("MinimumRadiusCheckValue", minimumRadiusCheckValue),
-                new XElement("SMALL_ResidualMoment", sMALL_ResidualMoment),
+                new XElement("SMALL_ResidualMoment", smallResidualMoment),
                 new XElement("VehicleAngle", vehicleAngle),
                 new XElement("StartX", StartX),
                 new XElement("StartY", StartY),
@@ -175,7 +175,7 @@ namespace GARDANIA.VPath
             vehicleHeight = Session.ReadDouble(el, "VehicleHeight", vehicleHeight);
             mappingFileSpec = (string)el.Element("MappingFileSpec") ?? mappingFileSpec;
             minimumRadiusCheckValue = Session.ReadDouble(el, "MinimumRadiusCheckValue", minimumRadiusCheckValue);
-            sMALL_ResidualMoment = Session.ReadDouble(el, "SMALL_ResidualMoment", sMALL_ResidualMoment);
+            smallResidualMoment = Session.ReadDouble(el, "SMALL_ResidualMoment", smallResidualMoment);
             vehicleAngle = Session.ReadDouble(el, "VehicleAngle", vehicleAngle);
             StartX = Session.ReadDouble(el, "StartX", StartX);
             StartY = Session.ReadDouble(el, "StartY", StartY);

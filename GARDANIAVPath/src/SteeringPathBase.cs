@@ -57,7 +57,7 @@ namespace GARDANIA.VPath
         string mappingFileSpec;
 
         double minimumRadiusCheckValue;
-        double sMALL_ResidualMoment;
+        double smallResidualMoment;
         double vehicleAngle;
 
         List<string> exportModelnameHints;
@@ -568,11 +568,11 @@ namespace GARDANIA.VPath
         {
             get
             {
-                return this.sMALL_ResidualMoment;
+                return this.smallResidualMoment;
             }
             set
             {
-                this.sMALL_ResidualMoment = value;
+                this.smallResidualMoment = value;
             }
 
         }
