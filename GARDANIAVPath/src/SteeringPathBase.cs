@@ -945,8 +945,8 @@ namespace GARDANIA.VPath
             // Splitting on spaces and rejoining then collapses runs of spaces and trims the ends,
             // so "Road-1  (A)" gives "Road 1 A". Tabs and other whitespace pass through unchanged,
             // because the split is on spaces only.
-            string[] specialChars = System.Text.RegularExpressions.Regex.Replace(nameToClean, @"[^a-zA-Z0-9\s]", " ").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
-            return String.Join(" ", specialChars);
+            string[] words = System.Text.RegularExpressions.Regex.Replace(nameToClean, @"[^a-zA-Z0-9\s]", " ").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+            return String.Join(" ", words);
         }
 
         internal virtual string GetCurrentVehiclePositionInfo()
