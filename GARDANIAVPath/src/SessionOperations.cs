@@ -115,11 +115,11 @@ namespace GARDANIA.VPath
                 }
                 else
                 {
-                    int IindexLoopLimit = 0;
+                    int loopCount = 0;
                     do
                     {
                         // Each segment adds at most 5000 points.
-                        if (IindexLoopLimit < 5000) //if 5000 iterations reached, probably in infinite loop, break out
+                        if (loopCount < 5000) //if 5000 iterations reached, probably in infinite loop, break out
                         {
                             currentDistApx = NewConditionedPolyLine.Last().X;
                             currentDistApy = NewConditionedPolyLine.Last().Y;
@@ -166,7 +166,7 @@ namespace GARDANIA.VPath
                             bwhileActive = false;
                         }
 
-                        IindexLoopLimit++;
+                        loopCount++;
                     } while (bwhileActive);
                 }
             }
