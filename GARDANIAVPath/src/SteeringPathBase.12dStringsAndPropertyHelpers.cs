@@ -222,21 +222,21 @@ namespace GARDANIA.VPath
             Point2D rightTyre = new Point2D(frontAxleLeft, Vector3.Yaw(forwardDirection,steerAngleInRad) * halfTrack);
 
 
-            int VehCount;
+            int VehTyreCount;
             double VehTyreDia;
             double VehTyreWidth;
             double VehTyreSpread;
 
             if (vehEdStd != null)
             {
-                VehCount = vehEdStd.Units[0].FTC;
+                VehTyreCount = vehEdStd.Units[0].FTC;
                 VehTyreDia = vehEdStd.Units[0].FTD;
                 VehTyreWidth = vehEdStd.Units[0].FTW;
                 VehTyreSpread = vehEdStd.Units[0].FTS;
             }
             else
             {
-                VehCount = vehEdCus.Units[0].FTC;
+                VehTyreCount = vehEdCus.Units[0].FTC;
                 VehTyreDia = vehEdCus.Units[0].FTD;
                 VehTyreWidth = vehEdCus.Units[0].FTW;
                 VehTyreSpread = vehEdCus.Units[0].FTS;
@@ -245,7 +245,7 @@ namespace GARDANIA.VPath
             // A zero value falls back to a default: 1 tyre, 0.5 diameter, 0.3 width and 0.1
             // spread. This way a vehicle without tyre data still draws one tyre per side. Negative
             // values pass through unchanged.
-            VehCount = VehCount == 0 ? 1 : VehCount;
+            VehTyreCount = VehTyreCount == 0 ? 1 : VehTyreCount;
             VehTyreDia = VehTyreDia == 0 ? 0.5 : VehTyreDia;
             VehTyreWidth = VehTyreWidth == 0 ? 0.3 : VehTyreWidth;
             VehTyreSpread = VehTyreSpread == 0 ? 0.1 : VehTyreSpread;
@@ -258,7 +258,7 @@ namespace GARDANIA.VPath
 
             // Extra tyres step inward from the outer tyre by width plus spread. Example: width 0.3
             // and spread 0.1 place each extra tyre 0.4 nearer the axle centre.
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 lefttyre = new Point2D(lefttyre, steeredDirection * (VehTyreWidth + VehTyreSpread));
                 WriteSuperStringHeader12d(sw, "red", "VPT Left Tyre",true);
@@ -273,7 +273,7 @@ namespace GARDANIA.VPath
             sw.WriteLine("  }");  //super_line
             WriteSuperStringFill12d(sw, "red", 1.0);
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 rightTyre = new Point2D(rightTyre, steeredDirection * ((VehTyreWidth + VehTyreSpread) * -1));
                 WriteSuperStringHeader12d(sw, "red", "VPT Right Tyre",true);
@@ -312,13 +312,13 @@ namespace GARDANIA.VPath
             // Property names are built from the axle number, for example ATC2 or ATD2, so
             // RearAxleNumber must match the numbered properties on the unit. The casts unbox, so
             // the values must be exactly int and double.
-            int VehCount = vehEdStd != null ? (int)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreCountPropertyName) : (int)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreCountPropertyName);
+            int VehTyreCount = vehEdStd != null ? (int)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreCountPropertyName) : (int)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreCountPropertyName);
             double VehTyreDia = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreDiaPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreDiaPropertyName);
             double VehTyreWidth = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreWidthPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreWidthPropertyName);
             double VehTyreSpread = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreSpreadPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreSpreadPropertyName);
 
             //Test if values are 0
-            VehCount = VehCount == 0 ? 1 : VehCount;
+            VehTyreCount = VehTyreCount == 0 ? 1 : VehTyreCount;
             VehTyreDia = VehTyreDia == 0 ? 0.5 : VehTyreDia;
             VehTyreWidth = VehTyreWidth == 0 ? 0.3 : VehTyreWidth;
             VehTyreSpread = VehTyreSpread == 0 ? 0.1 : VehTyreSpread;
@@ -330,7 +330,7 @@ namespace GARDANIA.VPath
             WriteSuperStringFill12d(sw, "red", 1.0);
 
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 // The rightmost point starts at the negative cross side, so stepping along the
                 // positive cross direction moves each extra tyre inward.
@@ -347,7 +347,7 @@ namespace GARDANIA.VPath
             sw.WriteLine("  }");  //super_line
             WriteSuperStringFill12d(sw, "red", 1.0);
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 leftmostPointofAxle = new Point2D(leftmostPointofAxle, forwardDirection * ((VehTyreWidth + VehTyreSpread) * -1));
                 WriteSuperStringHeader12d(sw, "red", "VPT Right Tyre",true);
