@@ -183,13 +183,13 @@ namespace GARDANIA.VPath
         {
             // Write out the front axle lollypop!
             double VehFrontOverhang = vpCoreSweptPath.Veh.DKP;
-            // Despite its name, this is the unit direction turned a quarter turn, so it runs
+            // This is the unit direction turned a quarter turn, so it runs
             // across the unit. Axle ends and tyre offsets are measured along it.
-            Vector3 forwardDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
             // DKP is used as the distance from the front axle centre to each end, so the drawn
             // front axle is twice DKP long.
-            Point2D frontAxleRight = new Point2D(FrontAxleCentrePoint, forwardDirection * (VehFrontOverhang * -1));
-            Point2D frontAxleLeft = new Point2D(FrontAxleCentrePoint, forwardDirection * VehFrontOverhang);
+            Point2D frontAxleRight = new Point2D(FrontAxleCentrePoint, acrossDirection * (VehFrontOverhang * -1));
+            Point2D frontAxleLeft = new Point2D(FrontAxleCentrePoint, acrossDirection * VehFrontOverhang);
 
             WriteSuperStringHeader12d(sw, "red", "VPT FrontAxle",false);
             sw.WriteLine(string.Format("    {0:F8} {1:F8}", frontAxleRight.X, frontAxleRight.Y));
@@ -219,7 +219,7 @@ namespace GARDANIA.VPath
             // opposite senses, so each tyre sits DT outward from its axle end. The left tyre
             // starts from frontAxleRight, and the right tyre from frontAxleLeft, exactly as the
             // code pairs them.
-            Point2D rightTyre = new Point2D(frontAxleLeft, Vector3.Yaw(forwardDirection,steerAngleInRad) * halfTrack);
+            Point2D rightTyre = new Point2D(frontAxleLeft, Vector3.Yaw(acrossDirection,steerAngleInRad) * halfTrack);
 
 
             int VehTyreCount;
@@ -289,14 +289,14 @@ namespace GARDANIA.VPath
             //Index is the Unit number.
             //AxleNumber is 1-4 for 4 rear axles.
 
-            Vector3 forwardDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
 
             double Track = vpCoreSweptPath.Veh.Units[UnitIndex].Tr;
 
             // Tr is used as the distance from the axle centre to each end, so the drawn axle is
             // twice Tr long and the first tyres sit at its ends.
-            Point2D rightmostPointofAxle = new Point2D(AxleCentre, forwardDirection * (Track * -1));
-            Point2D leftmostPointofAxle = new Point2D(AxleCentre, forwardDirection * Track);
+            Point2D rightmostPointofAxle = new Point2D(AxleCentre, acrossDirection * (Track * -1));
+            Point2D leftmostPointofAxle = new Point2D(AxleCentre, acrossDirection * Track);
 
             WriteSuperStringHeader12d(sw, "red", "VPT Rear Axle",false);
             sw.WriteLine(string.Format("    {0:F8} {1:F8}", rightmostPointofAxle.X, rightmostPointofAxle.Y));
@@ -334,7 +334,7 @@ namespace GARDANIA.VPath
             {
                 // The rightmost point starts at the negative cross side, so stepping along the
                 // positive cross direction moves each extra tyre inward.
-                rightmostPointofAxle = new Point2D(rightmostPointofAxle, forwardDirection * (VehTyreWidth + VehTyreSpread));
+                rightmostPointofAxle = new Point2D(rightmostPointofAxle, acrossDirection * (VehTyreWidth + VehTyreSpread));
                 WriteSuperStringHeader12d(sw, "red", "VPT Left Tyre",true);
                 sw.Write(WriteTyreTo12d(rightmostPointofAxle, UnitDirection, Side.left, VehTyreDia, VehTyreWidth));
                 sw.WriteLine("  }");  //super_line
@@ -349,7 +349,7 @@ namespace GARDANIA.VPath
 
             for (int i = 1; i < VehTyreCount; i++)
             {
-                leftmostPointofAxle = new Point2D(leftmostPointofAxle, forwardDirection * ((VehTyreWidth + VehTyreSpread) * -1));
+                leftmostPointofAxle = new Point2D(leftmostPointofAxle, acrossDirection * ((VehTyreWidth + VehTyreSpread) * -1));
                 WriteSuperStringHeader12d(sw, "red", "VPT Right Tyre",true);
                 sw.Write(WriteTyreTo12d(leftmostPointofAxle, UnitDirection, Side.right, VehTyreDia, VehTyreWidth));
                 sw.WriteLine("  }");  //super_line
@@ -367,7 +367,7 @@ namespace GARDANIA.VPath
         private string WriteTyreTo12d(Point2D OutsidePoint, Vector3 TyreDirection, Side SideOfVehicle, double Diameter, double Width)
         {
             StringBuilder sbtext = new StringBuilder();
-            Vector3 forwardDirection = Vector3.Yaw(TyreDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(TyreDirection, Angles.Deg2Rad(-90.0));
 
             System.Collections.Generic.List<Point2D> pnts = new System.Collections.Generic.List<Point2D>();
 
@@ -375,16 +375,16 @@ namespace GARDANIA.VPath
             if (SideOfVehicle==Side.left)
             {
                 pnts.Add(new Point2D(OutsidePoint, TyreDirection * (Diameter / 2)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * Width));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * Width));
                 pnts.Add(new Point2D(pnts.Last(), TyreDirection * (Diameter * -1)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * (Width * -1)));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * (Width * -1)));
             }
             else
             {
                 pnts.Add(new Point2D(OutsidePoint, TyreDirection * (Diameter / 2)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * (Width * -1)));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * (Width * -1)));
                 pnts.Add(new Point2D(pnts.Last(), TyreDirection * (Diameter * -1)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * Width));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * Width));
             }
 
             foreach (Point2D p in pnts)
