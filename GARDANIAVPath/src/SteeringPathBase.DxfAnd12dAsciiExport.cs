@@ -225,12 +225,12 @@ namespace GARDANIA.VPath
                 {
                     // Midpoint of this unit's AL–AR edge. It is joined to the previous unit's tow
                     // point, and only when FO is negative.
-                    var previousUnitTowpoint = new Point2D((plinePoints[0].X + plinePoints[1].X) / 2,
+                    var unitKingPin = new Point2D((plinePoints[0].X + plinePoints[1].X) / 2,
                                                                 (plinePoints[0].Y + plinePoints[1].Y) / 2);
-                    var nextUnitKingPin = new Point2D(vpCoreSweptPath.VehPos[PositionNumber].UnitPos[UnitNumber - 1].TP.X + TranslateX,
+                    var previousUnitTowpoint = new Point2D(vpCoreSweptPath.VehPos[PositionNumber].UnitPos[UnitNumber - 1].TP.X + TranslateX,
                                                         vpCoreSweptPath.VehPos[PositionNumber].UnitPos[UnitNumber - 1].TP.Y + TranslateY);
 
-                    retList.Add(new TMRACADLine(previousUnitTowpoint, nextUnitKingPin,
+                    retList.Add(new TMRACADLine(unitKingPin, previousUnitTowpoint,
                         LayerName, ColourIndex, "BYLAYER"));
                 }
             }
