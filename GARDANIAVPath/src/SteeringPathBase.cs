@@ -57,7 +57,7 @@ namespace GARDANIA.VPath
         string mappingFileSpec;
 
         double minimumRadiusCheckValue;
-        double sMALL_ResidualMoment;
+        double smallResidualMoment;
         double vehicleAngle;
 
         List<string> exportModelnameHints;
@@ -568,11 +568,11 @@ namespace GARDANIA.VPath
         {
             get
             {
-                return this.sMALL_ResidualMoment;
+                return this.smallResidualMoment;
             }
             set
             {
-                this.sMALL_ResidualMoment = value;
+                this.smallResidualMoment = value;
             }
 
         }
@@ -945,8 +945,8 @@ namespace GARDANIA.VPath
             // Splitting on spaces and rejoining then collapses runs of spaces and trims the ends,
             // so "Road-1  (A)" gives "Road 1 A". Tabs and other whitespace pass through unchanged,
             // because the split is on spaces only.
-            string[] specialChars = System.Text.RegularExpressions.Regex.Replace(nameToClean, @"[^a-zA-Z0-9\s]", " ").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
-            return String.Join(" ", specialChars);
+            string[] words = System.Text.RegularExpressions.Regex.Replace(nameToClean, @"[^a-zA-Z0-9\s]", " ").Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries);
+            return String.Join(" ", words);
         }
 
         internal virtual string GetCurrentVehiclePositionInfo()

@@ -183,13 +183,13 @@ namespace GARDANIA.VPath
         {
             // Write out the front axle lollypop!
             double VehFrontOverhang = vpCoreSweptPath.Veh.DKP;
-            // Despite its name, this is the unit direction turned a quarter turn, so it runs
+            // This is the unit direction turned a quarter turn, so it runs
             // across the unit. Axle ends and tyre offsets are measured along it.
-            Vector3 forwardDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
             // DKP is used as the distance from the front axle centre to each end, so the drawn
             // front axle is twice DKP long.
-            Point2D frontAxleRight = new Point2D(FrontAxleCentrePoint, forwardDirection * (VehFrontOverhang * -1));
-            Point2D frontAxleLeft = new Point2D(FrontAxleCentrePoint, forwardDirection * VehFrontOverhang);
+            Point2D frontAxleRight = new Point2D(FrontAxleCentrePoint, acrossDirection * (VehFrontOverhang * -1));
+            Point2D frontAxleLeft = new Point2D(FrontAxleCentrePoint, acrossDirection * VehFrontOverhang);
 
             WriteSuperStringHeader12d(sw, "red", "VPT FrontAxle",false);
             sw.WriteLine(string.Format("    {0:F8} {1:F8}", frontAxleRight.X, frontAxleRight.Y));
@@ -219,24 +219,24 @@ namespace GARDANIA.VPath
             // opposite senses, so each tyre sits DT outward from its axle end. The left tyre
             // starts from frontAxleRight, and the right tyre from frontAxleLeft, exactly as the
             // code pairs them.
-            Point2D rightTyre = new Point2D(frontAxleLeft, Vector3.Yaw(forwardDirection,steerAngleInRad) * halfTrack);
+            Point2D rightTyre = new Point2D(frontAxleLeft, Vector3.Yaw(acrossDirection,steerAngleInRad) * halfTrack);
 
 
-            int VehCount;
+            int VehTyreCount;
             double VehTyreDia;
             double VehTyreWidth;
             double VehTyreSpread;
 
             if (vehEdStd != null)
             {
-                VehCount = vehEdStd.Units[0].FTC;
+                VehTyreCount = vehEdStd.Units[0].FTC;
                 VehTyreDia = vehEdStd.Units[0].FTD;
                 VehTyreWidth = vehEdStd.Units[0].FTW;
                 VehTyreSpread = vehEdStd.Units[0].FTS;
             }
             else
             {
-                VehCount = vehEdCus.Units[0].FTC;
+                VehTyreCount = vehEdCus.Units[0].FTC;
                 VehTyreDia = vehEdCus.Units[0].FTD;
                 VehTyreWidth = vehEdCus.Units[0].FTW;
                 VehTyreSpread = vehEdCus.Units[0].FTS;
@@ -245,7 +245,7 @@ namespace GARDANIA.VPath
             // A zero value falls back to a default: 1 tyre, 0.5 diameter, 0.3 width and 0.1
             // spread. This way a vehicle without tyre data still draws one tyre per side. Negative
             // values pass through unchanged.
-            VehCount = VehCount == 0 ? 1 : VehCount;
+            VehTyreCount = VehTyreCount == 0 ? 1 : VehTyreCount;
             VehTyreDia = VehTyreDia == 0 ? 0.5 : VehTyreDia;
             VehTyreWidth = VehTyreWidth == 0 ? 0.3 : VehTyreWidth;
             VehTyreSpread = VehTyreSpread == 0 ? 0.1 : VehTyreSpread;
@@ -258,7 +258,7 @@ namespace GARDANIA.VPath
 
             // Extra tyres step inward from the outer tyre by width plus spread. Example: width 0.3
             // and spread 0.1 place each extra tyre 0.4 nearer the axle centre.
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 lefttyre = new Point2D(lefttyre, steeredDirection * (VehTyreWidth + VehTyreSpread));
                 WriteSuperStringHeader12d(sw, "red", "VPT Left Tyre",true);
@@ -273,7 +273,7 @@ namespace GARDANIA.VPath
             sw.WriteLine("  }");  //super_line
             WriteSuperStringFill12d(sw, "red", 1.0);
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 rightTyre = new Point2D(rightTyre, steeredDirection * ((VehTyreWidth + VehTyreSpread) * -1));
                 WriteSuperStringHeader12d(sw, "red", "VPT Right Tyre",true);
@@ -289,14 +289,14 @@ namespace GARDANIA.VPath
             //Index is the Unit number.
             //AxleNumber is 1-4 for 4 rear axles.
 
-            Vector3 forwardDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(UnitDirection, Angles.Deg2Rad(-90.0));
 
             double Track = vpCoreSweptPath.Veh.Units[UnitIndex].Tr;
 
             // Tr is used as the distance from the axle centre to each end, so the drawn axle is
             // twice Tr long and the first tyres sit at its ends.
-            Point2D rightmostPointofAxle = new Point2D(AxleCentre, forwardDirection * (Track * -1));
-            Point2D leftmostPointofAxle = new Point2D(AxleCentre, forwardDirection * Track);
+            Point2D rightmostPointofAxle = new Point2D(AxleCentre, acrossDirection * (Track * -1));
+            Point2D leftmostPointofAxle = new Point2D(AxleCentre, acrossDirection * Track);
 
             WriteSuperStringHeader12d(sw, "red", "VPT Rear Axle",false);
             sw.WriteLine(string.Format("    {0:F8} {1:F8}", rightmostPointofAxle.X, rightmostPointofAxle.Y));
@@ -312,13 +312,13 @@ namespace GARDANIA.VPath
             // Property names are built from the axle number, for example ATC2 or ATD2, so
             // RearAxleNumber must match the numbered properties on the unit. The casts unbox, so
             // the values must be exactly int and double.
-            int VehCount = vehEdStd != null ? (int)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreCountPropertyName) : (int)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreCountPropertyName);
+            int VehTyreCount = vehEdStd != null ? (int)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreCountPropertyName) : (int)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreCountPropertyName);
             double VehTyreDia = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreDiaPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreDiaPropertyName);
             double VehTyreWidth = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreWidthPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreWidthPropertyName);
             double VehTyreSpread = vehEdStd != null ? (double)Reflection.GetNamedProperty(vehEdStd.Units[UnitIndex], AxleTyreSpreadPropertyName) : (double)Reflection.GetNamedProperty(vehEdCus.Units[UnitIndex], AxleTyreSpreadPropertyName);
 
             //Test if values are 0
-            VehCount = VehCount == 0 ? 1 : VehCount;
+            VehTyreCount = VehTyreCount == 0 ? 1 : VehTyreCount;
             VehTyreDia = VehTyreDia == 0 ? 0.5 : VehTyreDia;
             VehTyreWidth = VehTyreWidth == 0 ? 0.3 : VehTyreWidth;
             VehTyreSpread = VehTyreSpread == 0 ? 0.1 : VehTyreSpread;
@@ -330,11 +330,11 @@ namespace GARDANIA.VPath
             WriteSuperStringFill12d(sw, "red", 1.0);
 
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
                 // The rightmost point starts at the negative cross side, so stepping along the
                 // positive cross direction moves each extra tyre inward.
-                rightmostPointofAxle = new Point2D(rightmostPointofAxle, forwardDirection * (VehTyreWidth + VehTyreSpread));
+                rightmostPointofAxle = new Point2D(rightmostPointofAxle, acrossDirection * (VehTyreWidth + VehTyreSpread));
                 WriteSuperStringHeader12d(sw, "red", "VPT Left Tyre",true);
                 sw.Write(WriteTyreTo12d(rightmostPointofAxle, UnitDirection, Side.left, VehTyreDia, VehTyreWidth));
                 sw.WriteLine("  }");  //super_line
@@ -347,9 +347,9 @@ namespace GARDANIA.VPath
             sw.WriteLine("  }");  //super_line
             WriteSuperStringFill12d(sw, "red", 1.0);
 
-            for (int i = 1; i < VehCount; i++)
+            for (int i = 1; i < VehTyreCount; i++)
             {
-                leftmostPointofAxle = new Point2D(leftmostPointofAxle, forwardDirection * ((VehTyreWidth + VehTyreSpread) * -1));
+                leftmostPointofAxle = new Point2D(leftmostPointofAxle, acrossDirection * ((VehTyreWidth + VehTyreSpread) * -1));
                 WriteSuperStringHeader12d(sw, "red", "VPT Right Tyre",true);
                 sw.Write(WriteTyreTo12d(leftmostPointofAxle, UnitDirection, Side.right, VehTyreDia, VehTyreWidth));
                 sw.WriteLine("  }");  //super_line
@@ -367,7 +367,7 @@ namespace GARDANIA.VPath
         private string WriteTyreTo12d(Point2D OutsidePoint, Vector3 TyreDirection, Side SideOfVehicle, double Diameter, double Width)
         {
             StringBuilder sbtext = new StringBuilder();
-            Vector3 forwardDirection = Vector3.Yaw(TyreDirection, Angles.Deg2Rad(-90.0));
+            Vector3 acrossDirection = Vector3.Yaw(TyreDirection, Angles.Deg2Rad(-90.0));
 
             System.Collections.Generic.List<Point2D> pnts = new System.Collections.Generic.List<Point2D>();
 
@@ -375,16 +375,16 @@ namespace GARDANIA.VPath
             if (SideOfVehicle==Side.left)
             {
                 pnts.Add(new Point2D(OutsidePoint, TyreDirection * (Diameter / 2)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * Width));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * Width));
                 pnts.Add(new Point2D(pnts.Last(), TyreDirection * (Diameter * -1)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * (Width * -1)));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * (Width * -1)));
             }
             else
             {
                 pnts.Add(new Point2D(OutsidePoint, TyreDirection * (Diameter / 2)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * (Width * -1)));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * (Width * -1)));
                 pnts.Add(new Point2D(pnts.Last(), TyreDirection * (Diameter * -1)));
-                pnts.Add(new Point2D(pnts.Last(), forwardDirection * Width));
+                pnts.Add(new Point2D(pnts.Last(), acrossDirection * Width));
             }
 
             foreach (Point2D p in pnts)
