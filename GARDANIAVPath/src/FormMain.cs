@@ -217,10 +217,10 @@ namespace GARDANIA.VPath
                 // The MRU list is read from its last entry back to its first. Empty entries and
                 // files no longer on disk are skipped. The menu is enabled only if at least one
                 // entry was added.
-                var mruFileSpec = GARDANIA.VPath.Properties.Settings.Default.MRU[i] as string;
-                if (mruFileSpec != "" && File.Exists((string)mruFileSpec))
+                var mruFileSpec = GARDANIA.VPath.Properties.Settings.Default.MRU[i];
+                if (mruFileSpec != "" && File.Exists(mruFileSpec))
                 {
-                    this.AddToMruMenu((string)mruFileSpec, false);
+                    this.AddToMruMenu(mruFileSpec, false);
                     this.recentFilesToolStripMenuItem.Enabled = true;
                 }
             }
