@@ -320,18 +320,18 @@ namespace GARDANIA.VPath
                         string SampleImage = Path.Combine(vpSession.SessionSettings.UserDataFolderSpec, "Example.jpg");
                         string testPath = "";
 
-                        // cc only ever reaches 0 or 1 because the loop stops at the first MRU file
+                        // existingMruCount only ever reaches 0 or 1 because the loop stops at the first MRU file
                         // still on disk. The sample is offered only when none exist.
-                        int cc = 0;
+                        int existingMruCount = 0;
                         foreach (var mruFIle in GARDANIA.VPath.Properties.Settings.Default.MRU)
                         {
                             if (System.IO.File.Exists(mruFIle))
                             {
-                                cc++;
+                                existingMruCount++;
                                 break;
                             }
                         }
-                        if (cc == 0) // NO MRU FOUND //first time using app - copy sample files..
+                        if (existingMruCount == 0) // NO MRU FOUND //first time using app - copy sample files..
                         {
                             // Each sample file is copied only when absent from the user folder and
                             // present beside the executable. File.Copy without overwrite would
