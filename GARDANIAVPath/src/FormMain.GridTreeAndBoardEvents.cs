@@ -146,11 +146,9 @@ namespace GARDANIA.VPath
                         break;
 
                     case ("Steering path 12d:"):
-                        string name;
                         // This cast assumes only SteeringPath12D shows this label; any other
                         // selected type would throw InvalidCastException.
                         SteeringPath12D sp12d = (SteeringPath12D)customPropertyGridSteeringPath.SelectedObject;
-                        name = sp12d.SelectedName12d;
                         // This placeholder stays in the grid while the pick is pending and is
                         // replaced on both outcomes below.
                         sp12d.SelectedName12d = "Pick a 12d string.....";
