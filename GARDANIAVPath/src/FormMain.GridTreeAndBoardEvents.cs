@@ -704,7 +704,7 @@ namespace GARDANIA.VPath
                 // Some of these specifics are in DrawBox, but to keep the behaviour of this
                 // SelectionPoint override consistent with the others, I have got the defs here.
                 Color contrastColour = Color.Magenta;
-                float handleSize = 10;
+                float handleSize = GripPickPixels;
                 // The handle size is in screen pixels; dividing by the board scale keeps it 10
                 // pixels on screen. At scale 2 it is 5 drawing units.
                 float scaledSize = handleSize / drawBox1.Scale;
