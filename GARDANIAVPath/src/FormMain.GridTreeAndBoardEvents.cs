@@ -710,19 +710,19 @@ namespace GARDANIA.VPath
                 float scaledSize = handleSize / drawBox1.Scale;
                 foreach (Grip selectionPoint in drawBox1.SelectionPoints)
                 {
-                    using (SolidBrush ihb = new SolidBrush(contrastColour))
+                    using (SolidBrush handleBrush = new SolidBrush(contrastColour))
                     {
                         // Two quarter pies, 0–90 and 180–270 degrees, fill opposite quadrants so
                         // the handle stands out on any background.
-                        e.Graphics.FillPie(ihb, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 90);
-                        e.Graphics.FillPie(ihb, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 180, 90);
+                        e.Graphics.FillPie(handleBrush, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 90);
+                        e.Graphics.FillPie(handleBrush, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 180, 90);
                     }
                     // A pen width of 0 draws one pixel wide whatever the transform, so the outline
                     // does not grow with zoom.
-                    using (Pen ipenWhite = new Pen(GetContrastYIQ(drawBox1.BackColor), 0))
+                    using (Pen outlinePen = new Pen(GetContrastYIQ(drawBox1.BackColor), 0))
                     {
-                        ipenWhite.Width = 0;
-                        e.Graphics.DrawArc(ipenWhite, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 360);
+                        outlinePen.Width = 0;
+                        e.Graphics.DrawArc(outlinePen, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 360);
                     }
                 }
             }
