@@ -217,10 +217,10 @@ namespace GARDANIA.VPath
                 // The MRU list is read from its last entry back to its first. Empty entries and
                 // files no longer on disk are skipped. The menu is enabled only if at least one
                 // entry was added.
-                var mruFileSpec = GARDANIA.VPath.Properties.Settings.Default.MRU[i] as string;
-                if (mruFileSpec != "" && File.Exists((string)mruFileSpec))
+                var mruFileSpec = GARDANIA.VPath.Properties.Settings.Default.MRU[i];
+                if (mruFileSpec != "" && File.Exists(mruFileSpec))
                 {
-                    this.AddToMruMenu((string)mruFileSpec, false);
+                    this.AddToMruMenu(mruFileSpec, false);
                     this.recentFilesToolStripMenuItem.Enabled = true;
                 }
             }
@@ -320,18 +320,18 @@ namespace GARDANIA.VPath
                         string SampleImage = Path.Combine(vpSession.SessionSettings.UserDataFolderSpec, "Example.jpg");
                         string testPath = "";
 
-                        // cc only ever reaches 0 or 1 because the loop stops at the first MRU file
+                        // existingMruCount only ever reaches 0 or 1 because the loop stops at the first MRU file
                         // still on disk. The sample is offered only when none exist.
-                        int cc = 0;
+                        int existingMruCount = 0;
                         foreach (var mruFIle in GARDANIA.VPath.Properties.Settings.Default.MRU)
                         {
                             if (System.IO.File.Exists(mruFIle))
                             {
-                                cc++;
+                                existingMruCount++;
                                 break;
                             }
                         }
-                        if (cc == 0) // NO MRU FOUND //first time using app - copy sample files..
+                        if (existingMruCount == 0) // NO MRU FOUND //first time using app - copy sample files..
                         {
                             // Each sample file is copied only when absent from the user folder and
                             // present beside the executable. File.Copy without overwrite would

@@ -146,11 +146,9 @@ namespace GARDANIA.VPath
                         break;
 
                     case ("Steering path 12d:"):
-                        string name;
                         // This cast assumes only SteeringPath12D shows this label; any other
                         // selected type would throw InvalidCastException.
                         SteeringPath12D sp12d = (SteeringPath12D)customPropertyGridSteeringPath.SelectedObject;
-                        name = sp12d.SelectedName12d;
                         // This placeholder stays in the grid while the pick is pending and is
                         // replaced on both outcomes below.
                         sp12d.SelectedName12d = "Pick a 12d string.....";
@@ -706,25 +704,25 @@ namespace GARDANIA.VPath
                 // Some of these specifics are in DrawBox, but to keep the behaviour of this
                 // SelectionPoint override consistent with the others, I have got the defs here.
                 Color contrastColour = Color.Magenta;
-                float handleSize = 10;
+                float handleSize = GripPickPixels;
                 // The handle size is in screen pixels; dividing by the board scale keeps it 10
                 // pixels on screen. At scale 2 it is 5 drawing units.
                 float scaledSize = handleSize / drawBox1.Scale;
                 foreach (Grip selectionPoint in drawBox1.SelectionPoints)
                 {
-                    using (SolidBrush ihb = new SolidBrush(contrastColour))
+                    using (SolidBrush handleBrush = new SolidBrush(contrastColour))
                     {
                         // Two quarter pies, 0–90 and 180–270 degrees, fill opposite quadrants so
                         // the handle stands out on any background.
-                        e.Graphics.FillPie(ihb, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 90);
-                        e.Graphics.FillPie(ihb, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 180, 90);
+                        e.Graphics.FillPie(handleBrush, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 90);
+                        e.Graphics.FillPie(handleBrush, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 180, 90);
                     }
                     // A pen width of 0 draws one pixel wide whatever the transform, so the outline
                     // does not grow with zoom.
-                    using (Pen ipenWhite = new Pen(GetContrastYIQ(drawBox1.BackColor), 0))
+                    using (Pen outlinePen = new Pen(GetContrastYIQ(drawBox1.BackColor), 0))
                     {
-                        ipenWhite.Width = 0;
-                        e.Graphics.DrawArc(ipenWhite, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 360);
+                        outlinePen.Width = 0;
+                        e.Graphics.DrawArc(outlinePen, selectionPoint.Location.X - scaledSize / 2, selectionPoint.Location.Y - scaledSize / 2, scaledSize, scaledSize, 0, 360);
                     }
                 }
             }
