@@ -62,15 +62,15 @@ namespace GARDANIA.VPath.Vehicles
                 if (Vehicle.Units.Count > 0)
                 {
                     float totalLength = GetVehicleOverallLength();
-                    float trailerHalfWidth = Vehicle.Units[0].W;
+                    float firstUnitHalfWidth = Vehicle.Units[0].W;
                     float frontOverhangLength = Vehicle.Units[0].FO;
                     float y = PlanCenterY;
 
                     // Built while x is still 0, so the dimension starts at the front overhang
                     // ahead of the first unit and sits on the first unit's W line.
                     DrawingHorizontalDimension totalLengthDim = new DrawingHorizontalDimension("LENGTH",
-                        new PointF(x - frontOverhangLength, y - trailerHalfWidth),
-                        new PointF(x - frontOverhangLength + totalLength, y - trailerHalfWidth), -1);
+                        new PointF(x - frontOverhangLength, y - firstUnitHalfWidth),
+                        new PointF(x - frontOverhangLength + totalLength, y - firstUnitHalfWidth), -1);
                     DrawBox.DrawingDimensions.Add(totalLengthDim);
                 }
 
