@@ -838,17 +838,17 @@ namespace GARDANIA.VPath.Vehicles
             // negative FO the deck starts at the end of the drawbar. Otherwise it starts 0.5 in,
             // or far enough to clear the previous unit's overhang past its hitch. For example,
             // with previous LR = 8 and LT = 6.5, it is 8 - 6.5 + 0.5 = 2.0.
-            float PlanCentreX;
+            float deckStartX;
             if (unit.FO < 0)
             {
-                PlanCentreX = -unit.FO;
+                deckStartX = -unit.FO;
             }
             else
             {
-                PlanCentreX = 0.5f;
+                deckStartX = 0.5f;
                 if (unit.PreviousUnit != null)
                 {
-                    PlanCentreX = Math.Max(PlanCentreX, unit.PreviousUnit.LR - unit.PreviousUnit.LT + 0.5f);
+                    deckStartX = Math.Max(deckStartX, unit.PreviousUnit.LR - unit.PreviousUnit.LT + 0.5f);
                 }
             }
 
@@ -921,8 +921,8 @@ namespace GARDANIA.VPath.Vehicles
                 }
                 
                 this.ElevationProfile.AddGrip(offset + unit.LR, 1.3f);
-                this.ElevationProfile.AddGrip(offset + PlanCentreX, 1.3f);
-                this.ElevationProfile.AddGrip(offset + PlanCentreX, 1.6f);                
+                this.ElevationProfile.AddGrip(offset + deckStartX, 1.3f);
+                this.ElevationProfile.AddGrip(offset + deckStartX, 1.6f);                
                 drawBox.Shapes.Add(this.ElevationProfile);    
 
                 if (unit.FO < 0)
