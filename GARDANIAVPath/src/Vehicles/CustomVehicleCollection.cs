@@ -375,9 +375,9 @@ namespace GARDANIA.VPath.Vehicles
 
             this.Clear();
 
-            XElement x1 = XDocument.Load(FileSpec).Root;
+            XElement root = XDocument.Load(FileSpec).Root;
 
-            var results = from v in x1.Descendants("Vehicle_Definitions").Descendants("Vehicle")
+            var results = from v in root.Descendants("Vehicle_Definitions").Descendants("Vehicle")
                           select v;
 
             foreach (var vehicle in results)
