@@ -161,7 +161,7 @@ namespace GARDANIA.VPath.Vehicles
                 sb.AppendLine(String.Format("  {0,-5}{1,6}", "DT:", vehicle.DT));
                 sb.AppendLine(String.Format("  {0,-5}{1,6}", "MSA:", vehicle.MSA));
 
-                sb.AppendLine(String.Format("Unit"));
+                sb.AppendLine("Unit");
                 for (int u = 0; u < vehicle.Units.Count(); u++)
                 {
                     if (u == 0)
