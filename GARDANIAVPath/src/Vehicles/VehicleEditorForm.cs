@@ -830,7 +830,7 @@ namespace GARDANIA.VPath.Vehicles
                 return;
             }
 
-            TreeNode parenttype = n.Parent;
+            TreeNode parentNode = n.Parent;
             string dragnodetext = n.Text;
 
 
@@ -852,7 +852,7 @@ namespace GARDANIA.VPath.Vehicles
                         if (destnode.Text != dragnodetext)
                         {
                             // Get Index of new Node
-                            int index = parenttype.Nodes.IndexOf( destnode );
+                            int index = parentNode.Nodes.IndexOf( destnode );
 
                             // Copy
                             CustomVehicle draggedvehicle = n.Tag as CustomVehicle;
@@ -885,7 +885,7 @@ namespace GARDANIA.VPath.Vehicles
                             // A onto B: index 1, insert at 2 gives [A,B,A',C], removing A gives
                             // [B,A',C]. Example drag C onto A: index 0, insert at 1 gives
                             // [A,C',B,C], removing C gives [A,C',B].
-                            parenttype.Nodes.Insert( index + 1, vehicleNode );
+                            parentNode.Nodes.Insert( index + 1, vehicleNode );
                             CustomVehicles.Insert( index + 1, newVehicle );
                             CustomVehicles.Remove( draggedvehicle );
                             n.Remove();
