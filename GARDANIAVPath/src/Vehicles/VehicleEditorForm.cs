@@ -648,7 +648,6 @@ namespace GARDANIA.VPath.Vehicles
                     }
                     else if (node.Tag is Vehicle)
                     {
-                        Vehicle v = node.Tag as Vehicle;
                         this.menuItemCopy.Visible= true;
                         this.menuItemImport.Visible = false;
                         this.menuItemExport.Visible= true;
