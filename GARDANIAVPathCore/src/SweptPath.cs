@@ -55,7 +55,6 @@ namespace GARDANIA.VPathCore
             // removed after the loop.
             steeringPoints = new Collection<SteeringPoint>(steeringPoints.ToList());
             steeringPoints.Add(steeringPoints.Last());
-            int i = 0;
             int i1 = 0;
             bool beginning = true;
 
@@ -101,7 +100,6 @@ namespace GARDANIA.VPathCore
                     // A copy is carried forward so the next move does not change the position
                     // already stored.
                     newVehPos = previousVehPos.CopyToNew();
-                    i++;
                 }
             }
 
@@ -124,7 +122,6 @@ namespace GARDANIA.VPathCore
             this.VehPos = new Collection<VehiclePosition>();
             VehiclePosition newVehPos = new VehiclePosition();
             VehiclePosition previousVehPos = new VehiclePosition();
-            int i = 0;
             int i1 = 0;
             bool beginning = true;
 
@@ -154,7 +151,6 @@ namespace GARDANIA.VPathCore
                 this.VehPos.Add(newVehPos);
                 this.VehPos.Add(previousVehPos);
                 newVehPos = previousVehPos.CopyToNew();
-                i++;
             }
 
             // The last position produced is discarded, so N inputs leave N positions including the
@@ -508,7 +504,6 @@ namespace GARDANIA.VPathCore
             // Iterate through the VehiclePositions and draw each vehicle.
 
             int vPos_cnt = 0;  // swept path number
-            int superCnt = 0;  // super string index
             foreach (VehiclePosition v in VehPos)
             {
                 int u_cnt = 0;  // unit number
@@ -554,7 +549,6 @@ namespace GARDANIA.VPathCore
                     superCnt2 += 1;
                 }
                 vPos_cnt++;
-                superCnt++;
             }
 
             // Create super strings and add to document.
