@@ -208,7 +208,6 @@ namespace GARDANIA.VPath
             // Write out tyres
 
             double steerAngleInRad = vpCoreSweptPath.VehPos[VehiclePosition].SteeringAngle * -1.0;
-            double steerAngleInDegrees = Angles.Rad2Deg(steerAngleInRad);
             Vector3 steeredUnitDirection = Vector3.Yaw(UnitDirection, steerAngleInRad);
             Vector3 steeredDirection = Vector3.Yaw(steeredUnitDirection, Angles.Deg2Rad(-90.0));
 
@@ -592,8 +591,6 @@ namespace GARDANIA.VPath
             // point list.
             for (int i = 0; i < steeringPathPoints.Count; i++)
             {
-                var pnt = steeringPathPoints[i];
-
                 sw.WriteLine("    attributes {");
                 sw.WriteLine("    }");  //attributes
 

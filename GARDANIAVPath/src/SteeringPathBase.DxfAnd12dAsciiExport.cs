@@ -265,7 +265,6 @@ namespace GARDANIA.VPath
             // Work out the angle for the point sets based on the vehicle steering angle
             // This will be the direction the point pair lies along.
             var steerAngleRad = vpCoreSweptPath.VehPos[VehiclePosition].SteeringAngle * -1;
-            var steerAngleDeg = Angles.Rad2Deg(steerAngleRad);
             // The steering angle is negated before yawing the heading, which gives the steered
             // wheel direction.
             var directionPitch = Vector3.Yaw(UnitDirection, steerAngleRad);
