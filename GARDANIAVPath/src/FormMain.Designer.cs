@@ -903,7 +903,7 @@ namespace GARDANIA.VPath
 			toolStripMain.Location = new System.Drawing.Point(0, 0);
 			toolStripMain.Name = "toolStripMain";
 			toolStripMain.Size = new System.Drawing.Size(281, 50);
-			toolStripMain.TabIndex = MaxMruCount;
+			toolStripMain.TabIndex = 10;
 			toolStripMain.Text = "toolStrip1";
 			//
 			//toolStripDropDownButtonNew
