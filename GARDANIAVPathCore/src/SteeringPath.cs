@@ -39,7 +39,7 @@ namespace GARDANIA.VPathCore
 
             // Each vehicle position yields one steering point, and every position after the first
             // also yields a steering input, so there is always one fewer input than points.
-            for (int i = 0; i <= Enumerable.Count(vehPos) - 1; i++)
+            for (int i = 0; i <= vehPos.Count() - 1; i++)
             {
                 SteeringPoint newSteeringPoint = new SteeringPoint();
                 newSteeringPoint.P = vehPos[i].p1;

@@ -71,7 +71,7 @@ namespace GARDANIA.VPathCore
                     i1 = 0;
                     // Every unit starts at the same angle, either the first point's tangent or the
                     // given vehStartAngle when it is not NaN.
-                    while (i1 <= Enumerable.Count(Veh.Units) - 1)
+                    while (i1 <= Veh.Units.Count() - 1)
                     {
                         UnitPosition unitPos = new UnitPosition();
                         if (double.IsNaN(vehStartAngle))
@@ -135,7 +135,7 @@ namespace GARDANIA.VPathCore
                     newVehPos.p1 = vehStartPoint;
                     newVehPos.SteeringAngle = 0.0;
                     i1 = 0;
-                    while (i1 <= Enumerable.Count(Veh.Units) - 1)
+                    while (i1 <= Veh.Units.Count() - 1)
                     {
                         UnitPosition unitPos = new UnitPosition();
                         unitPos.UnitAngle = vehStartAngle;
@@ -173,7 +173,7 @@ namespace GARDANIA.VPathCore
             newVehPos.p1 = vehStartPoint;
             newVehPos.SteeringAngle = 0.0;
 
-            for (int i1 = 0; i1 <= Enumerable.Count(Veh.Units) - 1; i1++)
+            for (int i1 = 0; i1 <= Veh.Units.Count() - 1; i1++)
             {
                 UnitPosition unitPos = new UnitPosition();
                 unitPos.UnitAngle = vehStartAngle;
@@ -229,7 +229,7 @@ namespace GARDANIA.VPathCore
             sb.AppendLine("==============================================================================");
             sb.AppendLine();
             sb.AppendLine();
-            sb.AppendLine(string.Format("Veh  {0}  {1:0.000}  {2:0.000}", Enumerable.Count(this.Veh.Units), this.Veh.DKP, this.Veh.DT));
+            sb.AppendLine(string.Format("Veh  {0}  {1:0.000}  {2:0.000}", this.Veh.Units.Count(), this.Veh.DKP, this.Veh.DT));
 
             for (int i = 0; i <= this.Veh.Units.Count - 1; i++)
             {
@@ -247,14 +247,14 @@ namespace GARDANIA.VPathCore
             //           1234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901234567890123456789012345678901
             sb.AppendLine("       Index                    Point                       P_Tangent    Unit            VehAngle            SteerAngle              LF           Radius             ResidualMoment       FailMaxI       SmallAng   Straight                    AL                                   AR                                  BL                                   BR                                   CL                                   CR                                    WL                                   WR                                   TP");
 
-            for (int i = 0; i <= Enumerable.Count(VehPos) - 1; i++)
+            for (int i = 0; i <= VehPos.Count() - 1; i++)
             {
                 VehiclePosition v = VehPos[i];
 
                 // ">" marks the first unit row of each position, and "-" marks the rows for the
                 // following units.
                 rowMarker = ">";
-                for (int i1 = 0; i1 <= Enumerable.Count(v.UnitPos) - 1; i1++)
+                for (int i1 = 0; i1 <= v.UnitPos.Count() - 1; i1++)
                 {
                     UnitPosition unitPos = v.UnitPos[i1];
 
@@ -338,7 +338,7 @@ namespace GARDANIA.VPathCore
             File.AppendAllText(outFile, "==============================================================================" + Environment.NewLine);
             File.AppendAllText(outFile, Environment.NewLine);
             File.AppendAllText(outFile, Environment.NewLine);
-            line = "Veh  " + Enumerable.Count(this.Veh.Units).ToString() + "  " + this.Veh.DKP.ToString() + "  " + this.Veh.DT.ToString();
+            line = "Veh  " + this.Veh.Units.Count().ToString() + "  " + this.Veh.DKP.ToString() + "  " + this.Veh.DT.ToString();
             File.AppendAllText(outFile, line + Environment.NewLine);
             
             for (int i = 0; i <= this.Veh.Units.Count - 1; i++)
@@ -359,12 +359,12 @@ namespace GARDANIA.VPathCore
             line = "       Index                    Point                       P_Tangent    Unit            VehAngle            SteerAngle              LF           Radius             ResidualMoment       FailMaxI       SmallAng   Straight                    AL                                   AR                                  BL                                   BR                                   CL                                   CR                                    WL                                   WR                                   TP";
             File.AppendAllText(outFile, line + Environment.NewLine);
 
-            for (int i = 0; i <= Enumerable.Count(VehPos) - 1; i++)
+            for (int i = 0; i <= VehPos.Count() - 1; i++)
             {
                 VehiclePosition v = VehPos[i];
 
                 rowMarker = ">";
-                for (int i1 = 0; i1 <= Enumerable.Count(v.UnitPos) - 1; i1++)
+                for (int i1 = 0; i1 <= v.UnitPos.Count() - 1; i1++)
                 {
                     UnitPosition unitPos = v.UnitPos[i1];
 
@@ -469,16 +469,16 @@ namespace GARDANIA.VPathCore
             XMLData_12d_SuperString tp = new XMLData_12d_SuperString();
             // One superstring per unit and per corner, so each corner's trace through all
             // positions becomes one polyline.
-            XMLData_12d_SuperString[] wl = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] wr = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] bl = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] br = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] al = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] ar = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] cl = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
-            XMLData_12d_SuperString[] cr = new XMLData_12d_SuperString[Enumerable.Count(Veh.Units)];
+            XMLData_12d_SuperString[] wl = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] wr = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] bl = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] br = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] al = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] ar = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] cl = new XMLData_12d_SuperString[Veh.Units.Count()];
+            XMLData_12d_SuperString[] cr = new XMLData_12d_SuperString[Veh.Units.Count()];
 
-            for (int i = 0; i <= Enumerable.Count(Veh.Units) - 1; i++)
+            for (int i = 0; i <= Veh.Units.Count() - 1; i++)
             {
                 wl[i] = new XMLData_12d_SuperString();
                 wr[i] = new XMLData_12d_SuperString();
@@ -552,7 +552,7 @@ namespace GARDANIA.VPathCore
             }
 
             // Create super strings and add to document.
-            for (int i = 0; i <= Enumerable.Count(Veh.Units) - 1; i++)
+            for (int i = 0; i <= Veh.Units.Count() - 1; i++)
             {
                 ele.Add(wl[i].ToXML());
                 ele.Add(wr[i].ToXML());
@@ -614,7 +614,7 @@ namespace GARDANIA.VPathCore
             File.AppendAllText(outFile, "==============================================================================" + Environment.NewLine);
             File.AppendAllText(outFile, Environment.NewLine);
             File.AppendAllText(outFile, Environment.NewLine);
-            line = "Veh  " + Enumerable.Count(this.Veh.Units).ToString() + "  " + this.Veh.DKP.ToString() + "  " + this.Veh.DT.ToString();
+            line = "Veh  " + this.Veh.Units.Count().ToString() + "  " + this.Veh.DKP.ToString() + "  " + this.Veh.DT.ToString();
             File.AppendAllText(outFile, line + Environment.NewLine);
             
             for (int i = 0; i <= this.Veh.Units.Count - 1; i++)

@@ -91,7 +91,7 @@ namespace GARDANIA.VPathCore
             else if (sideOfPath == -1) { P1 = Utility.LocatePoint(P1, v.DT, Math.PI - SteeringAngle); P1 = Utility.LocatePoint(P1, v.DKP, Math.PI); }
             double angle;
             //For each unit...
-            for (int i = 0; i <= (from x in UnitPos select x).Count() - 1; i++)
+            for (int i = 0; i <= UnitPos.Count() - 1; i++)
             {
                 //Angle that the unit is skewed about its axle centre.  Angle positive clockwise.
                 angle = UnitPos[i].UnitAngle;
