@@ -363,7 +363,7 @@ namespace GARDANIA.VPath
         {
             // This gives a result like "Model->Name(modelUid stringUid) Type (1)", where the last
             // value is the pick direction.
-            return string.Format("{0}->{1}({2} {3}) {4} ({5})", new object[] { this.selectedStringModel12d, this.selectedName12d, this.selectedModelUID12d, this.selectedStringUID12d, this.selectedStringType12d, this.selectedStringPickDir12d });
+            return string.Format("{0}->{1}({2} {3}) {4} ({5})", this.selectedStringModel12d, this.selectedName12d, this.selectedModelUID12d, this.selectedStringUID12d, this.selectedStringType12d, this.selectedStringPickDir12d);
         }
     }
 }
